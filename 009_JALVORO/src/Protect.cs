@@ -1,0 +1,12 @@
+namespace JALVORO
+{
+  internal class Protect
+  {
+    internal static bool IsCanExecute()
+    {
+      if (Protection.GetLicense())
+        return true;
+      return false;
+    }
+  }
+}
