@@ -1,0 +1,2 @@
+// Stand-in for the Revit API: namespaces that the add-ins import and from which nothing is called yet.
+namespace Autodesk.Revit.DB.Analysis { internal static class NamespaceMarker { } }

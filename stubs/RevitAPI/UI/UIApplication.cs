@@ -1,0 +1,8 @@
+// Stand-in for the Revit API (Autodesk.Revit.UI.UIApplication): the running session, with the document active in the UI.
+namespace Autodesk.Revit.UI
+{
+    public class UIApplication
+    {
+        public UIDocument ActiveUIDocument { get; set; }
+    }
+}
