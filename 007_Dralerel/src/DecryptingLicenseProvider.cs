@@ -5,7 +5,8 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 
-
+namespace lanviTec
+{
 /// <summary>
 /// This class protects the assembly.
 /// </summary>
@@ -484,4 +485,94 @@ internal partial class DecryptingLicenseProvider : LicenseProvider
         }
         return functionReturnValue;
     }
+    
+    /// <summary>
+    /// Looks for the licence where this provider keeps it, the key saved in the licence context, and
+    /// accepts it only when LicenseSettings verifies its signature with the public key and loads its
+    /// settings. Returns null without a valid licence, so LicenseManager.Validate refuses the type.
+    /// </summary>
+    public override License GetLicense(LicenseContext context, Type type, object instance, bool allowExceptions)
+    {
+        object key = GetSavedKey(context, type, type.Assembly);
+        if (key == null)
+        {
+            return null;
+        }
+        byte[] blob;
+        try
+        {
+            blob = (byte[])FromBase64Text(key);
+        }
+        catch (FormatException)
+        {
+            return null;
+        }
+        LicenseSettings settings = new LicenseSettings();
+        if (!ValidateKeyBlob(settings, blob) || !IsKnownBlob(settings, blob))
+        {
+            return null;
+        }
+        return new SavedKeyLicense((string)key);
+    }
+    
+    /// <summary>
+    /// A licence verified from its saved key.
+    /// </summary>
+    private class SavedKeyLicense : License
+    {
+        private readonly string key;
+        
+        internal SavedKeyLicense(string key) { this.key = key; }
+        
+        public override string LicenseKey { get { return key; } }
+        
+        public override void Dispose() { }
+    }
+    
+    /// <summary>
+    /// Executable path, worked out once by GetExecutablePath.
+    /// </summary>
+    private static string ProductName;
+    
+    /// <summary>
+    /// Serializes the fingerprint methods.
+    /// </summary>
+    internal static readonly object ConfigLock = new object();
+    
+    [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "GetModuleFileName", SetLastError = true)]
+    private static extern uint GetModuleFileName(System.IntPtr module, System.Text.StringBuilder fileName, int size);
+    
+    /// <summary>
+    /// First non-empty value of a WMI class property; empty when WMI gives none or is not available.
+    /// </summary>
+    private static string ReadWmiValue(string className, string propertyName)
+    {
+        try
+        {
+            foreach (System.Management.ManagementObject item in new System.Management.ManagementClass(className).GetInstances())
+            {
+                object value = item[propertyName];
+                if (value != null && value.ToString().Length > 0)
+                {
+                    return value.ToString();
+                }
+            }
+        }
+        catch
+        {
+        }
+        return "";
+    }
+    
+    // The identifier readers of the fingerprint slots.
+    private static string eZBAAnkCgg() { return ReadWmiValue("Win32_PhysicalMemory", "Capacity"); }
+    private static string e7x5gvMyXt() { return ReadWmiValue("Win32_DiskDrive", "SerialNumber"); }
+    private static string eyy50dOL9V() { return ReadWmiValue("Win32_Processor", "ProcessorId"); }
+    private static string e4O5u88HdP() { return ReadWmiValue("Win32_BIOS", "SerialNumber"); }
+    private static string etxAjBr55k() { return ReadWmiValue("Win32_BaseBoard", "Manufacturer"); }
+    private static string eMDAvtTOMo() { return ReadWmiValue("Win32_BaseBoard", "Product"); }
+    private static string em2AWaNjTY() { return ReadWmiValue("Win32_ComputerSystem", "Manufacturer"); }
+    private static string eLc5zdj3bR() { return ReadWmiValue("Win32_Processor", "Name"); }
+    private static string euhA3KJAmd() { return ReadWmiValue("Win32_BIOS", "Manufacturer"); }
+}
 }

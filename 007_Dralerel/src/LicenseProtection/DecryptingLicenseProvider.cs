@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
-namespace LicenseProtection
+namespace lanviTec
 {
   internal partial class DecryptingLicenseProvider : LicenseProvider
   {
@@ -176,7 +176,7 @@ namespace LicenseProtection
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static void RemoveStatusListener(object data, StatusModels.LicenseStatus status) { ((LicenseObjects.LicenseData)data).RemoveStatusListener(status); }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    internal static void RemoveLicenseListener(object data, StatusModels.LicenseStatus status) { ((LicenseObjects.LicenseData)data).RemoveLicenseListener(status); }
+    internal static void RemoveLicenseListener(object data, LicenseModels.LicenseInfo info) { ((LicenseObjects.LicenseData)data).RemoveLicenseListener(info); }
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static LicenseUsageMode GetContextUsageMode(object context) { return ((LicenseContext)context).UsageMode; }
     /// <summary>
@@ -379,5 +379,41 @@ namespace LicenseProtection
     internal static void SetLicenseServer(object data, object server) { ((LicenseObjects.LicenseData)data).LicenseServer = ((string)server); }
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static void SetFloatingLicense(object data, bool value) { ((LicenseObjects.LicenseData)data).FloatingLicense = value; }
+    /// <summary>
+    /// The registry hive where licence data is kept unless a setting names another place.
+    /// </summary>
+    private static object GetDefaultSourceCore() { return Microsoft.Win32.Registry.CurrentUser; }
+    private static bool IsDefaultSourceReadyCore() { return GetDefaultSourceCore() != null; }
+    private static object CombinePathsCore(string first, string second) { return Path.Combine(first, second); }
+    /// <summary>
+    /// Key text is Base64; malformed text throws FormatException.
+    /// </summary>
+    private static object ParseKeyStringCore(string text) { return Convert.FromBase64String(text); }
+    /// <summary>
+    /// First four bytes of the MD5 hash of the three texts in order, UTF-16.
+    /// </summary>
+    private static uint ComputeChecksumCore(string first, string second, string third) { return BitConverter.ToUInt32(MD5.Create().ComputeHash(Encoding.Unicode.GetBytes(first + second + third)), 0); }
+    /// <summary>
+    /// Null when no loaded assembly holds the type.
+    /// </summary>
+    private static object LoadTypeByNameCore(string name) { return Type.GetType(name); }
+    /// <summary>
+    /// Same rule as LicenseSettings.DecodeString: Base64 of UTF-16 text, trimmed; empty stays empty.
+    /// </summary>
+    private static object DecodeTextValueCore(string text) { return text.Length == 0 ? "" : Encoding.Unicode.GetString(Convert.FromBase64String(text)).Trim(); }
+    /// <summary>
+    /// Text of a resource of this assembly; null when the assembly holds no resource of that name.
+    /// </summary>
+    private static object ReadResourceTextCore(string name)
+    {
+      Stream stream = typeof(DecryptingLicenseProvider).Assembly.GetManifestResourceStream(name);
+      if (stream == null) return null;
+      using (StreamReader reader = new StreamReader(stream)) return reader.ReadToEnd();
+    }
+    /// <summary>
+    /// The flag table is a resource of the original build that this source does not hold: no flag is set.
+    /// </summary>
+    private static bool IsFlagEnabledCore(int flag, DecryptingLicenseProvider.LicenseSettings settings) { return false; }
+    private static void ShowMessage(string text) { MessageBox.Show(text); }
   }
 }

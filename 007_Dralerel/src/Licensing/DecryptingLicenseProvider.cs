@@ -12,7 +12,7 @@ using System.Management;
 using System.Drawing;
 using System.Web.Services;
 using System.Xml.Serialization;
-namespace Licensing
+namespace lanviTec
 {
 	internal partial class DecryptingLicenseProvider : LicenseProvider
 	{
@@ -225,7 +225,7 @@ namespace Licensing
 									this.AllowExport = this.ParseBool(array3[i * 2 + 1]);
 									break;
 								case 12:
-									this.AllowPrint = this.ParseBool(array3[i * 2 + 1]);
+									this.AllowImport = this.ParseBool(array3[i * 2 + 1]);
 									break;
 								case 13:
 									this.ThemeName = this.DecodeString(array3[i * 2 + 1]);
@@ -553,6 +553,30 @@ namespace Licensing
 		internal partial class ActivateCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs
 		{
 			private object[] results;
+			internal ActivateCompletedEventArgs(object[] results, Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState)
+			{
+				this.results = results;
+			}
+		}
+		internal delegate void ActivateCompletedEventHandler(object sender, ActivateCompletedEventArgs e);
+		/// <summary>
+		/// Public key of the licence signatures, from its XML form. Throws when the key text is
+		/// missing or malformed; VerifyLicense turns that into false.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static System.Security.Cryptography.RSACryptoServiceProvider GetPublicKey(string keyXml)
+		{
+			System.Security.Cryptography.RSACryptoServiceProvider rsa = new System.Security.Cryptography.RSACryptoServiceProvider();
+			rsa.FromXmlString(keyXml);
+			return rsa;
+		}
+		/// <summary>
+		/// True when the signature is the key's SHA-1 RSA signature of the data.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool VerifySignature(System.Security.Cryptography.RSACryptoServiceProvider key, byte[] data, byte[] signature)
+		{
+			return key.VerifyData(data, new System.Security.Cryptography.SHA1CryptoServiceProvider(), signature);
 		}
 	}
 }
