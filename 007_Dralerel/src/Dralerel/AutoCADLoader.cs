@@ -46,7 +46,7 @@ namespace Dralerel
 
             foreach (string str in licFiles)
             {
-                string libPath = str.Replace(".lcn", "ARX.dll");
+                string libPath = Path.Combine(Path.GetDirectoryName(str), Path.GetFileNameWithoutExtension(str) + "ARX.dll");
                 LoadProductLicense(libPath);
             }
         }
@@ -75,7 +75,7 @@ namespace Dralerel
             }
 
             string product_name = (string)typedValue[0].Value;
-            string licPath = Protection.GetLicensePath() + @"\" + product_name + "ARX.dll";
+            string licPath = Path.Combine(Protection.GetLicensePath(), product_name + "ARX.dll");
 
             LoadProductLicense(licPath);
         }
@@ -121,7 +121,7 @@ namespace Dralerel
             string product_name = (string)typedValue[0].Value;
             string function_name = (string)typedValue[1].Value;
 
-            if (allowedFunctions.Contains(function_name))
+            if (allowedFunctions.Contains(product_name + ":" + function_name))
             {
                 return function_name;
             }
@@ -142,7 +142,7 @@ namespace Dralerel
                 }
             }
 
-            string dllPath = Protection.GetLicensePath() + @"\" + product_name + "ARX.dll";
+            string dllPath = Path.Combine(Protection.GetLicensePath(), product_name + "ARX.dll");
 
             try
             {
@@ -156,7 +156,7 @@ namespace Dralerel
 
                 if (va == LicenseStatus.Licensed || va == LicenseStatus.Trial || va == LicenseStatus.Demo || va == LicenseStatus.Educational)
                 {
-                    allowedFunctions.Add(function_name);
+                    allowedFunctions.Add(product_name + ":" + function_name);
                     return function_name;
                 }
                 else if (va == LicenseStatus.Network)

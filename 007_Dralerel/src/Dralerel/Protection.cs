@@ -9,6 +9,7 @@ using System.Management;
 using System.Reflection.Emit;
 using System.Windows.Forms;
 using IniConfig;
+using lanviTec;
 
 namespace Dralerel
 {
@@ -25,12 +26,12 @@ namespace Dralerel
         {
             productName = prodName;
 
-            netIniPath = GetLicensePath() + @"\" + "net.ini";
+            netIniPath = Path.Combine(GetLicensePath(), "net.ini");
         }
 
         private string productName;
 
-        internal static string netIniPath = "";
+        internal static string netIniPath = Path.Combine(GetLicensePath(), "net.ini");
 
         public bool must_releas_pasport;
 
@@ -56,7 +57,7 @@ namespace Dralerel
         /// <returns>True if everthing is ok</returns>
         public bool CheckNetLicense()
         {
-            string path = IniFile.ReadIniValue(netIniPath, "NET", "PATH");
+            string path = IniFile.ReadIniValue(netIniPath, "INI", "PATH");
             if (path == null)
             {
                 return false;
@@ -86,7 +87,7 @@ namespace Dralerel
                 if (ss == 2)
                 {
                     string pcname = Environment.UserName;
-                    string hardID = MachineCodeGenerator.GetMachineCode(true, true, false, true, true, false);
+                    string hardID = DecryptingLicenseProvider.ComputeFingerprintDispatch(true, true, false, true, true, false);
                     DateTime dt = GetLastBootUpTime();
 
                     mi = exeType.GetMethod("InsertUserPasport");
@@ -107,14 +108,14 @@ namespace Dralerel
 
         private bool FreeCurrentNetLicence()
         {
-            string path = IniFile.ReadIniValue(netIniPath, "NET", "PATH");
+            string path = IniFile.ReadIniValue(netIniPath, "INI", "PATH");
             if (path == null)
             {
                 return false;
             }
 
             string pcname = Environment.UserName;
-            string hardID = MachineCodeGenerator.GetMachineCode(true, true, false, true, true, false);
+            string hardID = DecryptingLicenseProvider.ComputeFingerprintDispatch(true, true, false, true, true, false);
             DateTime dt = GetLastBootUpTime();
 
             try
@@ -155,7 +156,7 @@ namespace Dralerel
             }
 
             string pcname = Environment.UserName;
-            string hardID = MachineCodeGenerator.GetMachineCode(true, true, false, true, true, false);
+            string hardID = DecryptingLicenseProvider.ComputeFingerprintDispatch(true, true, false, true, true, false);
             DateTime dt = GetLastBootUpTime();
 
             try
@@ -195,7 +196,7 @@ namespace Dralerel
                 return false;
             }
 
-            string hardID = MachineCodeGenerator.GetMachineCode(true, true, false, true, true, false);
+            string hardID = DecryptingLicenseProvider.ComputeFingerprintDispatch(true, true, false, true, true, false);
 
             try
             {
@@ -253,6 +254,8 @@ namespace Dralerel
             }
 
             IniFile.WriteIniValue(Protection.netIniPath, "INI", "PATH", this.tbNetPath.Text);
+            this.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.Close();
         }
 
         private void btBrowse_Click(object sender, EventArgs e)

@@ -29,14 +29,15 @@ namespace IniConfig
             bool find = false;
             while ((l = r.ReadLine()) != null)
             {
+                string line = l;
                 l = l.ToUpper();
                 if (find && l.Contains(key))
                 {
-                    l = l.Trim();
                     // The value starts one character past the key, skipping the separator; a line
-                    // like "  PORT=80" trims to "PORT=80" and yields "80". The match is a
-                    // substring test, so any line containing the key text matches.
-                    string ret = l.Substring(key.Length + 1);
+                    // like "  PORT=80" trims to "PORT=80" and yields "80", in the case it was
+                    // written in. The match is a substring test, so any line containing the key
+                    // text matches.
+                    string ret = line.Trim().Substring(key.Length + 1);
                     r.Close();
                     return ret;
                 }
@@ -64,22 +65,28 @@ namespace IniConfig
                 List<string> fcontext = new List<string>();
                 while ((l = r.ReadLine()) != null)
                 {
+                    string line = l;
                     l = l.ToUpper();
-                    // The whole file is kept in memory upper-cased, so every line is rewritten in
-                    // upper case.
-                    if (!find) fcontext.Add(l);
+                    // Lines are compared upper-cased and kept as they were written.
+                    if (!find) fcontext.Add(line);
                     else {
                         find = false;
                         fcontext.Add(d);
                         // The line after the header is dropped only when it holds the key;
                         // otherwise the new entry is inserted before it.
-                        if(!l.Contains(key))fcontext.Add(l);
+                        if(!l.Contains(key))fcontext.Add(line);
                         Written = true;
                     }
                     if (l == section) find = true;
 
                 }
                 r.Close();
+                // A header on the last line takes the entry after it.
+                if (find)
+                {
+                    fcontext.Add(d);
+                    Written = true;
+                }
                 try
                 {
                     FileStream fs = new FileStream(path, FileMode.Create);
