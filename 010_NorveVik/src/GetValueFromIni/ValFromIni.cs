@@ -42,10 +42,10 @@ namespace GetValueFromIni
                 bool bget = false;
                 while ((line = sr.ReadLine()) != null)
                 {
-                    // Matches the first line after the header that contains the key anywhere. The
+                    // Matches the first line after the header that starts with the key and "=". The
                     // section flag never resets, so later sections are searched too. Example: key
                     // "Path", line "Path=abc" gives "abc".
-                    if (bget && line.Contains(skey))
+                    if (bget && line.StartsWith(skey + "="))
                     {
                         svalue = line.Substring(skey.Length + 1);
                         sr.Close();
@@ -62,7 +62,7 @@ namespace GetValueFromIni
             set
             {
                 // The pair is always written as the line directly after the header. The line that
-                // used to follow is dropped only if it contains the key.
+                // used to follow is dropped only if it holds the key.
                 svalue = value;
                 string line_wr = skey + "=" + value;
                 if (File.Exists(siniName))
@@ -82,7 +82,7 @@ namespace GetValueFromIni
                         {
                             bpar = false; 
                             text.Add(line_wr);
-                            if (!line_rd.Contains(skey))
+                            if (!line_rd.StartsWith(skey + "="))
                             {
                                 text.Add(line_rd);
                             }
@@ -94,6 +94,11 @@ namespace GetValueFromIni
                         }
                     }
                     sr.Close();
+                    if (bpar)
+                    {
+                        text.Add(line_wr);
+                        bset = true;
+                    }
 
                     try
                     {
