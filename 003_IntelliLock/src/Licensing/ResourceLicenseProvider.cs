@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
+using Utilities;
 
 namespace Licensing
 {
@@ -22,7 +23,7 @@ namespace Licensing
                     if (KeyTable == null)
                     {
                         // Reads the whole embedded resource into memory before decrypting it.
-                        BinaryReader o = new BinaryReader(Type.GetTypeFromHandle(ResourceLookup.GetTypeHandle(33554458)).Assembly.GetManifestResourceStream(LicenseCrypto.GetString(7958)));
+                        BinaryReader o = new BinaryReader(Type.GetTypeFromHandle(ResourceLookup.ResourceLookup.ResolveTypeHandle(33554458)).Assembly.GetManifestResourceStream(LicenseCrypto.GetString(7958)));
                         o.BaseStream.Position = 0;
                         byte[] s = o.ReadBytes((int)o.BaseStream.Length);
 
@@ -52,12 +53,12 @@ namespace Licensing
                         // the modulus and exponent.
                         if (@as < ar.Length - 1)
                         {
-                            KeyTable.P = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
-                            KeyTable.Q = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
-                            KeyTable.DP = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
-                            KeyTable.DQ = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
-                            KeyTable.InverseQ = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
-                            KeyTable.D = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
+                            KeyTable.PrimeP = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
+                            KeyTable.PrimeQ = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
+                            KeyTable.ExponentP = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
+                            KeyTable.ExponentQ = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
+                            KeyTable.Coefficient = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
+                            KeyTable.PrivateExponent = new KeyBlockReader(ResourceLicenseProvider.ReadBlock(ref @as, ar));
                         }
                     }
                 }
@@ -77,7 +78,7 @@ namespace Licensing
                     byte[] av = au.ReadBytes(au.ReadInt32()),
                           aw = au.ReadBytes((int)(at.Length - 4 - av.Length));
                     au.Close();
-                    if (ResourceLicenseProvider.VerifySignature(KeyTable, aw, av)) return true; else return false;
+                    if (KeyTable.VerifySignature(aw, av)) return true; else return false;
                 }
                 catch
                 { }

@@ -335,6 +335,16 @@ namespace IntelliLock.Licensing
 					return EvaluationMonitor.license;
 				}
 			}
+			// Every provider's check stores its result here; later checks read it.
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			internal set
+			{
+				lock (ResourceLicenseProvider.SyncRoot)
+				{
+					EvaluationMonitor.license = value;
+					EvaluationMonitor.licensechecked = true;
+				}
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

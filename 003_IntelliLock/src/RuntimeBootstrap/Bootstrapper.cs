@@ -1,0 +1,12 @@
+namespace RuntimeBootstrap
+{
+    /// <summary>
+    /// The obfuscated build set its runtime up in this call; this source has nothing to set up.
+    /// </summary>
+    internal static class Bootstrapper
+    {
+        internal static void SLV0fFIsptsZtjvFft17()
+        {
+        }
+    }
+}
