@@ -487,46 +487,44 @@ internal partial class DecryptingLicenseProvider : LicenseProvider
     }
     
     /// <summary>
-    /// Looks for the licence where this provider keeps it, the key saved in the licence context, and
-    /// accepts it only when LicenseSettings verifies its signature with the public key and loads its
-    /// settings. Returns null without a valid licence, so LicenseManager.Validate refuses the type.
+    /// A licence that an earlier check stored as valid in the runtime's current licence is the
+    /// process's licence. Without one, this provider looks where it keeps its own, the key saved in
+    /// the licence context, and accepts it only when LicenseSettings verifies its signature with the
+    /// public key and loads its settings. The result is stored as the current licence; without a
+    /// valid licence this returns null, so LicenseManager.Validate refuses the type.
     /// </summary>
     public override License GetLicense(LicenseContext context, Type type, object instance, bool allowExceptions)
     {
-        object key = GetSavedKey(context, type, type.Assembly);
-        if (key == null)
+        lock (global::Licensing.ResourceLicenseProvider.SyncRoot)
         {
-            return null;
+            if (IntelliLock.Licensing.EvaluationMonitor.licensechecked && IntelliLock.Licensing.EvaluationMonitor.CurrentLicense.LicenseStatus == IntelliLock.Licensing.LicenseStatus.Licensed)
+            {
+                return new global::Licensing.ResourceLicenseProvider.ResourceLicense("");
+            }
+            IntelliLock.Licensing.License license = new IntelliLock.Licensing.License();
+            license.LicenseStatus = IntelliLock.Licensing.LicenseStatus.LicenseFileNotFound;
+            License result = null;
+            object key = GetSavedKey(context, type, type.Assembly);
+            if (key != null)
+            {
+                license.LicenseStatus = IntelliLock.Licensing.LicenseStatus.InvalidSignature;
+                try
+                {
+                    byte[] blob = (byte[])FromBase64Text(key);
+                    LicenseSettings settings = new LicenseSettings();
+                    if (ValidateKeyBlob(settings, blob) && IsKnownBlob(settings, blob))
+                    {
+                        license.LicenseStatus = IntelliLock.Licensing.LicenseStatus.Licensed;
+                        result = new global::Licensing.ResourceLicenseProvider.ResourceLicense((string)key);
+                    }
+                }
+                catch (FormatException)
+                {
+                }
+            }
+            IntelliLock.Licensing.EvaluationMonitor.CurrentLicense = license;
+            return result;
         }
-        byte[] blob;
-        try
-        {
-            blob = (byte[])FromBase64Text(key);
-        }
-        catch (FormatException)
-        {
-            return null;
-        }
-        LicenseSettings settings = new LicenseSettings();
-        if (!ValidateKeyBlob(settings, blob) || !IsKnownBlob(settings, blob))
-        {
-            return null;
-        }
-        return new SavedKeyLicense((string)key);
-    }
-    
-    /// <summary>
-    /// A licence verified from its saved key.
-    /// </summary>
-    private class SavedKeyLicense : License
-    {
-        private readonly string key;
-        
-        internal SavedKeyLicense(string key) { this.key = key; }
-        
-        public override string LicenseKey { get { return key; } }
-        
-        public override void Dispose() { }
     }
     
     /// <summary>
