@@ -15,7 +15,7 @@ using System.Web.Services;
 using System.Web.Services.Protocols;
 using IntelliLock.Licensing;
 
-namespace LicenseActivation
+namespace LicenseUtilities
 {
 	internal partial class LicenseFileStore : LicenseProvider
 	{
@@ -73,7 +73,8 @@ namespace LicenseActivation
 					if (!isInitialized && LicenseCheckFailed)
 					{
 						isInitialized = true;
-						HandleLicenseFailure(true);
+						// The hardware values are read again (HardwareID's Refresh).
+						Refresh(true);
 						DisposeTimer();
 					}
 				}
