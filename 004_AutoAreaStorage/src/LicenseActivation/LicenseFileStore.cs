@@ -280,7 +280,7 @@ namespace LicenseUtilities
 					Monitor.Enter(obj = sessions, ref flag);
 					foreach (KeyValuePair<string, FloatingLicenseSession> Value in sessions)
 					{
-						Value.Value.StopRenewal();
+						Value.Value.StartRenewal();
 					}
 				}
 				finally
@@ -301,7 +301,7 @@ namespace LicenseUtilities
 					Monitor.Enter(obj = sessions, ref flag);
 					if (sessions.ContainsKey(key))
 					{
-						sessions[key].StopRenewal();
+						sessions[key].StartRenewal();
 					}
 				}
 				finally
@@ -415,6 +415,16 @@ namespace LicenseUtilities
 					{
 					}
 				}
+			}
+
+			/// <summary>
+			/// Restarts the heartbeat timer; the interval is in seconds.
+			/// </summary>
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void StartRenewal()
+			{
+				StopRenewal();
+				RenewTimer = new Timer(SendHeartbeat, null, checkInterval * 1000, checkInterval * 1000);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
