@@ -15,7 +15,7 @@ using System.Web.Services;
 using System.Web.Services.Protocols;
 using IntelliLock.Licensing;
 
-namespace LicenseActivation
+namespace LicenseUtilities
 {
 	internal partial class LicenseFileStore : LicenseProvider
 	{
@@ -73,7 +73,8 @@ namespace LicenseActivation
 					if (!isInitialized && LicenseCheckFailed)
 					{
 						isInitialized = true;
-						HandleLicenseFailure(true);
+						// The hardware values are read again (HardwareID's Refresh).
+						Refresh(true);
 						DisposeTimer();
 					}
 				}
@@ -279,7 +280,7 @@ namespace LicenseActivation
 					Monitor.Enter(obj = sessions, ref flag);
 					foreach (KeyValuePair<string, FloatingLicenseSession> Value in sessions)
 					{
-						Value.Value.StopRenewal();
+						Value.Value.StartRenewal();
 					}
 				}
 				finally
@@ -300,7 +301,7 @@ namespace LicenseActivation
 					Monitor.Enter(obj = sessions, ref flag);
 					if (sessions.ContainsKey(key))
 					{
-						sessions[key].StopRenewal();
+						sessions[key].StartRenewal();
 					}
 				}
 				finally
@@ -414,6 +415,16 @@ namespace LicenseActivation
 					{
 					}
 				}
+			}
+
+			/// <summary>
+			/// Restarts the heartbeat timer; the interval is in seconds.
+			/// </summary>
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void StartRenewal()
+			{
+				StopRenewal();
+				RenewTimer = new Timer(SendHeartbeat, null, checkInterval * 1000, checkInterval * 1000);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
