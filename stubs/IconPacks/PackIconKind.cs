@@ -1,1 +1,11 @@
-// Stand-in for MahApps.Metro.IconPacks: filled by the JALVORO issue with the icon kinds JALVORO names.
+// Stand-in for MahApps.Metro.IconPacks: the Material icon kinds that JALVORO names.
+namespace MahApps.Metro.IconPacks
+{
+    public enum PackIconMaterialKind
+    {
+        None,
+        AbjadHebrew,
+        RulerSquare,
+        TableSearch
+    }
+}

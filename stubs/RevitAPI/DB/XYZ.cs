@@ -15,5 +15,23 @@ namespace Autodesk.Revit.DB
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
+
+        public static XYZ BasisZ { get; } = new XYZ(0, 0, 1);
+
+        public double GetLength() => System.Math.Sqrt(X * X + Y * Y + Z * Z);
+
+        public XYZ Negate() => new XYZ(-X, -Y, -Z);
+
+        public XYZ Normalize()
+        {
+            double length = GetLength();
+            return new XYZ(X / length, Y / length, Z / length);
+        }
+
+        public static XYZ operator +(XYZ a, XYZ b) => new XYZ(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+
+        public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+
+        public static XYZ operator *(double value, XYZ point) => new XYZ(value * point.X, value * point.Y, value * point.Z);
     }
 }

@@ -1,0 +1,36 @@
+// Stand-in for the Revit API (Autodesk.Revit.DB.Document): a model holding its elements in memory; changes need an open Transaction.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class Document
+    {
+        private readonly List<Element> _elements = new List<Element>();
+        private long _lastId = 100000;
+
+        internal Dictionary<BuiltInCategory, Category> Categories { get; } = new Dictionary<BuiltInCategory, Category>();
+
+        internal IEnumerable<Element> Elements => _elements;
+
+        public string PathName { get; set; } = string.Empty;
+
+        public View ActiveView { get; set; }
+
+        public bool IsModifiable { get; internal set; }
+
+        public Element GetElement(ElementId id) => id == null ? null : _elements.FirstOrDefault(e => e.Id == id);
+
+        public Element GetElement(string uniqueId) => _elements.FirstOrDefault(e => e.UniqueId == uniqueId);
+
+        public Element GetElement(Reference reference) => GetElement(reference.ElementId);
+
+        internal void Add(Element element)
+        {
+            element.Id = new ElementId(++_lastId);
+            element.UniqueId = Guid.NewGuid().ToString() + "-" + element.Id.Value.ToString("x8");
+            _elements.Add(element);
+        }
+    }
+}

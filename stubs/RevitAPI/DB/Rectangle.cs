@@ -1,0 +1,22 @@
+// Stand-in for the Revit API (Autodesk.Revit.DB.Rectangle): a rectangle on the screen, in pixels.
+namespace Autodesk.Revit.DB
+{
+    public class Rectangle
+    {
+        public Rectangle(int left, int top, int right, int bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        public int Left { get; }
+
+        public int Top { get; }
+
+        public int Right { get; }
+
+        public int Bottom { get; }
+    }
+}

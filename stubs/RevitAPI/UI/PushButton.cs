@@ -1,0 +1,21 @@
+// Stand-in for the Revit API (Autodesk.Revit.UI.PushButton): a ribbon button that runs a command class.
+namespace Autodesk.Revit.UI
+{
+    public class PushButton : RibbonItem
+    {
+        internal PushButton(PushButtonData data) : base(data.Name)
+        {
+            ItemText = data.Text;
+            AssemblyName = data.AssemblyName;
+            ClassName = data.ClassName;
+        }
+
+        public string ItemText { get; set; }
+
+        public string AssemblyName { get; }
+
+        public string ClassName { get; }
+
+        public string AvailabilityClassName { get; set; }
+    }
+}

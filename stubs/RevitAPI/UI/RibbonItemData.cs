@@ -1,0 +1,10 @@
+// Stand-in for the Revit API (Autodesk.Revit.UI.RibbonItemData): what a ribbon item is made from.
+namespace Autodesk.Revit.UI
+{
+    public class RibbonItemData
+    {
+        protected RibbonItemData(string name) { Name = name; }
+
+        public string Name { get; }
+    }
+}

@@ -1,0 +1,43 @@
+// Stand-in for the Revit API (Autodesk.Revit.UI.UIControlledApplication): the host at start-up, with its main window and ribbon.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI.Events;
+
+namespace Autodesk.Revit.UI
+{
+    public class UIControlledApplication
+    {
+        private readonly List<RibbonPanel> _panels = new List<RibbonPanel>();
+
+        public IntPtr MainWindowHandle { get; set; }
+
+        public ControlledApplication ControlledApplication { get; } = new ControlledApplication();
+
+        public event EventHandler<IdlingEventArgs> Idling;
+
+        /// <summary>
+        /// Stand-in host: raises Idling with the session as sender.
+        /// </summary>
+        public void OnIdling(UIApplication application) => Idling?.Invoke(application, new IdlingEventArgs());
+
+        public void CreateRibbonTab(string tabName)
+        {
+            if (Autodesk.Windows.ComponentManager.Ribbon.Tabs.Any(t => t.Id == tabName))
+                throw new ArgumentException("The tab already exists: " + tabName);
+            Autodesk.Windows.ComponentManager.Ribbon.Tabs.Add(new Autodesk.Windows.RibbonTab { Id = tabName, Title = tabName });
+        }
+
+        public List<RibbonPanel> GetRibbonPanels() => _panels.ToList();
+
+        public RibbonPanel CreateRibbonPanel(string tabName, string panelName)
+        {
+            if (!Autodesk.Windows.ComponentManager.Ribbon.Tabs.Any(t => t.Id == tabName))
+                throw new ArgumentException("No such tab: " + tabName);
+            var panel = new RibbonPanel(panelName);
+            _panels.Add(panel);
+            return panel;
+        }
+    }
+}
