@@ -224,7 +224,7 @@ namespace JALVORO
 
       if (_vm is not BaseVM vm)
         throw new Exception(typeof(U).ToString() +
-                            " is not type of BaseView");
+                            " is not type of BaseVM");
       view.DataContext = vm;
 
       GetService<HostVM>().MainPanelView = view as BaseView;

@@ -5,6 +5,7 @@ using System.Text;
 using System.Collections.Generic;
 using System.Reflection;
 using JALVORO.SL;
+using TCADCATCOM.SL;
 
 namespace JALVORO
 {

@@ -20,6 +20,7 @@ using TCADCATCOM.PL.ViewModels;
 using TCADCATCOM.PL.Views;
 using TCADCATCOM.SL;
 using TCADCATCOM.Utils;
+using Mapper = JALVORO.PL.Models.Mapper;
 
 namespace JALVORO.DL;
 
@@ -93,8 +94,12 @@ public class DataProvider : IDataProvider
         // Other callers in this class pass RvtFilterType names converted with ToString, so the
         // value must match one of those names.
         List<object> rvtElements = hostVM.RvtDataProvider.GetRvtElements(calculate_type, mainVM.ActiveCatalogInfo.Uid);
-        List<string> notDeclCats = catalogCalculationSrv.GetNotDeclaredCatIds(rvtElements);
-        List<object> result1Items = catalogCalculationSrv.Result1(rvtElements);
+        // The report holds one row per element with the catalog elements linked to it; the later
+        // stages all read it.
+        List<object> calcReport = catalogCalculationSrv.FillCalcReport(hostVM.RvtDataProvider.RvtUIApp.ActiveUIDocument,
+            rvtElements.Cast<Autodesk.Revit.DB.Element>().ToList(), mainVM.ActiveCatalogInfo.Uid);
+        List<string> notDeclCats = catalogCalculationSrv.GetNotDeclaredCatIds(calcReport);
+        List<object> result1Items = catalogCalculationSrv.Result1(calcReport);
         // progress bar value 5
         statusBar.UpdateProgressBar(
             General.TEXT_START + General.TEXT_CAL_HEADER,
@@ -244,8 +249,8 @@ public class DataProvider : IDataProvider
 
             var stopwatch = new Stopwatch();
             stopwatch.Start();
-            // In the existing-catalog branch this table is never filled, so ExcelToCatalog there
-            // receives an empty DataTable.
+            // Each branch fills the table with its own sheet layout: the one chosen in the dialog,
+            // or the one stored with the active catalog.
             var dataTable = new DataTable();
 
             if (isNewCatalog)
@@ -304,7 +309,13 @@ public class DataProvider : IDataProvider
                 Catalog catalog = GetCatalogById(activeCatalogInfo.Uid);
                 excelConfiguration = catalog.CatalogInfo.CatalogConfiguration.ExcelConfiguration;
                 catalogUnitDefinitions = catalog.CatalogInfo.CatalogConfiguration.CatalogUnitDefinitions;
+                dataTable = xlsxService.ExcelReadAndSaveDT(catToConvertPath, excelConfiguration.IndexShit, excelConfiguration.StartRow, excelConfiguration.MaxAmountColumns);
                 Catalog newCatalog = xlsxService.ExcelToCatalog(dataTable, excelConfiguration, catalogUnitDefinitions);
+                // A sheet without catalog rows would leave an empty catalog over the active one.
+                if (newCatalog.Data.Count == 0)
+                {
+                    throw new Exception(General.TXT_ERR_16 + catToConvertPath);
+                }
 
                 // Mapper.OverwriteCatalog receives the newly built catalog and the stored one, so
                 // the saved file keeps the active catalog's stored data as that merge defines it.
@@ -576,17 +587,13 @@ public class DataProvider : IDataProvider
         var rvtElements = HostApp.IHstApp.GetService<HostVM>().RvtDataProvider.GetRvtElements(RvtFilterType.withcat.ToString(), mainVM.ActiveCatalogInfo.Uid);
         List<long> rvtElementIds = new List<long>();
 
-        // Dynamic dispatch: each element must expose Parameters whose items have an Id that casts
-        // to string. An element is added once for every matching parameter, so the id list can
-        // hold duplicates.
-        foreach (dynamic rvtElement in rvtElements)
+        // An element is added when the catalog element is linked to it or to its type.
+        foreach (Autodesk.Revit.DB.Element rvtElement in rvtElements)
         {
-            foreach (var param in rvtElement.Parameters)
+            if (IsRvtElmntContainCatElmnt(RvtCmdType.SELECT, rvtElement.UniqueId, catElmntId)
+                || IsRvtElmntContainCatElmnt(RvtCmdType.UPDATE, rvtElement.UniqueId, catElmntId))
             {
-                if (((string)param.Id).Equals(catElmntId))
-                {
-                    rvtElementIds.Add(rvtElement.Id.Value);
-                }
+                rvtElementIds.Add(rvtElement.Id.Value);
             }
         }
 
@@ -633,9 +640,12 @@ public class DataProvider : IDataProvider
     public ObservableCollection<SelectedCatalogItemM> GetCatElmsFromSelectedRvtObject()
     {
         MainVM mainVM = HostApp.IHstApp.GetService<MainVM>();
-        var rvtElements = HostApp.IHstApp.GetService<HostVM>().RvtDataProvider.GetRvtElements(RvtFilterType.selection.ToString(), mainVM.ActiveCatalogInfo.Uid);
+        RvtDataProvider rvtDataProvider = HostApp.IHstApp.GetService<HostVM>().RvtDataProvider;
+        var rvtElements = rvtDataProvider.GetRvtElements(RvtFilterType.selection.ToString(), mainVM.ActiveCatalogInfo.Uid);
         ICatalogCalculationSrv catalogSrv = HostApp.IHstApp.GetService<ICatalogCalculationSrv>();
-        List<object> objs = catalogSrv.Result1(rvtElements);
+        List<object> calcReport = catalogSrv.FillCalcReport(rvtDataProvider.RvtUIApp.ActiveUIDocument,
+            rvtElements.Cast<Autodesk.Revit.DB.Element>().ToList(), mainVM.ActiveCatalogInfo.Uid);
+        List<object> objs = catalogSrv.Result1(calcReport);
         return Mapper.MapToSelectedCatItems(objs);
     }
 
@@ -712,6 +722,26 @@ public class DataProvider : IDataProvider
 
         HostApp.IHstApp.GetService<HostVM>().RvtDataProvider.UpdateCatData(rvtCmdType, catElmnt, rvtElmntInstId, catalogUid);
 
+    }
+
+    public CatalogElement GetCatalogElement(RvtCmdType rvtCmdType, Autodesk.Revit.DB.Element element, string itemId)
+    {
+        return GetCatElmntFromRvtElmnt(rvtCmdType, element.UniqueId, itemId);
+    }
+
+    /// <summary>
+    /// The possible parameters of the element and its type, each name once.
+    /// </summary>
+    public ObservableCollection<ParameterM> GetDictinctValueInCatalogElements(Autodesk.Revit.DB.Element element, Autodesk.Revit.DB.Document document, UnitsCatalogM unitsCatalog, bool onlyPossibles = false)
+    {
+        string typeUid = document.GetElement(element.GetTypeId())?.UniqueId ?? string.Empty;
+        return new ObservableCollection<ParameterM>(GetPossibleParams(element.UniqueId, typeUid, unitsCatalog, onlyPossibles)
+            .GroupBy(x => x.ParameterName).Select(x => x.First()));
+    }
+
+    public void AddValueInCatalogElement(RvtCmdType rvtCmdType, CatalogElement catalogElement, Autodesk.Revit.DB.Element element)
+    {
+        UpdateRvtElmntColl(rvtCmdType, catalogElement, element.UniqueId);
     }
 
     #endregion DATAGRID functions
@@ -799,9 +829,7 @@ public class DataProvider : IDataProvider
         MainVM mainVM = HostApp.IHstApp.GetService<MainVM>();
 
         string filter = RvtDlgConsts.MAP_FILTER;
-        // The second argument is a dialog title constant passed in the position that
-        // CatConvertFromXlsxToJson fills with the initial folder.
-        string savePath = dlgSrv.SaveFileDialogShow(filter, RvtDlgConsts.TITLE_SELECTCATALOGS,
+        string savePath = dlgSrv.SaveFileDialogShow(filter, Path.GetDirectoryName(MainVM.CurDocument.PathName),
             MainVM.CurDocument.GetDocNameWithoutExtension() + '_' + mainVM.ActiveCatalogInfo.Name);
         if (!string.IsNullOrEmpty(savePath))
         {
@@ -920,9 +948,11 @@ public class DataProvider : IDataProvider
         }
 
         File.Delete(catalog.CatalogInfo.CatalogFullPath);
-        // The active Uid is cleared whichever catalog was deleted, even when catUID is not the
-        // active one, and the browser view is then shown.
-        mainVM.ActiveCatalogInfo.Uid = string.Empty;
+        // Deleting the active catalog leaves no catalog active; the browser view is then shown.
+        if (mainVM.ActiveCatalogInfo.Uid == catUID)
+        {
+            mainVM.ActiveCatalogInfo.Uid = string.Empty;
+        }
         mainVM.ShowCatBrowserCmd.Execute(GeomConsts.TEXT_CATBROWSER_VIEW);
         return true;
     }

@@ -10,6 +10,7 @@ using TCADCATCOM.DL.Models;
 using TCADCATCOM.SL;
 using TCADCATCOM.Utils;
 using static HostApp.IHstApp;
+using CalcSettings = TCADCATCOM.DL.Models.CalcSettings;
 namespace JALVORO.RVT
 {
     public static class RvtDataAccess
@@ -30,9 +31,9 @@ namespace JALVORO.RVT
         {
             RvtExtDataStore rvtDataStore = new RvtExtDataStore(
                     catalogUid,
-                    "DekelCat.ELLERIA",
-                    "RevitExists",
-                    "Revit Object Data ( Autodesk.Revit.DB.DataStorage )",
+                    CommonConstData.Common.RvtElmntDatEntryShemaName,
+                    CommonConstData.Common.RvtElmntDatSchemaGuidStr,
+                    CommonConstData.Common.RvtElmntDatFieldName,
                     AccessLevel.Public,
                     AccessLevel.Public
                 );
@@ -146,9 +147,9 @@ namespace JALVORO.RVT
                     {
                         RvtExtDataStore rvtDataStore = new RvtExtDataStore(
                 dekelKatUid,
-                "DekelCat.ELLERIA",
-                "RevitExists",
-                "Revit Object Data ( Autodesk.Revit.DB.DataStorage )",
+                CommonConstData.Common.RvtElmntDatEntryShemaName,
+                CommonConstData.Common.RvtElmntDatSchemaGuidStr,
+                CommonConstData.Common.RvtElmntDatFieldName,
                 AccessLevel.Public,
                 AccessLevel.Public
             );
@@ -188,9 +189,9 @@ namespace JALVORO.RVT
                     {
                         RvtExtDataStore rvtDataStore = new RvtExtDataStore(
                 dekelKatUid,
-                "DekelCat.ELLERIA",
-                "RevitExists",
-                "Revit Object Data ( Autodesk.Revit.DB.DataStorage )",
+                CommonConstData.Common.RvtElmntDatEntryShemaName,
+                CommonConstData.Common.RvtElmntDatSchemaGuidStr,
+                CommonConstData.Common.RvtElmntDatFieldName,
                 AccessLevel.Public,
                 AccessLevel.Public
             );
@@ -356,9 +357,9 @@ namespace JALVORO.RVT
             {
                 RvtExtDataStore rvtDataStore = new RvtExtDataStore(
                  dekelKatUid,
-                 "DekelCat.ELLERIA",
-                 "RevitExists",
-                 "Revit Object Data ( Autodesk.Revit.DB.DataStorage )",
+                 CommonConstData.Common.RvtElmntDatEntryShemaName,
+                 CommonConstData.Common.RvtElmntDatSchemaGuidStr,
+                 CommonConstData.Common.RvtElmntDatFieldName,
                  AccessLevel.Public,
                  AccessLevel.Public
              );
@@ -393,9 +394,7 @@ namespace JALVORO.RVT
 
                                 if (resultInstCat != null)
                                 {
-                                    // Instance matches are also tagged RvtCmdType.Type, the same
-                                    // tag as matches found on the type.
-                                    result.Add(new NotDeclaredCatItem(el.Category.Name, et.FamilyName, et.Name, el.Id.Value, el.UniqueId, et.UniqueId, RvtCmdType.Type, resultInstCat));
+                                    result.Add(new NotDeclaredCatItem(el.Category.Name, et.FamilyName, et.Name, el.Id.Value, el.UniqueId, et.UniqueId, RvtCmdType.Instance, resultInstCat));
 
                                 }
                             }

@@ -5,44 +5,40 @@ using TCADCOMMON.CM;
 
 namespace JALVORO.SL
 {
-    public class CatalogCalculationSrv : ICatalogCalculationSrv
+    public partial class CatalogCalculationSrv : ICatalogCalculationSrv
     {
         public List<object> CalculateData(List<object> list)
         {
-            // Grouping runs outside the try, so a record without F_CF_TYPE throws to the caller
-            // instead of being logged. Groups keep first-seen order.
-            var groupedResult = list.ToList().GroupBy(x => ((dynamic)x).F_CF_TYPE).ToList();
+            // Grouping runs outside the try, so a row without Catalog_id throws to the caller instead
+            // of being logged. Groups keep first-seen order.
+            var groupedResult = list.ToList().GroupBy(x => ((dynamic)x).Catalog_id).ToList();
             var resultList = new List<object>();
             try
             {
                 foreach (var group in groupedResult) //按记录ID循环计算
                 {
                     dynamic calculatedData = new System.Dynamic.ExpandoObject();
-                    ((dynamic)calculatedData).F_CF_TYPE = group.Key;
+                    ((dynamic)calculatedData).Id = group.Key;
                     // Groups are never empty, so First cannot throw.
                     var record = group.First(); //该记录ID下的第一条族信息，即代表该实体构件信息
-                    ((dynamic)calculatedData).F_SF_NAME = ((dynamic)record).F_SF_NAME;
-                    ((dynamic)calculatedData).F_SF_TOTAL_LENGTH = ((dynamic)record).F_SF_TOTAL_LENGTH;
-                    ((dynamic)calculatedData).F_SF_TOTAL_VOL = ((dynamic)record).F_SF_TOTAL_VOL;
-                    ((dynamic)calculatedData).F_SF_SPEC = ((dynamic)record).F_SF_SPEC;
-                    ((dynamic)calculatedData).F_SF_UNIT = ((dynamic)record).F_SF_UNIT;
+                    ((dynamic)calculatedData).Description = ((dynamic)record).Description;
+                    ((dynamic)calculatedData).ItemCategoryName = ((dynamic)record).ItemCategoryName;
+                    ((dynamic)calculatedData).UnitDekelValue = ((dynamic)record).UnitDekelValue;
+                    ((dynamic)calculatedData).Price = ((dynamic)record).Price;
                     int F_SF_COUNT = 0;
                     double count = 0;
-                    double wgt = 0;
                     List<long> F_SF_IDS = new List<long>();
                     foreach (dynamic itemFamilyReq in group)//记录ID下的族信息
                     {
                         F_SF_COUNT ++;
-                        // Three records with F_SF_NUM 2, 3 and 5 give F_SF_NUM 10 and F_SF_COUNT
-                        // 3.
-                        count += itemFamilyReq.F_SF_NUM;
-                        wgt += itemFamilyReq.F_SF_COUNT;
-                        F_SF_IDS.Add(itemFamilyReq.F_SF_ID);
+                        // Three rows with quantities 2, 3 and 5 give TotalValue 10 and Quantity 3.
+                        count += itemFamilyReq.Quantity;
+                        F_SF_IDS.Add(itemFamilyReq.InstId);
                     }
-                    ((dynamic)calculatedData).F_SF_TOTAL_WEIGHT = wgt;
-                    ((dynamic)calculatedData).F_SF_IDS= F_SF_IDS;
-                    ((dynamic)calculatedData).F_SF_COUNT = F_SF_COUNT;
-                    ((dynamic)calculatedData).F_SF_NUM = count;
+                    ((dynamic)calculatedData).InstanceList = F_SF_IDS;
+                    ((dynamic)calculatedData).Quantity = F_SF_COUNT;
+                    ((dynamic)calculatedData).TotalValue = count;
+                    ((dynamic)calculatedData).Sum = ((dynamic)record).Price * count;
 
                     // Added only after every field is set, so a group that fails midway is never
                     // returned.

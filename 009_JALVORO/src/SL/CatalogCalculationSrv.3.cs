@@ -13,6 +13,7 @@ using TCADCATCOM.DL.Models.CalcSettings;
 using TCADCATCOM.PL.Models;
 using TCADCATCOM.SL;
 using TCADCATCOM.Utils;
+using Mapper = TCADCATCOM.DL.Models.Mapper;
 
 namespace JALVORO.SL
 {
@@ -31,7 +32,7 @@ namespace JALVORO.SL
             {
                 IDataProvider _dataProvider = HostApp.IHstApp.GetService<IDataProvider>();
                 ICatalogSrv _catalogSrv = HostApp.IHstApp.GetService<ICatalogSrv>();
-                RvtExtDataStore _mainStore = new(dekelKatUid, DataStorage.GUID, DataStorage.CATELMNTSCHEMA_NAME, string.Empty, AccessLevel.Public, AccessLevel.Public);
+                RvtExtDataStore _mainStore = new(dekelKatUid, CommonConstData.Common.RvtElmntDatEntryShemaName, CommonConstData.Common.RvtElmntDatSchemaGuidStr, CommonConstData.Common.RvtElmntDatFieldName, AccessLevel.Public, AccessLevel.Public);
                 var doc = uiDoc.Document;
                 foreach (var e in elements)
                 {

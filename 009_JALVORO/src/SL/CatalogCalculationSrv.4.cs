@@ -24,48 +24,32 @@ namespace JALVORO.SL
             {
                 foreach (dynamic item in ch22)
                 {
-                    dynamic parameterList = item.Parameters;
+                    dynamic parameterList = item.TypeCalcElements;
                     foreach (var item2 in parameterList)
                     {
-                        // A parameter is dropped only when both its quantity is zero and its value
-                        // text is empty; either one alone keeps the row.
-                        if (!(item2.Quantity == 0 && item2.ValueExpression == ""))
-                        {
-                            dynamic dynamica = new System.Dynamic.ExpandoObject();
-                            dynamica.ProductName = item.ProductName;
-                            dynamica.Code = item.Code;
-                            dynamica.Material = item.Material;
-                            dynamica.CategoryName = item.Category;
-                            dynamica.Spec = item.Spec;
-                            dynamica.Model = item.Model;
-                            dynamica.Brand = item.Brand;
+                        // One row per catalog element linked to the element, its quantity being the
+                        // value mapped from the element's parameters and its sum that quantity at
+                        // the item's price: price 12 with quantity 2.5 gives Sum 30.
+                        dynamic dynamica = new System.Dynamic.ExpandoObject();
+                        dynamica.Uid = item.ModelUid;
+                        dynamica.InstId = item.ElementId;
+                        dynamica.Type_Id = item.TypeId;
+                        dynamica.Inst_Category_Name = item.Category;
+                        dynamica.Type_FamilyName = item.FamilyType;
+                        dynamica.Type_Name = item.TypeName;
 
-                            dynamica.ParameterName = item2.Name;
-                            dynamica.Description = item2.Description;
-                            dynamica.ParameterType = item2.ParameterType;
-                            dynamica.Value = item2.Quantity;
-                            dynamica.Sort = item2.Sort;
-                            dynamica.ParameterType = item2.ParameterType;
-                            dynamica.ShowMode = item2.ShowMode;
-                            dynamica.IsValue = item2.IsValue;
-                            // For the "个" base unit the quantity is taken as is with ratio 1; any
-                            // other unit is converted, e.g. rate 0.5 with quantity 4 gives Total
-                            // 2.
-                            if (((string)item2.BaseUnit).Equals("个"))
-                            {
-                                dynamica.Unit = item2.BaseUnit;
-                                dynamica.Ratio = 1;
-                                dynamica.Total = item2.Quantity;
-                            }
-                            else
-                            {
-                                dynamica.Unit = item2.ConvertUnit;
-                                dynamica.Ratio = item2.ConvertRate;
-                                dynamica.Total = item2.ConvertRate * item2.Quantity;
-                            }
-                            dynamica.ParameterValue = item2.ValueExpression;
-                            list2.Add(dynamica);
-                        }
+                        dynamica.Catalog_id = item2.ItemCode;
+                        dynamica.Description = item2.Description;
+                        dynamica.ItemCategoryName = item2.Category;
+                        dynamica.Definition = item2.MapName;
+                        dynamica.Units = item2.Type;
+                        dynamica.UnitDekelValue = item2.Unit;
+                        dynamica.Room_name = item2.RoomName;
+                        dynamica.Room_number = item2.RoomNumber;
+                        dynamica.Price = item2.Price;
+                        dynamica.Quantity = item2.MapValue;
+                        dynamica.Sum = item2.Price * item2.MapValue;
+                        list2.Add(dynamica);
                     }
                 }
             }

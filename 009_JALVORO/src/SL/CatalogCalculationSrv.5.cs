@@ -17,13 +17,14 @@ namespace JALVORO.SL
             List<string> catalog_IDs = new List<string>();
             foreach (var item in _list)
             {
-                foreach (var elm in item.Relation_data)
+                foreach (var elm in item.TypeCalcElements)
                 {
-                    // Only items that are inactive (IsActive of 0) and have an empty Value are
-                    // collected. Each ID appears once, in order of first appearance.
-                    if (elm.IsActive == 0 && elm.Value == "" && !catalog_IDs.Contains(elm.Catalog_ID))
+                    // Only linked catalog elements whose mapped value is 0, having no parameter to
+                    // be calculated from, are collected. Each ID appears once, in order of first
+                    // appearance.
+                    if (elm.MapValue == 0 && !catalog_IDs.Contains(elm.ItemCode))
                     {
-                        var _elm = elm.Catalog_ID;
+                        var _elm = elm.ItemCode;
                         catalog_IDs.Add(_elm);
                     }
                 }
@@ -87,9 +88,9 @@ namespace JALVORO.SL
         /// </summary>
         public bool IsRvtElmntContainCatElmnt(Autodesk.Revit.DB.Document doc, TCADCATCOM.Utils.RvtCmdType rvtCmdType, string rvtElmntUId, string catElmntId, string catUid)
         {
-            // The scope, field name and schema GUID select where the relation data is read from,
-            // so they must match the values the data was stored with.
-            RVT.RvtExtDataStore rvt_catalog_dataStore = new RVT.RvtExtDataStore(catUid, ScopeName: "JALVORO2024", ParamName: "Relation_Data", "{23fe2cb5-d2dd-4df3-81ae-3108a2de58a9}",
+            // The scope, field name and vendor select where the catalog links are read from, so
+            // they must match the values the links were stored with.
+            RVT.RvtExtDataStore rvt_catalog_dataStore = new RVT.RvtExtDataStore(catUid, ScopeName: TCADCATCOM.DL.Models.CommonConstData.Common.RvtElmntDatEntryShemaName, ParamName: TCADCATCOM.DL.Models.CommonConstData.Common.RvtElmntDatSchemaGuidStr, TCADCATCOM.DL.Models.CommonConstData.Common.RvtElmntDatFieldName,
             Autodesk.Revit.DB.ExtensibleStorage.AccessLevel.Public, Autodesk.Revit.DB.ExtensibleStorage.AccessLevel.Public);
 
             // SELECT reads the data on the instance itself, while UPDATE reads it from the
@@ -97,7 +98,7 @@ namespace JALVORO.SL
             if (rvtCmdType == TCADCATCOM.Utils.RvtCmdType.SELECT)
             {
                 Autodesk.Revit.DB.Element el = doc.GetElement(rvtElmntUId);
-                List<string> catElm = rvt_catalog_dataStore.GetData(doc, el, true);
+                List<string> catElm = TCADCATCOM.DL.Models.CalcSettings.CatalogElement.GetCatElmntColl(rvt_catalog_dataStore.GetData(doc, el, true)).Select(x => x.CatalogElementId).ToList();
 
                 if (catElm.Contains(catElmntId))
                 {
@@ -108,7 +109,7 @@ namespace JALVORO.SL
             {
                 Autodesk.Revit.DB.Element el = doc.GetElement(rvtElmntUId);
                 Autodesk.Revit.DB.Element type = doc.GetElement(el.GetTypeId());
-                List<string> catElm = rvt_catalog_dataStore.GetData(doc, type, true);
+                List<string> catElm = TCADCATCOM.DL.Models.CalcSettings.CatalogElement.GetCatElmntColl(rvt_catalog_dataStore.GetData(doc, type, true)).Select(x => x.CatalogElementId).ToList();
 
                 if (catElm.Contains(catElmntId))
                 {

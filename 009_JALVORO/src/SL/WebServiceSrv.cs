@@ -1,3 +1,4 @@
+using System;
 using TCADCATCOM.DL.Models;
 using TCADCATCOM.SL;
 using System.Net.Http;

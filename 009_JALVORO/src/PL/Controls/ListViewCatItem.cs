@@ -42,7 +42,8 @@ namespace JALVORO.PL.Controls
 
         /// <summary>
         /// Always returns a one-element list holding the five identifier fields, keyed uid,
-        /// instUid, instanceCategoryName, familyName and typeName. The keys are the contract for
+        /// instUid, instanceCategoryName, familyName and typeName, and the element (Element) in the
+        /// active document (Document), as a selected element is. The keys are the contract for
         /// whoever reads the list, so keep them unchanged.
         /// </summary>
         public List<object> ToRvtElmntColl()
@@ -56,6 +57,8 @@ namespace JALVORO.PL.Controls
             elmtObj.instanceCategoryName = Inst_Category_Name;
             elmtObj.familyName = Type_FamilyName;
             elmtObj.typeName = Type_Name;
+            elmtObj.Document = HostApp.IHstApp.GetService<PL.ViewModels.HostVM>().RvtDataProvider.RvtUIApp.ActiveUIDocument.Document;
+            elmtObj.Element = elmtObj.Document.GetElement(Inst_UId);
             elmtsDataList.Add(elmtObj);
             return elmtsDataList;
         }

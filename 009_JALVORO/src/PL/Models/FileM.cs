@@ -1,4 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
+using HostApp;
 using MahApps.Metro.IconPacks;
 using System;
 using System.Collections.Generic;

@@ -881,6 +881,24 @@ namespace JALVORO.PL.Models
             return res;
         }
 
+        /// <summary>
+        /// Reads the selected item's Element and its type in the item's Document. Not an extension
+        /// method, for the same reason as MapToRvtSelectedElement.
+        /// </summary>
+        public static TCADCATCOM.PL.Models.RvtSelectedElmntM GetRvtSelectedElmntM(dynamic selection)
+        {
+            Autodesk.Revit.DB.Element element = selection.Element;
+            Autodesk.Revit.DB.Document document = selection.Document;
+            var type = document.GetElement(element.GetTypeId()) as Autodesk.Revit.DB.ElementType;
+            var res = new TCADCATCOM.PL.Models.RvtSelectedElmntM();
+            res.CategoryName = element.Category?.Name ?? string.Empty;
+            res.FamilyName = type?.FamilyName ?? string.Empty;
+            res.TypeName = type?.Name ?? string.Empty;
+            res.Inst_UId = element.UniqueId;
+
+            return res;
+        }
+
         public static TCADCATCOM.DL.Models.ExcelConfiguration Map(this TCADCATCOM.PL.Models.ExcelConfigurationM model)
         {
             return new TCADCATCOM.DL.Models.ExcelConfiguration

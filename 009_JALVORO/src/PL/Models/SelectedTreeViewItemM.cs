@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using CommunityToolkit.Mvvm.Input;
 using System.Collections.ObjectModel;
 using JALVORO.DL;

@@ -107,31 +107,28 @@ namespace JALVORO.PL.ViewModels
             set { SetProperty(ref cancelSearch, value); OnPropertyChanged(); }
         }
 
-        /// <summary>
-        /// This setter only stores the value and raises no change notification, so bindings do not
-        /// see the new value by themselves.
-        /// </summary>
         public bool ProgressIsInterminet { get => _ProgressIsInterminet; set
             {
                 if (_ProgressIsInterminet != value)
                 {
                     _ProgressIsInterminet = value;
+                    OnPropertyChanged();
                 }
             }
         }
 
         /// <summary>
         /// The update is queued at Background priority and the method returns at once. The values
-        /// are applied later on the host dispatcher. A null msg becomes empty, and max and val
-        /// default to 0.
+        /// are applied later on the host dispatcher. A null msg becomes empty, and pbMaximum and
+        /// pbValue default to 0.
         /// </summary>
-        public void UpdateProgressBar(string msg,bool show,bool progressIsCanceled = false,bool isInterminet  = true, double max = 0.0,double val = 0.0)
+        public void UpdateProgressBar(string msg,bool isPbVisible,bool isPbActive = false,bool isPbIndeterminate  = true, double pbMaximum = 0.0,double pbValue = 0.0)
         {
             
             HostApp.HostVM.HostDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() => {
                 
-                                ProgressVis = show; ProgressMsg = msg==null?"":msg; ProgressIsInterminet =isInterminet;
-                                ProgressMax = max;ProgressVal = val; 
+                                ProgressVis = isPbVisible; ProgressMsg = msg==null?"":msg; ProgressIsInterminet =isPbIndeterminate;
+                                ProgressMax = pbMaximum;ProgressVal = pbValue; 
                             }));
         }
         #endregion

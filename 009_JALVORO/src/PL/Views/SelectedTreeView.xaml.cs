@@ -58,7 +58,7 @@ namespace JALVORO.PL.Views
             curM.ListElementsForDelete.Add(new object[] { item.RvtObjId!, item.Value! });
 
             var mainVM = HostApp.IHstApp.GetService<MainVM>();
-            var lv = (FindName("ListFC") as ListView)!;
+            var lv = (FindName("lvCatalogItemElement") as ListView)!;
             lv.Items.Remove(item);
             lv.UpdateLayout();
 

@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using JALVORO.DL.Models;
+using JALVORO.PL.Models;
+using JALVORO.PL.Views;
+using JALVORO.SL;
+using TCADCATCOM.DL.Models;
+using TCADCATCOM.PL.Models;
+using TCADCATCOM.SL;
+
+namespace JALVORO.PL.ViewModels
+{
+    /// <summary>
+    /// Where the catalog is in a spreadsheet: the sheet, the first row and the column of each field,
+    /// offered with the workbook's sheets and the names in the row above the first one.
+    /// </summary>
+    public class ExcelConfigurationVM : BaseDialogVM
+    {
+        public ExcelConfigurationVM(string xlsxPath = "")
+        {
+            XlsxPath = xlsxPath;
+            if (string.IsNullOrEmpty(xlsxPath)) return;
+            var xlsxSrv = new XlsxSrv(LogSrv.App);
+            Sheets = xlsxSrv.GetSheetsList(xlsxPath);
+            if (Sheets.Count > 0 && Configuration.StartRow > 0)
+                Columns = xlsxSrv.GetExcelRow(xlsxPath, Sheets[Configuration.IndexShit], Configuration.StartRow - 1);
+        }
+
+        public string XlsxPath { get; }
+
+        public List<string> Sheets { get; } = new List<string>();
+
+        public List<string> Columns { get; } = new List<string>();
+
+        public ExcelConfigurationM Configuration { get; } = new ExcelConfigurationM();
+
+        public ExcelConfigurationM GetExcelConfigurationM() => Configuration;
+
+        public bool ShowDialog(ExcelConfigurationView excelConfigurationView, string titleName, double MinWidth, double MinHeight) =>
+            ShowDialog(excelConfigurationView, titleName, MinWidth, MinHeight, true, MinWidth, MinHeight, true);
+    }
+
+    /// <summary>
+    /// The units of a new catalog and how each is calculated; a unit not yet set is not calculated ("None").
+    /// </summary>
+    public class CatalogEditorVM : BaseDialogVM
+    {
+        public CatalogEditorVM(CatalogEditorM catalogEditorM)
+        {
+            CatalogEditorM = catalogEditorM;
+            foreach (UnitsCatalogM unit in catalogEditorM.UnitsCatalogs.Where(u => u.UnitsRvt == null))
+                unit.UnitsRvt = unit.UnitsRvts.FirstOrDefault(r => r.Uid == "None") ?? new UnitsRvtM { Uid = "None", Type = "None" };
+        }
+
+        public CatalogEditorM CatalogEditorM { get; }
+
+        public ObservableCollection<UnitsCatalogM> UnitsCatalogs => CatalogEditorM.UnitsCatalogs;
+
+        public bool ShowDialog(CatalogEditorView catalogEditorView, string titleName, double MinWidth, double MinHeight) =>
+            ShowDialog(catalogEditorView, titleName, MinWidth, MinHeight, true, MinWidth, MinHeight, true);
+    }
+
+    /// <summary>
+    /// The parameter mapping of a catalog element to a model element.
+    /// </summary>
+    public class RvtParametersMapingVM : BaseVM
+    {
+        public ObservableCollection<ParameterM> Parameters { get; set; }
+
+        public TreeItemM CatalogItem { get; set; }
+
+        public RvtSelectedElmntM RvtElement { get; set; }
+
+        public ObservableCollection<RuleCalcListItem> Rules { get; set; }
+    }
+
+    public class SelectedCatalogItemsVM : BaseVM
+    {
+    }
+
+    public class CalculateItemsVM : BaseVM
+    {
+    }
+}

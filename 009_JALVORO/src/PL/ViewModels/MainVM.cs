@@ -1,0 +1,102 @@
+using System.Collections.ObjectModel;
+using System.IO;
+using Autodesk.Revit.DB;
+using CommunityToolkit.Mvvm.Input;
+using JALVORO.DL;
+using JALVORO.PL.Models;
+using JALVORO.PL.Views;
+using TCADCATCOM.DL.Models;
+using TCADCATCOM.PL.Models;
+using TCADCATCOM.Utils;
+
+namespace JALVORO.PL.ViewModels
+{
+    /// <summary>
+    /// The main panel: the settings, the Revit unit types, the catalog library and the active catalog,
+    /// loaded when the panel is made, and the view shown in its work area.
+    /// </summary>
+    public class MainVM : BaseVM
+    {
+        public const string UnitsRvtCatalogFile = "UnitsRvtCatalog.json";
+
+        private CatalogInfoM _activeCatalogInfo;
+        private AppSettingsM _appSettings;
+        private BaseView _workPanelView;
+
+        public MainVM()
+        {
+            ShowCatBrowserCmd = new RelayCommand<object>(_ => OnShowCatBrowser());
+            RvtParameterMapingCmd = new RelayCommand<object[]>(OnRvtParameterMaping);
+
+            IDataProvider dataProvider = HostApp.IHstApp.GetService<IDataProvider>();
+            AppSettings = dataProvider.AppSettingsRead();
+            UnitsRvtCatalogM = dataProvider.LoadUnitsRvtCatalog(Path.Combine(DllHelper.GetApp_Data_Dir(), UnitsRvtCatalogFile));
+            dataProvider.LoadAllCatalogs(AppSettings.CatalogsRootPath);
+            ActiveCatalogInfo = dataProvider.GetCatalogInfoColl().Find(c => c.Uid == AppSettings.ActiveCatalog.Uid) ?? new CatalogInfoM();
+        }
+
+        /// <summary>
+        /// Revit's interface language, set at start-up.
+        /// </summary>
+        public static string LanguageType { get; set; } = string.Empty;
+
+        public static Document CurDocument => HostApp.IHstApp.GetService<HostVM>().RvtDataProvider.RvtUIApp.ActiveUIDocument.Document;
+
+        /// <summary>
+        /// The catalog as it was before a search, restored when the search is cancelled.
+        /// </summary>
+        public static CatalogM TmpCatalogMClone { get; set; }
+
+        public static UnitsRvtCatalogM UnitsRvtCatalogM { get; set; } = new UnitsRvtCatalogM();
+
+        public StatusBarVM StatusBar { get; } = new StatusBarVM();
+
+        public bool IsDebug { get; set; }
+
+        public CatalogInfoM ActiveCatalogInfo
+        {
+            get => _activeCatalogInfo;
+            set => SetProperty(ref _activeCatalogInfo, value);
+        }
+
+        public AppSettingsM AppSettings
+        {
+            get => _appSettings;
+            set => SetProperty(ref _appSettings, value);
+        }
+
+        public BaseView WorkPanelView
+        {
+            get => _workPanelView;
+            set => SetProperty(ref _workPanelView, value);
+        }
+
+        public RelayCommand<object> ShowCatBrowserCmd { get; }
+
+        /// <summary>
+        /// Shows the parameter mapping of a catalog element: [parameters, catalog item, selected element, rules].
+        /// </summary>
+        public RelayCommand<object[]> RvtParameterMapingCmd { get; }
+
+        private void OnShowCatBrowser()
+        {
+            var browserVM = HostApp.IHstApp.GetService<CatalogBrowserTreeVM>();
+            browserVM.CatalogM = HostApp.IHstApp.GetService<IDataProvider>().GetCatalogMById(ActiveCatalogInfo.Uid);
+            BaseView view = HostApp.IHstApp.GetService<CatalogBrowserTreeView>();
+            view.DataContext = browserVM;
+            WorkPanelView = view;
+        }
+
+        private void OnRvtParameterMaping(object[] args)
+        {
+            var mapingVM = HostApp.IHstApp.GetService<RvtParametersMapingVM>();
+            mapingVM.Parameters = (ObservableCollection<ParameterM>)args[0];
+            mapingVM.CatalogItem = (TreeItemM)args[1];
+            mapingVM.RvtElement = (RvtSelectedElmntM)args[2];
+            mapingVM.Rules = (ObservableCollection<RuleCalcListItem>)args[3];
+            BaseView view = HostApp.IHstApp.GetService<RvtParametersMaping>();
+            view.DataContext = mapingVM;
+            WorkPanelView = view;
+        }
+    }
+}

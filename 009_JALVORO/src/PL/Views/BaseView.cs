@@ -1,0 +1,90 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+
+namespace JALVORO.PL.Views
+{
+    /// <summary>
+    /// A view of the main panel's work area.
+    /// </summary>
+    public class BaseView : UserControl
+    {
+    }
+
+    /// <summary>
+    /// A view shown in a modal dialog (BaseDialogVM.ShowDialog).
+    /// </summary>
+    public class BaseDialogView : UserControl
+    {
+    }
+
+    /// <summary>
+    /// The main panel: the work area view above the status bar and its progress.
+    /// </summary>
+    public class MainView : BaseView
+    {
+        public MainView()
+        {
+            NameScope.SetNameScope(this, new NameScope());
+            var status = new TextBlock { Margin = new Thickness(4, 2, 4, 2) };
+            status.SetBinding(TextBlock.TextProperty, "StatusBar.Message");
+            RegisterName("StatusMessageText", status);
+            var progress = new ProgressBar { Height = 8 };
+            progress.SetBinding(ProgressBar.MaximumProperty, "StatusBar.ProgressMax");
+            progress.SetBinding(ProgressBar.ValueProperty, "StatusBar.ProgressVal");
+            progress.SetBinding(ProgressBar.IsIndeterminateProperty, "StatusBar.ProgressIsInterminet");
+            progress.SetBinding(VisibilityProperty, new Binding("StatusBar.ProgressVis") { Converter = new BooleanToVisibilityConverter() });
+            var work = new ContentControl();
+            work.SetBinding(ContentProperty, "WorkPanelView");
+            var panel = new DockPanel();
+            DockPanel.SetDock(status, Dock.Bottom);
+            DockPanel.SetDock(progress, Dock.Bottom);
+            panel.Children.Add(status);
+            panel.Children.Add(progress);
+            panel.Children.Add(work);
+            Content = panel;
+        }
+    }
+
+    /// <summary>
+    /// The add-in's panel in Revit, showing the host view model's main panel view.
+    /// </summary>
+    public class HostView : UserControl
+    {
+        public HostView()
+        {
+            SetBinding(ContentProperty, "MainPanelView");
+        }
+    }
+
+    public class MainDescriptionView : BaseView
+    {
+        public MainDescriptionView()
+        {
+            var text = new TextBlock { TextWrapping = TextWrapping.Wrap };
+            text.SetBinding(TextBlock.TextProperty, "ErrMassege");
+            Content = text;
+        }
+    }
+
+    /// <summary>
+    /// The parameter mapping: the element parameters, checked where the catalog element calculates from them.
+    /// </summary>
+    public class RvtParametersMaping : BaseView
+    {
+        public RvtParametersMaping()
+        {
+            var list = new DataGrid { AutoGenerateColumns = true, IsReadOnly = true };
+            list.SetBinding(ItemsControl.ItemsSourceProperty, "Rules");
+            Content = list;
+        }
+    }
+
+    public class SelectedCatalogItemsView : BaseView
+    {
+    }
+
+    public class CalculateItemsView : BaseView
+    {
+    }
+}
