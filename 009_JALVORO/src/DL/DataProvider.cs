@@ -256,11 +256,9 @@ public class DataProvider : IDataProvider
             if (isNewCatalog)
             {
                 //окно с настройкой excelconfiguration
-                ExcelConfigurationView excelConfigurationUI = new ExcelConfigurationView();
                 ExcelConfigurationVM excelConfigurationVM = new ExcelConfigurationVM(catToConvertPath);
 
-                if (excelConfigurationVM.ShowDialog(excelConfigurationView: excelConfigurationUI,
-                    titleName: General.TEXT_CAT_CFG, MinWidth: 700, MinHeight: 450))
+                if (_showExcelConfigurationDialog(excelConfigurationVM))
                 {
                     excelConfiguration = Mapper.Map(excelConfigurationVM.GetExcelConfigurationM());
                     dataTable = xlsxService.ExcelReadAndSaveDT(catToConvertPath, excelConfiguration.IndexShit, excelConfiguration.StartRow, excelConfiguration.MaxAmountColumns);
@@ -271,16 +269,13 @@ public class DataProvider : IDataProvider
 
                     CatalogM catalogM = Mapper.Map(catalog, catalog.CatalogInfo.CatalogConfiguration.CatalogUnitDefinitions);
                     //окно с настройкой предполагаемых величин и их единиц измерения
-                    CatalogEditorView catalogEditorView = new CatalogEditorView();
-
                     CatalogEditorM? newCatalogM = new CatalogEditorM();
                     newCatalogM.UnitsCatalogs = catalogM.CatalogInfo.Units.UnitsCatalogs;
                     newCatalogM.CatalogUnitDefinitions = catalogM.CatalogInfo.CatalogConfiguration.CatalogUnitDefinitions;
 
                     CatalogEditorVM editorVM = new CatalogEditorVM(newCatalogM);
 
-                    if (editorVM.ShowDialog(catalogEditorView: catalogEditorView,
-                        titleName: General.TEXT_CAT_CFG, MinWidth: 700, MinHeight: 450))
+                    if (_showCatalogEditorDialog(editorVM))
                     {
                         catalogUnitDefinitions = Mapper.MapCatUnitDefColl(newCatalogM.UnitsCatalogs); //приводим к нужному типу AllowedUnitOfMeasurement
                         // Rebuilt from the same DataTable with the confirmed units. Reading the
@@ -334,6 +329,22 @@ public class DataProvider : IDataProvider
         {
             logSrv.ERR(General.TEXT_ERROR + ex.Message);
         }
+    }
+
+    // The views are made in these methods of their own, so that the conversion's code loads where
+    // WPF is absent (the tests under Mono).
+    private static bool _showExcelConfigurationDialog(ExcelConfigurationVM excelConfigurationVM)
+    {
+        ExcelConfigurationView excelConfigurationUI = new ExcelConfigurationView();
+        return excelConfigurationVM.ShowDialog(excelConfigurationView: excelConfigurationUI,
+            titleName: General.TEXT_CAT_CFG, MinWidth: 700, MinHeight: 450);
+    }
+
+    private static bool _showCatalogEditorDialog(CatalogEditorVM editorVM)
+    {
+        CatalogEditorView catalogEditorView = new CatalogEditorView();
+        return editorVM.ShowDialog(catalogEditorView: catalogEditorView,
+            titleName: General.TEXT_CAT_CFG, MinWidth: 700, MinHeight: 450);
     }
 
     /// <summary>

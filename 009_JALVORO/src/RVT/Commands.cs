@@ -1,5 +1,4 @@
-using System.Windows;
-using System.Windows.Interop;
+using System;
 using System.Windows.Threading;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
@@ -10,41 +9,32 @@ using JALVORO.PL.Views;
 namespace JALVORO.RVT.Commands
 {
     /// <summary>
-    /// Shows or hides the add-in's panel, a window owned by Revit's main window.
+    /// Shows or hides the add-in's dockable pane.
     /// </summary>
     [Transaction(TransactionMode.Manual)]
     public class ShowHideMainAppPanelCmd : IExternalCommand, IExternalCommandAvailability
     {
-        private static string _title = string.Empty;
-        private static Window _window;
+        public static readonly DockablePaneId PaneId = new DockablePaneId(new Guid("6f3c2a41-8d0e-4b7a-9c55-2e1f0d7b9a13"));
 
         /// <summary>
-        /// Makes the panel's view and view model, with the request handler and external event they use.
+        /// Makes the pane's view and view model, with the request handler and external event they
+        /// use, and registers the pane under this title.
         /// </summary>
         public static void ExecuteOnStartup(UIControlledApplication application, string title)
         {
-            _title = title;
             var handler = new RvtRequestHandler();
             HostApp.HostVM = new HostVM(ExternalEvent.Create(handler), handler, Dispatcher.CurrentDispatcher);
-            HostApp.HostView = new HostView { DataContext = HostApp.HostVM };
+            HostApp.HostView = new HostView();
+            application.RegisterDockablePane(PaneId, title, HostApp.HostView);
         }
 
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             if (!Protect.IsCanExecute()) return Result.Failed;
             HostApp.HostVM.RvtDataProvider.RvtUIApp = commandData.Application;
-            if (_window == null)
-            {
-                _window = new Window { Title = _title, Content = HostApp.HostView, Width = 420, Height = 720 };
-                new WindowInteropHelper(_window).Owner = HostApp.WinHendler;
-                _window.Closing += (s, e) =>
-                {
-                    e.Cancel = true;
-                    _window.Hide();
-                };
-            }
-            if (_window.IsVisible) _window.Hide();
-            else _window.Show();
+            DockablePane pane = commandData.Application.GetDockablePane(PaneId);
+            if (pane.IsShown()) pane.Hide();
+            else pane.Show();
             return Result.Succeeded;
         }
 

@@ -4,5 +4,7 @@ namespace Autodesk.Revit.UI
     public class UIApplication
     {
         public UIDocument ActiveUIDocument { get; set; }
+
+        public DockablePane GetDockablePane(DockablePaneId id) => DockablePane.Registered[id];
     }
 }

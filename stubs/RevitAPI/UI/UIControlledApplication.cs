@@ -31,6 +31,13 @@ namespace Autodesk.Revit.UI
 
         public List<RibbonPanel> GetRibbonPanels() => _panels.ToList();
 
+        public void RegisterDockablePane(DockablePaneId id, string title, IDockablePaneProvider provider)
+        {
+            if (DockablePane.Registered.ContainsKey(id))
+                throw new ArgumentException("A dockable pane with this id is already registered.");
+            DockablePane.Registered[id] = new DockablePane(title, provider);
+        }
+
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName)
         {
             if (!Autodesk.Windows.ComponentManager.Ribbon.Tabs.Any(t => t.Id == tabName))

@@ -19,16 +19,16 @@ namespace JALVORO.PL.ViewModels
     /// </summary>
     public class BaseDialogVM : BaseVM
     {
-        private Window _window;
+        private object _window;
         private bool _dlgResult;
 
         public BaseDialogVM()
         {
-            CloseWithoutResultCmd = new RelayCommand(() => _window?.Close());
+            CloseWithoutResultCmd = new RelayCommand(CloseWindow);
             CloseWithResultCmd = new RelayCommand(() =>
             {
                 DlgResult = true;
-                _window?.Close();
+                CloseWindow();
             });
         }
 
@@ -49,7 +49,7 @@ namespace JALVORO.PL.ViewModels
         {
             DlgResult = false;
             view.DataContext = this;
-            _window = new Window
+            var window = new Window
             {
                 Title = titleName,
                 Content = view,
@@ -61,10 +61,13 @@ namespace JALVORO.PL.ViewModels
                 ShowInTaskbar = ShowInTaskbar,
                 WindowStartupLocation = WindowStartupLocation.CenterOwner
             };
-            new WindowInteropHelper(_window).Owner = HostApp.WinHendler;
-            _window.ShowDialog();
+            new WindowInteropHelper(window).Owner = HostApp.WinHendler;
+            _window = window;
+            window.ShowDialog();
             _window = null;
             return DlgResult;
         }
+
+        private void CloseWindow() => (_window as Window)?.Close();
     }
 }

@@ -11,7 +11,8 @@ namespace JALVORO.PL.ViewModels
 {
     public class HostVM : BaseVM
     {
-        private BaseView _mainPanelView;
+        // Held as object, so that the view model loads where WPF is absent (the tests under Mono).
+        private object _mainPanelView;
         public RvtRequestHandler RvtHandler { get; set; }
         public RvtDataProvider RvtDataProvider { get; set; }
         public Dispatcher HostDispatcher { get; set; }
@@ -19,7 +20,7 @@ namespace JALVORO.PL.ViewModels
         #region 바인딩 속성
         public BaseView MainPanelView
         {
-            get => _mainPanelView;
+            get => (BaseView)_mainPanelView;
             set { SetProperty(ref _mainPanelView, value); OnPropertyChanged(); }
         }
         #endregion

@@ -21,7 +21,7 @@ namespace JALVORO.PL.ViewModels
 
         private CatalogInfoM _activeCatalogInfo;
         private AppSettingsM _appSettings;
-        private BaseView _workPanelView;
+        private object _workPanelView;
 
         public MainVM()
         {
@@ -67,7 +67,7 @@ namespace JALVORO.PL.ViewModels
 
         public BaseView WorkPanelView
         {
-            get => _workPanelView;
+            get => (BaseView)_workPanelView;
             set => SetProperty(ref _workPanelView, value);
         }
 

@@ -47,13 +47,15 @@ namespace JALVORO.PL.Views
     }
 
     /// <summary>
-    /// The add-in's panel in Revit, showing the host view model's main panel view.
+    /// The add-in's dockable pane in Revit, showing the host view model's main panel view.
     /// </summary>
-    public class HostView : UserControl
+    public class HostView : Autodesk.Revit.UI.IDockablePaneProvider
     {
-        public HostView()
+        public void SetupDockablePane(Autodesk.Revit.UI.DockablePaneProviderData data)
         {
-            SetBinding(ContentProperty, "MainPanelView");
+            var content = new ContentControl { DataContext = HostApp.HostVM };
+            content.SetBinding(ContentControl.ContentProperty, nameof(ViewModels.HostVM.MainPanelView));
+            data.FrameworkElement = content;
         }
     }
 

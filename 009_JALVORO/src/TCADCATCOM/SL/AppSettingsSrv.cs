@@ -35,17 +35,29 @@ namespace TCADCATCOM.SL
                 string path = Path.Combine(dir, FileName);
                 if (File.Exists(path) && (settings.WebCatalogUri == null || settings.WebCatalogInfoUri == null))
                 {
-                    AppSettings stored = JsonConvert.DeserializeObject<AppSettings>(File.ReadAllText(path));
+                    AppSettings stored = ReadStored(path);
                     settings.WebCatalogUri ??= stored?.WebCatalogUri;
                     settings.WebCatalogInfoUri ??= stored?.WebCatalogInfoUri;
                 }
                 File.WriteAllText(path, JsonConvert.SerializeObject(settings, Formatting.Indented));
                 return true;
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is JsonException)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 LogSrv.App.ERR("AppSettings not written: " + ex.Message);
                 return false;
+            }
+        }
+
+        private static AppSettings ReadStored(string path)
+        {
+            try
+            {
+                return JsonConvert.DeserializeObject<AppSettings>(File.ReadAllText(path));
+            }
+            catch (JsonException)
+            {
+                return null;
             }
         }
     }

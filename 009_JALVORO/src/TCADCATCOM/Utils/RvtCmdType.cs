@@ -1,23 +1,24 @@
 namespace TCADCATCOM.Utils
 {
     /// <summary>
-    /// What a command acts on. The UI's names for instances and types (INSTANCE, FamInstance,
-    /// RVTTOCATALOG; TYPE, FamSymbol, CATALOGTORVT) are the same values as Instance and Type.
+    /// What a command acts on: an element (instance) or its type. The other names the code gives
+    /// them (Elmnt, INSTANCE, FamInstance, RVTTOCATALOG; InstanceElementType, TYPE, FamSymbol,
+    /// CATALOGTORVT) are the same two values.
     /// </summary>
     public enum RvtCmdType
     {
         Instance,
-        InstanceElementType,
         Type,
-        Elmnt,
         SELECT,
         UPDATE,
         CATEGORY,
+        Elmnt = Instance,
         INSTANCE = Instance,
-        TYPE = Type,
         FamInstance = Instance,
-        FamSymbol = Type,
         RVTTOCATALOG = Instance,
+        InstanceElementType = Type,
+        TYPE = Type,
+        FamSymbol = Type,
         CATALOGTORVT = Type
     }
 
