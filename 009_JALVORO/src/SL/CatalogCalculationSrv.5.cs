@@ -42,10 +42,10 @@ namespace JALVORO.SL
             List<string> catElms = new List<string>();
             foreach (var item in _list)
             {
-                foreach (var elm in item.Relation_data)
+                foreach (var elm in item.TypeCalcElements)
                 {
-                    // Every Catalog_ID is added as is, so duplicates across items are kept.
-                    catElms.Add(elm.Catalog_ID);
+                    // Every ItemCode is added as is, so duplicates across items are kept.
+                    catElms.Add(elm.ItemCode);
                 }
             }
             return catElms;

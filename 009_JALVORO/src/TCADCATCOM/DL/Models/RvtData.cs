@@ -5,15 +5,14 @@ using TCADCATCOM.DL.Models.CalcSettings;
 namespace TCADCATCOM.DL.Models
 {
     /// <summary>
-    /// A catalog element id attached to a model element, stored in the same form as a catalog element link.
+    /// A catalog element link attached to a model element, made from its catalog element id; it is
+    /// stored, and read back, as the links are.
     /// </summary>
-    public class RvtData
+    public class RvtData : CatalogElement
     {
         public RvtData() { }
 
         public RvtData(string id) { CatalogElementId = id; }
-
-        public string CatalogElementId { get; set; }
     }
 
     /// <summary>
