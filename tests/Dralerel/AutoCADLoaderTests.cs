@@ -13,7 +13,13 @@ using AcadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace Tests.Dralerel
 {
-    // The loader keeps process-wide state (its function cache, the one editor), so these run one at a time.
+    // The loader keeps process-wide state (its function cache, the one editor) and its message boxes are
+    // closed by looking at every open form, so these run one at a time and beside no other test.
+    [CollectionDefinition("Dralerel", DisableParallelization = true)]
+    public class DralerelCollection
+    {
+    }
+
     [Collection("Dralerel")]
     public class AutoCADLoaderTests
     {
