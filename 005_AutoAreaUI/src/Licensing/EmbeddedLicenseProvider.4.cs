@@ -63,17 +63,17 @@ namespace Licensing {
 							// on later calls.
 							KeyTable = new LicenseKeyTable(1024);
 							offset = 0;
-							KeyTable.imyE4orc9l = new KeyPart(XQasvIJQ5R(ref offset, keyData));
-							KeyTable.J9WEJAaS9m = new KeyPart(XQasvIJQ5R(ref offset, keyData));
+							KeyTable.imyE4orc9l = new KeyPart(ReadLengthPrefixed(ref offset, keyData));
+							KeyTable.J9WEJAaS9m = new KeyPart(ReadLengthPrefixed(ref offset, keyData));
 							// The other six parts are read only if at least two bytes remain after
 							// the first two.
 							if (offset < (keyData.Length - 1)) {
-								KeyTable.xljEc6htxA = new KeyPart(XQasvIJQ5R(ref offset, keyData));
-								KeyTable.IIcEpPbPDM = new KeyPart(XQasvIJQ5R(ref offset, keyData));
-								KeyTable.eCKEXsx4qE = new KeyPart(XQasvIJQ5R(ref offset, keyData));
-								KeyTable.c5vEICVbbb = new KeyPart(XQasvIJQ5R(ref offset, keyData));
-								KeyTable.WirE0ZDF3g = new KeyPart(XQasvIJQ5R(ref offset, keyData));
-								KeyTable.qtSEuAiMQm = new KeyPart(XQasvIJQ5R(ref offset, keyData));
+								KeyTable.xljEc6htxA = new KeyPart(ReadLengthPrefixed(ref offset, keyData));
+								KeyTable.IIcEpPbPDM = new KeyPart(ReadLengthPrefixed(ref offset, keyData));
+								KeyTable.eCKEXsx4qE = new KeyPart(ReadLengthPrefixed(ref offset, keyData));
+								KeyTable.c5vEICVbbb = new KeyPart(ReadLengthPrefixed(ref offset, keyData));
+								KeyTable.WirE0ZDF3g = new KeyPart(ReadLengthPrefixed(ref offset, keyData));
+								KeyTable.qtSEuAiMQm = new KeyPart(ReadLengthPrefixed(ref offset, keyData));
 							}
 						}
 					} catch {
