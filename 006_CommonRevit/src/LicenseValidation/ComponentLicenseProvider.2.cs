@@ -169,7 +169,11 @@ namespace LicenseValidation
 			}
 		}
 
-		internal class LicenseInfo
+		/// <summary>
+		/// The state the expiry checkers keep (SaveState, LoadState), stored as an encrypted
+		/// record.
+		/// </summary>
+		internal class LicenseState
 		{
 			/// <summary>
 			/// Only the date part is kept, so the time is midnight, the same as ParseDate produces.
@@ -231,10 +235,10 @@ namespace LicenseValidation
 				encoded = Encoding.Unicode.GetString(array2, 0, array2.Length);
 				try
 				{
-					// Here the separator is a literal, while SerializeLicense takes it from text
-					// 5056. The two must agree for a record to round-trip. A value that contains
-					// the separator shifts every later key/value pair.
-					string[] array3 = encoded.Split('|');
+					// The separator is text 5056, the one SerializeLicense writes, so a record
+					// round-trips. A value that contains the separator shifts every later
+					// key/value pair.
+					string[] array3 = encoded.Split(new string[] { ResourceHelpers.LocalizedTexts.GetString(5056) }, StringSplitOptions.None);
 					// Parts are read as key/value pairs. An odd last part has no value and is
 					// ignored, so three parts give one pair. Unknown keys are skipped, and a
 					// repeated key overwrites the earlier value.

@@ -10,10 +10,8 @@ namespace LicenseValidation
     [DesignTimeVisible(false)]
     internal partial class ComponentLicenseProvider : LicenseProvider
     {
-        internal class KeyCache
+        internal partial class KeyCache
         {
-            internal static RsaKeyParts CachedKey;
-
             internal static bool ValidateLicense(byte[] e)
             {
                 try
@@ -42,20 +40,20 @@ namespace LicenseValidation
                         binaryReader.Close();
                         CachedKey = new RsaKeyParts(1024);
                         int off = 0;
-                        // ReadKeyPart advances off through the decrypted bytes, so the parts must
-                        // be read in exactly this order.
-                        CachedKey.Modulus = new RsaNumber(ReadKeyPart(ref off, array2));
-                        CachedKey.Exponent = new RsaNumber(ReadKeyPart(ref off, array2));
+                        // ReadLengthPrefixed advances off through the decrypted bytes, so the parts
+                        // must be read in exactly this order.
+                        CachedKey.Modulus = new RsaNumber(ReadLengthPrefixed(ref off, array2));
+                        CachedKey.Exponent = new RsaNumber(ReadLengthPrefixed(ref off, array2));
                         // If bytes remain after the modulus and exponent, the private parts follow
                         // in this fixed order; otherwise only the public parts are set.
                         if (off < array2.Length - 1)
                         {
-                            CachedKey.P = new RsaNumber(ReadKeyPart(ref off, array2));
-                            CachedKey.Q = new RsaNumber(ReadKeyPart(ref off, array2));
-                            CachedKey.DP = new RsaNumber(ReadKeyPart(ref off, array2));
-                            CachedKey.DQ = new RsaNumber(ReadKeyPart(ref off, array2));
-                            CachedKey.InverseQ = new RsaNumber(ReadKeyPart(ref off, array2));
-                            CachedKey.D = new RsaNumber(ReadKeyPart(ref off, array2));
+                            CachedKey.P = new RsaNumber(ReadLengthPrefixed(ref off, array2));
+                            CachedKey.Q = new RsaNumber(ReadLengthPrefixed(ref off, array2));
+                            CachedKey.DP = new RsaNumber(ReadLengthPrefixed(ref off, array2));
+                            CachedKey.DQ = new RsaNumber(ReadLengthPrefixed(ref off, array2));
+                            CachedKey.InverseQ = new RsaNumber(ReadLengthPrefixed(ref off, array2));
+                            CachedKey.D = new RsaNumber(ReadLengthPrefixed(ref off, array2));
                         }
                     }
                 }

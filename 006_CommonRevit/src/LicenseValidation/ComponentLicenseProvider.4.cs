@@ -122,13 +122,13 @@ namespace LicenseValidation
 					string helpUrl = settings.HelpUrl;
 					if (settings.IsEncrypted)
 					{
-						if (g4YF8rBIK0)
+						if (TerminateOnExpiry)
 						{
-							ExpiryTimerHandler.ExpiryTimer = new Timer(new ExpiryTimerHandler().OnExpiryTimer, null, aTXFFphuC0, 30000);
+							ExpiryTimerHandler.ExpiryTimer = new Timer(new ExpiryTimerHandler().OnExpiryTimer, null, TerminateDelay, 30000);
 						}
 						try
 						{
-							gMQjRFofTt(Process.GetCurrentProcess().MainWindowHandle, false);
+							EnableWindow(Process.GetCurrentProcess().MainWindowHandle, false);
 						}
 						catch
 						{
@@ -140,7 +140,7 @@ namespace LicenseValidation
 				{
 					try
 					{
-						oFtjlcZ7By(kOOjDLnNJX(), 1);
+						TerminateProcess(GetCurrentProcessHandle(), 1);
 					}
 					catch
 					{
@@ -706,13 +706,13 @@ namespace LicenseValidation
 						{
 							if (settings.IsEncrypted)
 							{
-								if (g4YF8rBIK0)
+								if (TerminateOnExpiry)
 								{
-									ExpiryTimerHandler.ExpiryTimer = new Timer(new ExpiryTimerHandler().OnExpiryTimer, null, aTXFFphuC0, 30000);
+									ExpiryTimerHandler.ExpiryTimer = new Timer(new ExpiryTimerHandler().OnExpiryTimer, null, TerminateDelay, 30000);
 								}
 								try
 								{
-									gMQjRFofTt(Process.GetCurrentProcess().MainWindowHandle, false);
+									EnableWindow(Process.GetCurrentProcess().MainWindowHandle, false);
 								}
 								catch
 								{
@@ -725,7 +725,7 @@ namespace LicenseValidation
 						{
 							try
 							{
-								oFtjlcZ7By(kOOjDLnNJX(), 1);
+								TerminateProcess(GetCurrentProcessHandle(), 1);
 							}
 							catch
 							{

@@ -12,7 +12,7 @@ namespace CommonRevit.RevitAccess
     /// </summary>
     /// History
     /// v1.0.0.1 =>Add this header
-    [LicenseProvider(typeof(LicenseProviderTypes.ComponentLicenseProvider))]
+    [LicenseProvider(typeof(ComponentLicenseProvider))]
     public class AddParameter
     {
         internal Binding binding;
