@@ -21,9 +21,11 @@ namespace Licensing
                     ValidateStoredKey(StoredKey, includeId1, includeId2, includeId3, includeId4, includeId5, includeId6);
                 }
                 string signature = "";
+                // The six ids are read by the getters of 002's piece: 1 mainboard, 2 CPU, 3 MAC,
+                // 4 disk, 5 OS, 6 BIOS.
                 if (includeId5) {
                     byte[] hash = CryptoUtilities.ComputeHash(
-                                    System.Text.Encoding.Unicode.GetBytes(GetHardwareId5()));
+                                    System.Text.Encoding.Unicode.GetBytes(GetSystemSerial()));
                     // Every included identifier adds bytes 3 and 11 of its hash, both written with
                     // the same format string.
                     signature = hash[3].ToString(CryptoUtilities.GetString(5470));
@@ -37,7 +39,7 @@ namespace Licensing
                 }
                 if (includeId1) {
                     byte[] hash = CryptoUtilities.ComputeHash(
-                                    System.Text.Encoding.Unicode.GetBytes(GetHardwareId1()));
+                                    System.Text.Encoding.Unicode.GetBytes(GetBaseBoardId()));
                     signature += hash[3].ToString(CryptoUtilities.GetString(5470));
                     signature += hash[11].ToString(CryptoUtilities.GetString(5470))
                           + CryptoUtilities.GetString(3804);
@@ -53,7 +55,7 @@ namespace Licensing
                 }
                 if (includeId2) {
                     byte[] hash = CryptoUtilities.ComputeHash(
-                                    System.Text.Encoding.Unicode.GetBytes(GetHardwareId2()));
+                                    System.Text.Encoding.Unicode.GetBytes(GetProcessorId()));
                     signature += hash[3].ToString(CryptoUtilities.GetString(5470));
                     signature += hash[11].ToString(CryptoUtilities.GetString(5470))
                           + CryptoUtilities.GetString(3804);
@@ -65,7 +67,7 @@ namespace Licensing
                 }
                 if (includeId3) {
                     byte[] hash = CryptoUtilities.ComputeHash(
-                                    System.Text.Encoding.Unicode.GetBytes(GetHardwareId3()));
+                                    System.Text.Encoding.Unicode.GetBytes(GetPrimaryMacAddress()));
                     signature += hash[3].ToString(CryptoUtilities.GetString(5470));
                     signature += hash[11].ToString(CryptoUtilities.GetString(5470))
                           + CryptoUtilities.GetString(3804);
@@ -78,7 +80,7 @@ namespace Licensing
                 }
                 if (includeId4) {
                     byte[] hash = CryptoUtilities.ComputeHash(
-                                    System.Text.Encoding.Unicode.GetBytes(GetHardwareId4()));
+                                    System.Text.Encoding.Unicode.GetBytes(CollectDiskSerials()));
                     signature += hash[3].ToString(CryptoUtilities.GetString(5470));
                     signature += hash[11].ToString(CryptoUtilities.GetString(5470))
                           + CryptoUtilities.GetString(3804);
@@ -91,7 +93,7 @@ namespace Licensing
                 }
                 if (includeId6) {
                     byte[] hash = CryptoUtilities.ComputeHash(
-                                    System.Text.Encoding.Unicode.GetBytes(GetHardwareId6()));
+                                    System.Text.Encoding.Unicode.GetBytes(GetBiosId()));
                     signature += hash[3].ToString(CryptoUtilities.GetString(5470));
                     // The last slot adds no separator, so the signature never ends with one.
                     signature += hash[11].ToString(CryptoUtilities.GetString(5470));

@@ -53,31 +53,30 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Despite the name, this returns a path: the licence directory, then "addins\", the
-        /// assembly name, "\" and fileName.
+        /// Despite the name, this returns a path: the licence directory, then "addins", the
+        /// assembly name and fileName.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static string BuildLicenseMessage(string fileName)
         {
             string path = GetLicenseDirectory(LicenseManager.CurrentContext);
-            return String.Format("{0}addins\\{1}", path, (typeof(LicenseKeyProvider).Assembly.GetName().Name + "\\" + fileName));
+            return Path.Combine(path, "addins", typeof(LicenseKeyProvider).Assembly.GetName().Name, fileName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static string BuildLicenseMessageWithContext(string fileName)
         {
             string path = GetLicenseDirectory(LicenseManager.CurrentContext);
-            return String.Format("{0}xll\\{1}", path, (typeof(LicenseKeyProvider).Assembly.GetName().Name + "\\" + fileName));
+            return Path.Combine(path, "xll", typeof(LicenseKeyProvider).Assembly.GetName().Name, fileName);
         }
 
         /// <summary>
-        /// Path.GetTempPath ends in a separator, so "a.dat" becomes the temp folder plus
-        /// "AssemblyName\a.dat".
+        /// The temp folder, the assembly name and fileName.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static string BuildTempPathMessage(string fileName)
         {
-            return String.Format("{0}{1}", Path.GetTempPath(), (typeof(LicenseKeyProvider).Assembly.GetName().Name + "\\" + fileName));
+            return Path.Combine(Path.GetTempPath(), typeof(LicenseKeyProvider).Assembly.GetName().Name, fileName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -116,7 +115,8 @@ namespace Licensing
             text = typeof(LicenseKeyProvider).Assembly.CodeBase;
             if (text.StartsWith("file:///"))
             {
-                text = text.Replace("file:///", "");
+                // "file:///C:/a" gives "C:/a"; a Unix path keeps its leading '/'.
+                text = text.Substring(Path.DirectorySeparatorChar == '/' ? 7 : 8);
             }
             else
             {
@@ -310,17 +310,17 @@ namespace Licensing
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool NextBit()
         {
-            if (Gsg8U7r726 == 1u)
+            if (flags == 1u)
             {
                 uint num = Pgj8Kf14Ct ^ (Pgj8Kf14Ct << 11);
                 Pgj8Kf14Ct = FTE8TTKOZp;
                 FTE8TTKOZp = Wc68CBq2ui;
                 Wc68CBq2ui = vbZ8x1G2I5;
                 ID185c3jYf = (vbZ8x1G2I5 = (vbZ8x1G2I5 ^ (vbZ8x1G2I5 >> 19) ^ (num ^ (num >> 8))));
-                Gsg8U7r726 = 2147483648u;
-                return (ID185c3jYf & Gsg8U7r726) == 0u;
+                flags = 2147483648u;
+                return (ID185c3jYf & flags) == 0u;
             }
-            return (ID185c3jYf & (Gsg8U7r726 >>= 1)) == 0u;
+            return (ID185c3jYf & (flags >>= 1)) == 0u;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -722,7 +722,7 @@ namespace Licensing
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void OnBackgroundCheck(object sender, DoWorkEventArgs e)
         {
-            tSVjM3Qepq(true);
+            Initialize(true);
         }
     }
 }
