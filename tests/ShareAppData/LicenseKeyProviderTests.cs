@@ -39,6 +39,13 @@ namespace Tests.ShareAppData
         }
 
         [Fact]
+        public void TestSetupMarksLicenceValid()
+        {
+            EvaluationMonitor.CurrentLicense = new RuntimeLicense { LicenseStatus = LicenseStatus.Licensed };
+            LicenseManager.Validate(typeof(Gated));
+        }
+
+        [Fact]
         public void MalformedSavedKeyIsRefused()
         {
             // Text that is no Base64, and a blob whose 4-byte signature doesn't verify.

@@ -137,7 +137,7 @@ namespace Licensing
                 System.ComponentModel.License result = EvaluationMonitor.licensechecked && EvaluationMonitor.CurrentLicense.LicenseStatus == LicenseStatus.Licensed
                     ? new ResourceLicenseProvider.ResourceLicense(Convert.ToBase64String(BinaryData_ ?? new byte[0]))
                     : NbHjtMoGAx(e, o, s, x, false, false, false, "", "", null, false, false, false);
-                global::IntelliLock.Licensing.EvaluationMonitor.CheckFinished();
+                EvaluationMonitor.CheckFinished();
                 // Null refuses: LicenseManager.Validate then throws LicenseException.
                 return result;
             }
