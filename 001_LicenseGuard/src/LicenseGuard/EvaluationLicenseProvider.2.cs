@@ -409,7 +409,7 @@ namespace LicenseGuard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			static LicenseStatusCode()
 			{
-				RuntimeBootstrap.SLV0fFIsptsZtjvFft17();
+				BootstrapHost.RuntimeBootstrap.SLV0fFIsptsZtjvFft17();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -431,7 +431,7 @@ namespace LicenseGuard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public LicenseActivator(string e)
 			{
-				RuntimeBootstrap.SLV0fFIsptsZtjvFft17();
+				BootstrapHost.RuntimeBootstrap.SLV0fFIsptsZtjvFft17();
 				client = new ActivationServiceClient(e);
 			}
 
@@ -483,7 +483,7 @@ namespace LicenseGuard
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public ActivationServiceClient(string e)
 			{
-				RuntimeBootstrap.SLV0fFIsptsZtjvFft17();
+				BootstrapHost.RuntimeBootstrap.SLV0fFIsptsZtjvFft17();
 				Url = e;
 			}
 

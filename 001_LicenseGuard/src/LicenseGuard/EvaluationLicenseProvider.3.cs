@@ -23,7 +23,7 @@ namespace LicenseGuard
             {
                 // The type to validate is resolved from a handle at run time, and LicenseManager
                 // throws if the provider grants no licence.
-                LicenseManager.Validate(Type.GetTypeFromHandle(StringTable.StringResolver.GetTypeHandle(33554445)));
+                LicenseManager.Validate(Type.GetTypeFromHandle(LicenseHelpers.StringTable.StringResolver.GetTypeHandle(33554445)));
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
