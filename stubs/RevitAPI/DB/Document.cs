@@ -26,6 +26,58 @@ namespace Autodesk.Revit.DB
 
         public Element GetElement(Reference reference) => GetElement(reference.ElementId);
 
+        private Units _units = new Units();
+
+        public Units GetUnits() => _units;
+
+        public void SetUnits(Units units) => _units = units;
+
+        private BindingMap _parameterBindings;
+        private ProjectInfo _projectInformation;
+
+        public Creation.Document Create => new Creation.Document(this);
+
+        public BindingMap ParameterBindings => _parameterBindings ??= new BindingMap(this);
+
+        public ProjectInfo ProjectInformation => _projectInformation ??= new ProjectInfo(this);
+
+        /// <summary>
+        /// Deletes the element with what depends on it: a family's types and their instances, a view's own elements.
+        /// </summary>
+        public ICollection<ElementId> Delete(ElementId elementId)
+        {
+            if (!IsModifiable) throw new InvalidOperationException("Attempt to modify the model outside of a transaction.");
+            Element element = GetElement(elementId);
+            List<Element> deleted = _elements.Where(e => e == element || e.OwnerViewId == elementId || (e as FamilySymbol)?.Family == element
+                || ((e as FamilyInstance)?.Symbol is FamilySymbol s && (s == element || s.Family == element))).ToList();
+            _elements.RemoveAll(deleted.Contains);
+            return deleted.Select(e => e.Id).ToList();
+        }
+
+        public bool Close() => true;
+
+        public bool Close(bool saveModified) => true;
+
+        /// <summary>
+        /// Loads the family file (a model file of the stand-in) as a family named after the file, its element types
+        /// becoming the family's types; a family already loaded is overwritten when the options allow it.
+        /// </summary>
+        public bool LoadFamily(string filename, IFamilyLoadOptions familyLoadOptions, out Family family)
+        {
+            if (!IsModifiable) throw new InvalidOperationException("Attempt to modify the model outside of a transaction.");
+            Document source = new ApplicationServices.Application().OpenDocumentFile(filename);
+            string name = System.IO.Path.GetFileNameWithoutExtension(filename);
+            Family found = _elements.OfType<Family>().FirstOrDefault(f => f.Name == name);
+            family = found;
+            if (found != null && !familyLoadOptions.OnFamilyFound(_elements.OfType<FamilyInstance>().Any(i => i.Symbol?.Family == found), out bool _))
+                return false;
+            Family loaded = found ?? new Family(this) { Name = name };
+            foreach (ElementType type in source.Elements.OfType<ElementType>().Where(t => !_elements.OfType<FamilySymbol>().Any(s => s.Family == loaded && s.Name == t.Name)))
+                new FamilySymbol(this) { Name = type.Name, Family = loaded, Category = type.Category };
+            family = loaded;
+            return true;
+        }
+
         internal void Add(Element element)
         {
             element.Id = new ElementId(++_lastId);

@@ -55,5 +55,36 @@ namespace Autodesk.Revit.DB
                 throw new InvalidOperationException("Attempt to modify the model outside of a transaction.");
             _entities[entity.Schema.GUID] = entity;
         }
+
+        /// <summary>
+        /// The view that owns this element (a detail or annotation element), else InvalidElementId.
+        /// </summary>
+        public ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
+
+        public bool DeleteEntity(Schema schema)
+        {
+            if (!Document.IsModifiable)
+                throw new InvalidOperationException("Attempt to modify the model outside of a transaction.");
+            return _entities.Remove(schema.GUID);
+        }
+
+        /// <summary>
+        /// A copy in another (or the same) document, owned by the given view: its kind, public
+        /// properties, parameters and stored data.
+        /// </summary>
+        internal Element CopyTo(Document document, ElementId ownerViewId)
+        {
+            if (!document.IsModifiable)
+                throw new InvalidOperationException("Attempt to modify the model outside of a transaction.");
+            Element copy = (Element)Activator.CreateInstance(GetType(), document);
+            foreach (System.Reflection.PropertyInfo p in GetType().GetProperties().Where(p => p.GetSetMethod() != null && p.GetIndexParameters().Length == 0))
+                p.SetValue(copy, p.GetValue(this));
+            copy.OwnerViewId = ownerViewId;
+            foreach (Parameter parameter in Parameters)
+                copy.Parameters.Insert(parameter.Copy());
+            foreach (KeyValuePair<Guid, Entity> entity in _entities)
+                copy._entities[entity.Key] = entity.Value.Copy();
+            return copy;
+        }
     }
 }

@@ -13,6 +13,11 @@ namespace Autodesk.Revit.DB
 
         public long Value { get; }
 
+        /// <summary>
+        /// The id as the 32-bit value of the API before Revit 2024.
+        /// </summary>
+        public int IntegerValue => (int)Value;
+
         public override bool Equals(object obj) => obj is ElementId other && other.Value == Value;
 
         public override int GetHashCode() => Value.GetHashCode();

@@ -8,6 +8,8 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Element> _items = new List<Element>();
 
+        public int Size => _items.Count;
+
         public bool Insert(Element element)
         {
             if (_items.Contains(element)) return false;

@@ -5,19 +5,21 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class FilteredElementCollector : IEnumerable<Element>
+    public class FilteredElementCollector : IEnumerable<Element>, System.IDisposable
     {
         private IEnumerable<Element> _elements;
 
         public FilteredElementCollector(Document document)
         {
+            if (document == null) throw new Exceptions.ArgumentNullException(nameof(document));
             _elements = document.Elements;
         }
 
         public FilteredElementCollector(Document document, ElementId viewId)
         {
             View view = (View)document.GetElement(viewId);
-            _elements = document.Elements.Where(e => !(e is ElementType) && !(e is View) && !e.IsHidden(view));
+            _elements = document.Elements.Where(e => !(e is ElementType) && !(e is View) && !e.IsHidden(view)
+                && (e.OwnerViewId == ElementId.InvalidElementId || e.OwnerViewId == viewId));
         }
 
         public FilteredElementCollector WhereElementIsNotElementType()
@@ -31,6 +33,24 @@ namespace Autodesk.Revit.DB
             _elements = _elements.Where(filter.PassesFilter);
             return this;
         }
+
+        public FilteredElementCollector OfClass(System.Type type)
+        {
+            _elements = _elements.Where(type.IsInstanceOfType);
+            return this;
+        }
+
+        public FilteredElementCollector WhereElementIsViewIndependent()
+        {
+            _elements = _elements.Where(e => e.OwnerViewId == ElementId.InvalidElementId);
+            return this;
+        }
+
+        public IList<Element> ToElements() => _elements.ToList();
+
+        public ICollection<ElementId> ToElementIds() => _elements.Select(e => e.Id).ToList();
+
+        public void Dispose() { }
 
         public IEnumerator<Element> GetEnumerator() => _elements.ToList().GetEnumerator();
 

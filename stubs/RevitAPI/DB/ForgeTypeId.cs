@@ -10,5 +10,9 @@ namespace Autodesk.Revit.DB
         public override bool Equals(object obj) => obj is ForgeTypeId other && other.TypeId == TypeId;
 
         public override int GetHashCode() => TypeId?.GetHashCode() ?? 0;
+
+        public static bool operator ==(ForgeTypeId a, ForgeTypeId b) => ReferenceEquals(a, b) || (a is not null && a.Equals(b));
+
+        public static bool operator !=(ForgeTypeId a, ForgeTypeId b) => !(a == b);
     }
 }

@@ -55,5 +55,29 @@ namespace Autodesk.Revit.DB
             _string = value;
             return StorageType == StorageType.String;
         }
+
+        private int _int;
+
+        /// <summary>
+        /// A parameter of a bound (shared or project) definition.
+        /// </summary>
+        internal Parameter(Definition definition, StorageType storageType)
+        {
+            Id = new ElementId(Interlocked.Increment(ref _lastId));
+            Definition = definition;
+            StorageType = storageType;
+        }
+
+        public bool IsReadOnly { get; set; }
+
+        public int AsInteger() => _int;
+
+        public bool Set(int value)
+        {
+            _int = value;
+            return StorageType == StorageType.Integer;
+        }
+
+        internal Parameter Copy() => (Parameter)MemberwiseClone();
     }
 }

@@ -12,6 +12,10 @@ namespace Autodesk.Revit.DB
             _document = document;
         }
 
+        public Transaction(Document document) : this(document, null) { }
+
+        public TransactionStatus Start(string transactionName) => Start();
+
         public TransactionStatus Start()
         {
             if (_document.IsModifiable) throw new InvalidOperationException("A transaction is already open.");

@@ -16,7 +16,11 @@ namespace Autodesk.Revit.DB
             { UnitTypeId.SquareFeet, 1.0 },
             { UnitTypeId.SquareMeters, 0.09290304 },
             { UnitTypeId.CubicFeet, 1.0 },
-            { UnitTypeId.CubicMeters, 0.028316846592 }
+            { UnitTypeId.CubicMeters, 0.028316846592 },
+            { UnitTypeId.SquareMillimeters, 92903.04 },
+            { UnitTypeId.SquareCentimeters, 929.0304 },
+            { UnitTypeId.MetersCentimeters, 0.3048 },
+            { UnitTypeId.Degrees, 180 / Math.PI }
         };
 
         public static double ConvertFromInternalUnits(double value, ForgeTypeId unitTypeId)
@@ -25,6 +29,8 @@ namespace Autodesk.Revit.DB
                 throw new ArgumentException("Invalid unit: " + unitTypeId?.TypeId);
             return value * factor;
         }
+
+        public static double ConvertToInternalUnits(double value, ForgeTypeId unitTypeId) => value / ConvertFromInternalUnits(1, unitTypeId);
 
         public static IList<ForgeTypeId> GetAllUnits() => _perInternalUnit.Keys.ToList();
     }

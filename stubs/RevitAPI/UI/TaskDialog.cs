@@ -20,6 +20,8 @@ namespace Autodesk.Revit.UI
 
         public string MainContent { get; set; }
 
+        public string ExpandedContent { get; set; }
+
         public TaskDialogCommonButtons CommonButtons { get; set; } = TaskDialogCommonButtons.Close;
 
         public TaskDialogResult Show()

@@ -5,6 +5,8 @@ namespace Autodesk.Revit.UI
     {
         public UIDocument ActiveUIDocument { get; set; }
 
+        public ApplicationServices.Application Application { get; set; } = new ApplicationServices.Application();
+
         public DockablePane GetDockablePane(DockablePaneId id) => DockablePane.Registered[id];
     }
 }

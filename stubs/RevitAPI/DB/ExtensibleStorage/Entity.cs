@@ -28,6 +28,31 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             _values[fieldName] = value;
         }
 
+        public T Get<T>(Field field) => Get<T>(field?.FieldName);
+
+        /// <summary>
+        /// A length, area, ... kept in internal units, given in the unit asked for.
+        /// </summary>
+        public T Get<T>(Field field, ForgeTypeId unitTypeId) => (T)Scale(Get<T>(field?.FieldName), v => UnitUtils.ConvertFromInternalUnits(v, unitTypeId));
+
+        public void Set<T>(Field field, T value) => Set(field?.FieldName, value);
+
+        public void Set<T>(Field field, T value, ForgeTypeId unitTypeId) => Set(field?.FieldName, (T)Scale(value, v => UnitUtils.ConvertToInternalUnits(v, unitTypeId)));
+
+        private static object Scale(object value, Func<double, double> convert)
+        {
+            if (value is double d) return convert(d);
+            if (value is XYZ p) return new XYZ(convert(p.X), convert(p.Y), convert(p.Z));
+            return value;
+        }
+
+        internal Entity Copy()
+        {
+            var copy = new Entity(Schema);
+            foreach (KeyValuePair<string, object> value in _values) copy._values[value.Key] = value.Value;
+            return copy;
+        }
+
         private void CheckField(string fieldName)
         {
             if (Schema == null || !Schema.FieldNames.Contains(fieldName))

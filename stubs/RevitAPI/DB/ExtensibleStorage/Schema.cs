@@ -22,6 +22,23 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         internal HashSet<string> FieldNames { get; }
 
+        public string Documentation { get; internal set; }
+
+        public string VendorId { get; internal set; }
+
+        public AccessLevel ReadAccessLevel { get; internal set; }
+
+        public AccessLevel WriteAccessLevel { get; internal set; }
+
+        public Guid ApplicationGUID { get; internal set; }
+
+        public Field GetField(string fieldName) => FieldNames.Contains(fieldName) ? new Field(this, fieldName) : null;
+
+        public static IList<Schema> ListSchemas()
+        {
+            lock (_registered) return new List<Schema>(_registered.Values);
+        }
+
         public static Schema Lookup(Guid guid)
         {
             lock (_registered) return _registered.TryGetValue(guid, out Schema schema) ? schema : null;

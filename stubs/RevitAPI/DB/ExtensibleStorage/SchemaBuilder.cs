@@ -18,18 +18,64 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             return this;
         }
 
-        public SchemaBuilder SetReadAccessLevel(AccessLevel accessLevel) => this;
+        public SchemaBuilder SetReadAccessLevel(AccessLevel accessLevel)
+        {
+            _readAccess = accessLevel;
+            return this;
+        }
 
-        public SchemaBuilder SetWriteAccessLevel(AccessLevel accessLevel) => this;
+        public SchemaBuilder SetWriteAccessLevel(AccessLevel accessLevel)
+        {
+            _writeAccess = accessLevel;
+            return this;
+        }
 
-        public SchemaBuilder SetVendorId(string vendorId) => this;
+        public SchemaBuilder SetVendorId(string vendorId)
+        {
+            _vendorId = vendorId;
+            return this;
+        }
 
-        public void AddSimpleField(string fieldName, Type fieldType) => _fields.Add(fieldName);
+        private AccessLevel _readAccess;
+        private AccessLevel _writeAccess;
+        private string _vendorId;
 
+        public FieldBuilder AddMapField(string fieldName, Type keyType, Type valueType) => AddSimpleField(fieldName, typeof(IDictionary<,>).MakeGenericType(keyType, valueType));
+
+        public FieldBuilder AddSimpleField(string fieldName, Type fieldType)
+        {
+            _fields.Add(fieldName);
+            return new FieldBuilder(fieldName);
+        }
+
+        /// <summary>
+        /// Registers the schema; building one identical to a registered schema gives the registered one.
+        /// </summary>
         public Schema Finish()
         {
-            if (Schema.Lookup(_guid) != null) throw new InvalidOperationException("A schema with this GUID is already registered.");
-            return new Schema(_guid, _name, _fields);
+            Schema registered = Schema.Lookup(_guid);
+            if (registered == null) return new Schema(_guid, _name, _fields)
+            {
+                Documentation = _documentation, ApplicationGUID = _applicationGuid, VendorId = _vendorId, ReadAccessLevel = _readAccess, WriteAccessLevel = _writeAccess
+            };
+            if (registered.SchemaName != _name || !registered.FieldNames.SetEquals(_fields))
+                throw new InvalidOperationException("A different schema with the same GUID is already registered.");
+            return registered;
+        }
+
+        private string _documentation;
+        private Guid _applicationGuid;
+
+        public SchemaBuilder SetDocumentation(string documentation)
+        {
+            _documentation = documentation;
+            return this;
+        }
+
+        public SchemaBuilder SetApplicationGUID(Guid applicationGUID)
+        {
+            _applicationGuid = applicationGUID;
+            return this;
         }
     }
 }

@@ -1,0 +1,16 @@
+// Stand-in for the Revit API (Autodesk.Revit.DB.ExtensibleStorage.Field): a field of a schema.
+namespace Autodesk.Revit.DB.ExtensibleStorage
+{
+    public class Field
+    {
+        internal Field(Schema schema, string fieldName)
+        {
+            Schema = schema;
+            FieldName = fieldName;
+        }
+
+        public Schema Schema { get; }
+
+        public string FieldName { get; }
+    }
+}
