@@ -289,5 +289,44 @@ namespace ShareAppData
         return StringConstants.ResourceManager.GetString(CryptoUtilities.Xkqp1CKB3(3648), StringConstants.resourceCulture);
       }
     }
+
+    // Settings keys and values that AutoArea's views compare (plain names; a case label needs a
+    // const). The divide setting is the one the divide dialog keeps as "DividePolygonsToPrimitives"
+    // = "True"/"False"; the main frame is area type 101.
+    public const string DividePolygonByPrimitives = "True";
+    public const string CalculationMethodAdd = "Add";
+    public const string CalculationMethodSubtract = "Subtract";
+
+    public static string DividePolygonMethod => "DividePolygonsToPrimitives";
+
+    public static string DividePolygonByRevit => "False";
+
+    public static string CalculationMethod => "CalculationMethod";
+
+    public static string areaTag_MainFrame_CODE => "101";
+
+    /// <summary>
+    /// The lot area cell of the first page table.
+    /// </summary>
+    public static string PAGE1_Lot_Area => StringConstants.LOT_AREA;
+
+    // Texts of the table, read under their own names.
+    public static string NotClosedBoundary => StringConstants.ResourceManager.GetString(nameof(NotClosedBoundary), StringConstants.resourceCulture);
+
+    public static string MsgFormulaByComputer => StringConstants.ResourceManager.GetString(nameof(MsgFormulaByComputer), StringConstants.resourceCulture);
+
+    public static string NumViewCalculations => StringConstants.ResourceManager.GetString(nameof(NumViewCalculations), StringConstants.resourceCulture);
+
+    public static string ToolTip_AnnotationDuplicate => StringConstants.ResourceManager.GetString(nameof(ToolTip_AnnotationDuplicate), StringConstants.resourceCulture);
+
+    public static string PolygonNumberChanged => StringConstants.ResourceManager.GetString(nameof(PolygonNumberChanged), StringConstants.resourceCulture);
+
+    public static string DuplicationParameter => StringConstants.ResourceManager.GetString(nameof(DuplicationParameter), StringConstants.resourceCulture);
+
+    public static string ReplacedByFreeNumber => StringConstants.ResourceManager.GetString(nameof(ReplacedByFreeNumber), StringConstants.resourceCulture);
+
+    public static string ParameterCheckForDuplicatesTitle => StringConstants.ResourceManager.GetString(nameof(ParameterCheckForDuplicatesTitle), StringConstants.resourceCulture);
+
+    public static string LABEL_PARTS_OF_NAME_SUMMARY => StringConstants.ResourceManager.GetString(nameof(LABEL_PARTS_OF_NAME_SUMMARY), StringConstants.resourceCulture);
   }
 }

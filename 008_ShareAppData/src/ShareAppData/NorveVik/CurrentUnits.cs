@@ -21,6 +21,16 @@ namespace ShareAppData.NorveVik
         public string sRoundArea = "0.";
         public double dRoundArea;
         public int iRoundArea = 0;
+
+        /// <summary>
+        /// Reads the document's length and area display units: their factors from feet and their
+        /// rounding.
+        /// </summary>
+        public CurrentUnits(Document m_document)
+        {
+            FormatUnits(m_document, ref sRoundLength, ref dRoundLength, ref iRoundLength, ref convLenght, SpecTypeId.Length);
+            FormatUnits(m_document, ref sRoundArea, ref dRoundArea, ref iRoundArea, ref convArea, SpecTypeId.Area);
+        }
         /// <summary>
         /// Feet to display length, e.g. 2 ft at 304.8 gives 609.6 mm.
         /// </summary>
@@ -65,7 +75,7 @@ namespace ShareAppData.NorveVik
             // Accuracy is the display step, e.g. 0.01 for two decimals.
             double accuracy = formatOptions.Accuracy;
             dRound = accuracy;
-            sRound = "FFFFF.";
+            sRound = "0.";
             // Each pass adds one decimal place until accuracy reaches 1. For 0.01, two passes add
             // two characters and raise iRound by 2. The cap of 12 stops accuracies that never land
             // exactly on 1.
@@ -73,7 +83,7 @@ namespace ShareAppData.NorveVik
             {
                 if (Math.Abs(accuracy - 1.0) < tolerance)
                     break;
-                sRound = sRound + ")";
+                sRound = sRound + "0";
                 iRound = iRound + 1;
                 accuracy *= 10.0;
             }
