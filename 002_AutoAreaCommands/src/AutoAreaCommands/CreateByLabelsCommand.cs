@@ -4,7 +4,6 @@ using System.Linq;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using CommonRevit.RevitAccess;
-using CommonRevit.Extensions;
 using AutoAreaCommands.Helpers;
 
 namespace AutoAreaCommands

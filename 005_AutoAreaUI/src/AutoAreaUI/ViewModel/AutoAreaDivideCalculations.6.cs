@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommonRevit.MathCalculations;
-using CommonRevit.Data;
-using AutoAreaStorage.Data;
 
 namespace AutoAreaUI.ViewModel
 {

@@ -7,10 +7,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 
 using CommonRevit.MathCalculations;
-using CommonRevit.ExelInteraction;
-using CommonRevit.UserProperties;
-using CommonRevit.GeometryCalcul;
-using CommonRevit.Properties;
 
 using ShareAppData;
 

@@ -166,7 +166,7 @@ namespace AutoAreaUI.ViewModel
                 // category find it without another insertion.
                 if (sp.LookupParameter(StringConstants.ElementAreaRoomCode) == null)
                 {
-                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomCode, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.Text);
+                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomCode, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.TEXT);
                 }
                 // Setting a parameter changes the document, so the caller must have a transaction
                 // open.
@@ -174,7 +174,7 @@ namespace AutoAreaUI.ViewModel
 
                 if (sp.LookupParameter(StringConstants.ElementAreaRoomType) == null)
                 {
-                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomType, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.Integer);
+                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomType, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.INTEGER);
                 }
                 sp.LookupParameter(StringConstants.ElementAreaRoomType).Set(aat.CodeDescription);
                 

@@ -23,10 +23,22 @@ namespace CommonRevit.RevitAccess
         Category add_category;
         bool isInstance;
         /// <summary>
-        /// Restores the shared parameter file path that GetSharedParamsFile saved before it pointed
-        /// the application at the scratch file.
+        /// Parameters are bound to the built-in category given here; isInst chooses an instance or
+        /// a type binding when no binding of the same name exists yet.
         /// </summary>
-        ~AddParameter() { revitApp.SharedParametersFilename = sharedParamsFileName; }
+        public AddParameter(ExternalCommandData revit, BuiltInCategory bCat, bool isInst)
+        {
+            revitApp = revit.Application.Application;
+            m_revit = revit;
+            m_document = m_revit.Application.ActiveUIDocument.Document;
+            isInstance = isInst;
+            add_category = Category.GetCategory(m_document, bCat);
+        }
+        /// <summary>
+        /// Restores the shared parameter file path that GetSharedParamsFile saved before it pointed
+        /// the application at the scratch file; nothing when no path was saved.
+        /// </summary>
+        ~AddParameter() { if (sharedParamsFileName != null) revitApp.SharedParametersFilename = sharedParamsFileName; }
         public void InsertParameter(string paramName, RVT_PARAMETER_TYPE paramType)
         {
             Definition paramDefinition = null;

@@ -17,6 +17,15 @@ namespace CommonRevit.RevitAccess.Snoop
         #endregion
 
         /// <summary>
+        /// Queries the document active in the command's session.
+        /// </summary>
+        public CmdSnoopDB(ExternalCommandData commandData)
+        {
+            m_app = commandData.Application;
+            m_activeDoc = m_app.ActiveUIDocument.Document;
+        }
+
+        /// <summary>
         /// Gets all project area symbols.
         /// </summary>
         /// <returns></returns>
