@@ -24,6 +24,21 @@ namespace AutoAreaStorage.DataStore
         public string SchemaDescription;
         private AccessLevel _ReadAccess, _WriteAccess;
 
+        /// <summary>
+        /// A store of one string field (fieldName) of the schema; the documentation given is the
+        /// field's and the schema's.
+        /// </summary>
+        public RvtSchemaDataStore(Guid schemaUid, string schemaName, string fieldName, string fieldDoc, AccessLevel readAccess, AccessLevel writeAccess)
+        {
+            _SchemaUid = schemaUid;
+            _SchemaName = schemaName;
+            _FieldName = fieldName;
+            _FieldDoc = fieldDoc;
+            SchemaDescription = fieldDoc;
+            _ReadAccess = readAccess;
+            _WriteAccess = writeAccess;
+        }
+
         static RvtSchemaDataStore()
         {
             // The license is checked once, on first use of the type. A failed check makes every
