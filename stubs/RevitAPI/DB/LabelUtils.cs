@@ -3,11 +3,11 @@ namespace Autodesk.Revit.DB
 {
     public static class LabelUtils
     {
-        public static string GetLabelForBuiltInParameter(ForgeTypeId parameterTypeId)
+        public static string GetLabelForUnit(ForgeTypeId unitTypeId)
         {
-            const string prefix = "autodesk.revit.parameter:";
-            string id = parameterTypeId?.TypeId ?? string.Empty;
-            if (!id.StartsWith(prefix)) throw new Exceptions.ArgumentException("The given id is not a built-in parameter: " + id);
+            const string prefix = "autodesk.unit.unit:";
+            string id = unitTypeId?.TypeId ?? string.Empty;
+            if (!id.StartsWith(prefix)) throw new Exceptions.ArgumentException("The given id is not a unit: " + id);
             return id.Substring(prefix.Length).Split('-')[0];
         }
     }

@@ -89,9 +89,8 @@ namespace CommonRevit.RevitAccess
                     foreach (var id in label.GetFamilySymbolIds())
                     {
                         var fs = doc.GetElement(id) as FamilySymbol;
-                        // Activate changes the document, so calling this outside an open
-                        // transaction can throw.
-                        fs.Activate();
+                        // Activate changes the document; outside a transaction it opens its own.
+                        Activate(fs);
                         if (string.Compare(fs.Name, StringConstants.AutoAreaLabelType, true) == 0)
                         {
                             labelType = fs;
@@ -216,7 +215,7 @@ namespace CommonRevit.RevitAccess
                     foreach (var id in label.GetFamilySymbolIds())
                     {
                         var fs = doc.GetElement(id) as FamilySymbol;
-                        fs.Activate();
+                        Activate(fs);
                         if (string.Compare(fs.Name, StringConstants.AutoAreaLabelType, true) == 0)
                         {
                             labelType = fs;
@@ -241,7 +240,7 @@ namespace CommonRevit.RevitAccess
                             foreach (var id in label.GetFamilySymbolIds())
                             {
                                 var fs = doc.GetElement(id) as FamilySymbol;
-                                fs.Activate();
+                                Activate(fs);
                                 if (string.Compare(fs.Name, StringConstants.AutoAreaLabelType, true) == 0)
                                 {
                                     labelType = fs;
@@ -425,7 +424,7 @@ namespace CommonRevit.RevitAccess
                         foreach (var id in label.GetFamilySymbolIds())
                         {
                             var fs = doc.GetElement(id) as FamilySymbol;
-                            fs.Activate();
+                            Activate(fs);
                             if (string.Compare(fs.Name, StringConstants.AutoAreaLabelType, true) == 0)
                             {
                                 retObj = fs;
@@ -437,6 +436,25 @@ namespace CommonRevit.RevitAccess
             }
 
             return retObj;
+        }
+
+        /// <summary>
+        /// Activating a type changes the model: outside a transaction it runs in one of its own.
+        /// </summary>
+        private static void Activate(FamilySymbol fs)
+        {
+            if (fs.IsActive || fs.Document.IsModifiable)
+            {
+                fs.Activate();
+                return;
+            }
+
+            using (var trans = new Transaction(fs.Document, "Activate " + fs.Name))
+            {
+                trans.Start();
+                fs.Activate();
+                trans.Commit();
+            }
         }
 
         public static int SearchFirstFreeNumber(ExternalCommandData commandData)
@@ -594,9 +612,8 @@ namespace CommonRevit.RevitAccess
 
         private static void NotSupported(ForgeTypeId dut)
         {
-            // Builds its label from the unit id passed to a built-in-parameter label lookup.
             throw new NotSupportedException(
-                $"'{dut.ToString()}' Type ({LabelUtils.GetLabelForBuiltInParameter(dut)}) is not supported");
+                $"'{dut.ToString()}' Type ({LabelUtils.GetLabelForUnit(dut)}) is not supported");
         }
 
         public static FormatOptions GetRevitUnits(ExternalCommandData _revitCommand)
