@@ -33,5 +33,11 @@ namespace Autodesk.Revit.DB
         public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
 
         public static XYZ operator *(double value, XYZ point) => new XYZ(value * point.X, value * point.Y, value * point.Z);
+
+        public double DistanceTo(XYZ source) => (this - source).GetLength();
+
+        public double DotProduct(XYZ source) => X * source.X + Y * source.Y + Z * source.Z;
+
+        public XYZ CrossProduct(XYZ source) => new XYZ(Y * source.Z - Z * source.Y, Z * source.X - X * source.Z, X * source.Y - Y * source.X);
     }
 }
