@@ -20,6 +20,30 @@ namespace Autodesk.Revit.DB
 
         public bool IsModifiable { get; internal set; }
 
+        /// <summary>
+        /// What is selected in the model's window, kept with the model in the stand-in's model file.
+        /// </summary>
+        internal UI.Selection.Selection Selection { get; } = new UI.Selection.Selection();
+
+        /// <summary>
+        /// Writes the model in the stand-in's model file format (ModelFile).
+        /// </summary>
+        public void SaveAs(string filepath)
+        {
+            ModelFile.Write(this, filepath);
+            PathName = filepath;
+        }
+
+        /// <summary>
+        /// Gives an element the id and unique id it has in a model file.
+        /// </summary>
+        internal void Renumber(Element element, long id, string uniqueId)
+        {
+            element.Id = new ElementId(id);
+            element.UniqueId = uniqueId;
+            _lastId = Math.Max(_lastId, id);
+        }
+
         public Element GetElement(ElementId id) => id == null ? null : _elements.FirstOrDefault(e => e.Id == id);
 
         public Element GetElement(string uniqueId) => _elements.FirstOrDefault(e => e.UniqueId == uniqueId);

@@ -47,6 +47,8 @@ namespace Autodesk.Revit.DB
 
         public BoundingBoxXYZ get_BoundingBox(View view) => BoundingBox;
 
+        internal IEnumerable<Entity> Entities => _entities.Values;
+
         public Entity GetEntity(Schema schema) => _entities.TryGetValue(schema.GUID, out Entity entity) ? entity : new Entity();
 
         public void SetEntity(Entity entity)

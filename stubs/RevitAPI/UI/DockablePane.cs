@@ -1,4 +1,5 @@
-// Stand-in for the Revit API (Autodesk.Revit.UI.DockablePane): a registered pane, set up by its provider when first shown.
+// Stand-in for the Revit API (Autodesk.Revit.UI.DockablePane): a registered pane, shown or hidden; the stand-in host draws
+// no pane, so it never asks the provider for the pane's content.
 using System.Collections.Generic;
 
 namespace Autodesk.Revit.UI
@@ -8,7 +9,6 @@ namespace Autodesk.Revit.UI
         internal static readonly Dictionary<DockablePaneId, DockablePane> Registered = new Dictionary<DockablePaneId, DockablePane>();
 
         private readonly IDockablePaneProvider _provider;
-        private DockablePaneProviderData _data;
         private bool _shown;
 
         internal DockablePane(string title, IDockablePaneProvider provider)
@@ -23,11 +23,6 @@ namespace Autodesk.Revit.UI
 
         public void Show()
         {
-            if (_data == null)
-            {
-                _data = new DockablePaneProviderData();
-                _provider.SetupDockablePane(_data);
-            }
             _shown = true;
         }
 

@@ -22,6 +22,14 @@ namespace Autodesk.Revit.UI
         /// </summary>
         public void OnIdling(UIApplication application) => Idling?.Invoke(application, new IdlingEventArgs());
 
+        public event EventHandler<ViewActivatedEventArgs> ViewActivated;
+
+        /// <summary>
+        /// Stand-in host: the session's active document is shown in its active view; raises ViewActivated.
+        /// </summary>
+        public void OnViewActivated(UIApplication application, DB.View previousActiveView = null) =>
+            ViewActivated?.Invoke(application, new ViewActivatedEventArgs(application.ActiveUIDocument.Document, previousActiveView));
+
         public void CreateRibbonTab(string tabName)
         {
             if (Autodesk.Windows.ComponentManager.Ribbon.Tabs.Any(t => t.Id == tabName))

@@ -18,7 +18,7 @@ namespace Autodesk.Revit.UI
             set => Document.ActiveView = value;
         }
 
-        public Selection.Selection Selection { get; } = new Selection.Selection();
+        public Selection.Selection Selection => Document.Selection;
 
         public ICollection<ElementId> ShownElementIds { get; private set; } = new List<ElementId>();
 

@@ -16,6 +16,8 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         public bool IsValid() => Schema != null;
 
+        internal IReadOnlyDictionary<string, object> Values => _values;
+
         public T Get<T>(string fieldName)
         {
             CheckField(fieldName);

@@ -1,0 +1,145 @@
+// Stand-in for Revit's model files: the stand-in's own plain XML format, read by Application.OpenDocumentFile and written
+// by Document.SaveAs. One XML element per model element, its tag telling the kind (Kinds; add a kind there):
+//   <model active-view="id" selection="id id">
+//     <type id="" uid="" category="OST_Walls" name="" FamilyName="">  (a kind's own properties are attributes)
+//       <param name="" builtin="CURVE_ELEM_LENGTH" storage="Double" unit="autodesk.unit.unit:meters-1.0.1" value="" />
+//       <box min="x y z" max="x y z" />
+//       <data schema="guid" name="schema name"><field name="">text</field></data>  (extensible storage)
+//     </type>
+//     <element ... type="type id" /> <view ... hidden="id id" /> <view3d /> <room Number="" />
+//   </model>
+// Doubles are in internal units (feet), written with the invariant culture.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    internal static class ModelFile
+    {
+        /// <summary>
+        /// The kinds of element, each with its tag; a more derived class before its base.
+        /// </summary>
+        private static readonly List<(string Tag, Type Type, Func<Document, Element> Make)> Kinds = new List<(string, Type, Func<Document, Element>)>
+        {
+            ("type", typeof(ElementType), d => new ElementType(d)),
+            ("view3d", typeof(View3D), d => new View3D(d)),
+            ("view", typeof(View), d => new View(d)),
+            ("room", typeof(Room), d => new Room(d)),
+            ("element", typeof(Element), d => new Element(d)),
+        };
+
+        private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+        public static Document Read(string path)
+        {
+            XElement root = XDocument.Load(path).Root;
+            var doc = new Document { PathName = path, IsModifiable = true };
+            foreach (XElement x in root.Elements())
+            {
+                var kind = Kinds.FirstOrDefault(k => k.Tag == x.Name.LocalName);
+                if (kind.Tag == null) throw new FormatException("Unknown element kind in the model file: " + x.Name);
+                Element e = kind.Make(doc);
+                doc.Renumber(e, (long)x.Attribute("id"), (string)x.Attribute("uid") ?? Guid.NewGuid().ToString());
+                e.Name = (string)x.Attribute("name") ?? string.Empty;
+                if (x.Attribute("category") != null)
+                    e.Category = Category.GetCategory(doc, (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), (string)x.Attribute("category")));
+                if (x.Attribute("type") != null) e.ChangeTypeId(new ElementId((long)x.Attribute("type")));
+                foreach (PropertyInfo p in OwnProperties(e))
+                    if (x.Attribute(p.Name) != null) p.SetValue(e, Convert.ChangeType((string)x.Attribute(p.Name), p.PropertyType, Inv));
+                if (e is View view) view.HideElements(Ids((string)x.Attribute("hidden")));
+                XElement box = x.Element("box");
+                if (box != null) e.BoundingBox = new BoundingBoxXYZ { Min = Point((string)box.Attribute("min")), Max = Point((string)box.Attribute("max")) };
+                foreach (XElement p in x.Elements("param")) e.Parameters.Insert(ReadParameter(p));
+                foreach (XElement data in x.Elements("data")) e.SetEntity(ReadEntity(data));
+            }
+            doc.IsModifiable = false;
+            doc.ActiveView = doc.GetElement(new ElementId((long?)root.Attribute("active-view") ?? -1)) as View;
+            doc.Selection.SetElementIds(Ids((string)root.Attribute("selection")));
+            return doc;
+        }
+
+        public static void Write(Document doc, string path)
+        {
+            var root = new XElement("model",
+                new XAttribute("active-view", doc.ActiveView?.Id.Value ?? -1),
+                new XAttribute("selection", string.Join(" ", doc.Selection.GetElementIds().Select(id => id.Value))));
+            foreach (Element e in doc.Elements)
+            {
+                var x = new XElement(Kinds.First(k => k.Type.IsInstanceOfType(e)).Tag,
+                    new XAttribute("id", e.Id.Value), new XAttribute("uid", e.UniqueId), new XAttribute("name", e.Name));
+                if (e.Category != null) x.Add(new XAttribute("category", ((BuiltInCategory)e.Category.Id.Value).ToString()));
+                if (e.GetTypeId() != ElementId.InvalidElementId) x.Add(new XAttribute("type", e.GetTypeId().Value));
+                foreach (PropertyInfo p in OwnProperties(e))
+                    x.Add(new XAttribute(p.Name, Convert.ToString(p.GetValue(e), Inv)));
+                if (e is View view && view.HiddenElementIds.Count > 0)
+                    x.Add(new XAttribute("hidden", string.Join(" ", view.HiddenElementIds.Select(id => id.Value))));
+                if (e.BoundingBox != null)
+                    x.Add(new XElement("box", new XAttribute("min", Text(e.BoundingBox.Min)), new XAttribute("max", Text(e.BoundingBox.Max))));
+                foreach (Parameter p in e.Parameters) x.Add(WriteParameter(p));
+                foreach (Entity entity in e.Entities)
+                    x.Add(new XElement("data", new XAttribute("schema", entity.Schema.GUID), new XAttribute("name", entity.Schema.SchemaName),
+                        entity.Values.Select(v => new XElement("field", new XAttribute("name", v.Key), Convert.ToString(v.Value, Inv)))));
+                root.Add(x);
+            }
+            new XDocument(root).Save(path);
+        }
+
+        /// <summary>
+        /// The simple properties a kind adds to its base (as ElementType.FamilyName, Room.Number).
+        /// </summary>
+        private static IEnumerable<PropertyInfo> OwnProperties(Element e) =>
+            e.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(p => p.DeclaringType != typeof(Element) && p.CanWrite && p.SetMethod.IsPublic && (p.PropertyType == typeof(string) || p.PropertyType.IsPrimitive));
+
+        private static Parameter ReadParameter(XElement x)
+        {
+            var storage = (StorageType)Enum.Parse(typeof(StorageType), (string)x.Attribute("storage"));
+            ForgeTypeId unit = x.Attribute("unit") == null ? null : new ForgeTypeId((string)x.Attribute("unit"));
+            string name = (string)x.Attribute("name");
+            Parameter p = x.Attribute("builtin") == null ? new Parameter(name, storage, unit)
+                : new Parameter((BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), (string)x.Attribute("builtin")), name, storage, unit);
+            string value = (string)x.Attribute("value") ?? string.Empty;
+            if (storage == StorageType.Double) p.Set(double.Parse(value, Inv));
+            else p.Set(value);
+            return p;
+        }
+
+        private static XElement WriteParameter(Parameter p)
+        {
+            var x = new XElement("param", new XAttribute("name", p.Definition.Name), new XAttribute("storage", p.StorageType));
+            if (p.Id.Value < 0) x.Add(new XAttribute("builtin", ((BuiltInParameter)p.Id.Value).ToString()));
+            if (p.GetUnitTypeId() != null) x.Add(new XAttribute("unit", p.GetUnitTypeId().TypeId));
+            x.Add(new XAttribute("value", p.StorageType == StorageType.Double ? p.AsDouble().ToString("R", Inv) : p.AsString() ?? string.Empty));
+            return x;
+        }
+
+        /// <summary>
+        /// An element's data in a schema, the schema registered as the model file gives it when it is not yet.
+        /// </summary>
+        private static Entity ReadEntity(XElement x)
+        {
+            var guid = (Guid)x.Attribute("schema");
+            Schema schema = Schema.Lookup(guid) ?? new Schema(guid, (string)x.Attribute("name"), x.Elements("field").Select(f => (string)f.Attribute("name")));
+            var entity = new Entity(schema);
+            foreach (XElement f in x.Elements("field")) entity.Set((string)f.Attribute("name"), f.Value);
+            return entity;
+        }
+
+        private static List<ElementId> Ids(string text) =>
+            (text ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(t => new ElementId(long.Parse(t, Inv))).ToList();
+
+        private static XYZ Point(string text)
+        {
+            double[] v = text.Split(' ').Select(t => double.Parse(t, Inv)).ToArray();
+            return new XYZ(v[0], v[1], v[2]);
+        }
+
+        private static string Text(XYZ p) => string.Join(" ", new[] { p.X, p.Y, p.Z }.Select(v => v.ToString("R", Inv)));
+    }
+}
