@@ -42,26 +42,34 @@ namespace JALVORO.RVT.Commands
     }
 
     /// <summary>
-    /// Importing project elements from a spreadsheet: this version has no import, so the command is never available.
+    /// Links the active catalog's elements to the project's elements as an exported workbook lists them.
     /// </summary>
     [Transaction(TransactionMode.Manual)]
     public class ImportProjElementsCmd : IExternalCommand, IExternalCommandAvailability
     {
-        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements) => Result.Cancelled;
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            if (!Protect.IsCanExecute()) return Result.Failed;
+            return RvtReqestCmds.Instance.ImportProjElementsCmd(commandData.Application.ActiveUIDocument, HostApp.IHstApp.GetService<MainVM>().ActiveCatalogInfo.Uid)
+                ? Result.Succeeded : Result.Cancelled;
+        }
 
-        public bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories) => false;
+        public bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories) => applicationData.ActiveUIDocument != null;
     }
 
+    /// <summary>
+    /// Writes the project's elements linked to the active catalog, and their links, into a workbook.
+    /// </summary>
     [Transaction(TransactionMode.Manual)]
     public class ExportProjElementsCmd : IExternalCommand, IExternalCommandAvailability
     {
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             if (!Protect.IsCanExecute()) return Result.Failed;
-            RvtReqestCmds.Instance.ExportProjElementsCmd(commandData.Application.ActiveUIDocument, HostApp.IHstApp.GetService<MainVM>().ActiveCatalogInfo.Uid);
-            return Result.Succeeded;
+            return RvtReqestCmds.Instance.ExportProjElementsCmd(commandData.Application.ActiveUIDocument, HostApp.IHstApp.GetService<MainVM>().ActiveCatalogInfo.Uid)
+                ? Result.Succeeded : Result.Cancelled;
         }
 
-        public bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories) => true;
+        public bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories) => applicationData.ActiveUIDocument != null;
     }
 }

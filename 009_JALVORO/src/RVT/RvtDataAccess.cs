@@ -20,14 +20,12 @@ namespace JALVORO.RVT
             RvtProjCatalogData result = new RvtProjCatalogData();
 
             List<Element> elements = uiDoc.GetAllProjElementsWithTypes();
-            // The result of this call and the next one is discarded, and the returned object is
-            // always a freshly built, empty one.
-            uiDoc.getRvtElementsWithIsntAndTypes(elements, catalogUid);
-            uiDoc.GetAllProjElementsWithTypesByCategory(elements);
+            result.Elements = uiDoc.getRvtElementsWithIsntAndTypes(elements, catalogUid);
+            result.Categories = uiDoc.GetAllProjElementsWithTypesByCategory(elements);
 
             return result;
         }
-        static List<Element> getRvtElementsWithIsntAndTypes(this Autodesk.Revit.UI.UIDocument uiDoc, List<Element> elements, string catalogUid)
+        static List<MappingElements> getRvtElementsWithIsntAndTypes(this Autodesk.Revit.UI.UIDocument uiDoc, List<Element> elements, string catalogUid)
         {
             RvtExtDataStore rvtDataStore = new RvtExtDataStore(
                     catalogUid,
@@ -38,16 +36,14 @@ namespace JALVORO.RVT
                     AccessLevel.Public
                 );
             Document doc = uiDoc.Document;
+            List<MappingElements> result = new List<MappingElements>();
             foreach (var element in elements)
             {
                 try
                 {
 
-                    // The instance store is read with a false flag and the type store with a true
-                    // flag elsewhere in this file. The result is parsed as JSON, so a null or
-                    // empty payload makes the list null and the Count check below throws. The
-                    // catch then logs it and moves on to the next element.
-                    List<RvtData> attachedOnInst = Newtonsoft.Json.JsonConvert.DeserializeObject<List<RvtData>>(rvtDataStore.GetData(doc, element, false));
+                    // An element or type with no links has an empty payload, read as no links.
+                    List<RvtData> attachedOnInst = Newtonsoft.Json.JsonConvert.DeserializeObject<List<RvtData>>(rvtDataStore.GetData(doc, element, false)) ?? new List<RvtData>();
                     List<RvtData> attachedOnType = new List<RvtData>();
                     // Without a type, attachedOnType stays an empty list, so only the instance
                     // data decides whether a mapping is built.
@@ -55,13 +51,16 @@ namespace JALVORO.RVT
                     {
                          ElementId typeId= element.GetTypeId();
                          Element type = doc.GetElement(typeId);
-                        attachedOnType= Newtonsoft.Json.JsonConvert.DeserializeObject<List<RvtData>>(rvtDataStore.GetData(doc, type, false));
+                        attachedOnType= Newtonsoft.Json.JsonConvert.DeserializeObject<List<RvtData>>(rvtDataStore.GetData(doc, type, false)) ?? new List<RvtData>();
                     }
                     if (attachedOnInst.Count != 0 || attachedOnType.Count != 0)
                     {
                         MappingElements mapping = new MappingElements();
                         mapping.RvtAttachedInst = attachedOnInst;
                         mapping.RvtAttachedType = attachedOnType; 
+                        mapping.Element = element;
+                        mapping.Type = doc.GetElement(element.GetTypeId()) as ElementType;
+                        result.Add(mapping);
                     }
                 }
                 catch (Exception ERR)
@@ -70,7 +69,7 @@ namespace JALVORO.RVT
 
                 }
             }
-            return null;
+            return result;
         }
         public static void SelectElements(this Autodesk.Revit.UI.UIDocument uiDoc, List<ElementId> elements)
         {

@@ -4,7 +4,9 @@ using Autodesk.Revit.UI.Events;
 namespace JALVORO.RVT
 {
     /// <summary>
-    /// Keeps the panel's data provider on the running Revit session.
+    /// Keeps the panel's data provider on the running Revit session, so that MainVM.CurDocument is the
+    /// document in front: set when a view is activated (a document opened or switched to) and when
+    /// Revit is idle.
     /// </summary>
     public class RvtEvents
     {
@@ -15,11 +17,19 @@ namespace JALVORO.RVT
             _application = application;
         }
 
-        public void On() => _application.Idling += OnIdling;
+        public void On()
+        {
+            _application.Idling += OnSession;
+            _application.ViewActivated += OnSession;
+        }
 
-        public void Off() => _application.Idling -= OnIdling;
+        public void Off()
+        {
+            _application.Idling -= OnSession;
+            _application.ViewActivated -= OnSession;
+        }
 
-        private void OnIdling(object sender, IdlingEventArgs e)
+        private void OnSession(object sender, System.EventArgs e)
         {
             if (sender is UIApplication uiApp && HostApp.HostVM?.RvtDataProvider != null)
                 HostApp.HostVM.RvtDataProvider.RvtUIApp = uiApp;

@@ -6,7 +6,10 @@ using Microsoft.Extensions.DependencyInjection;
 
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 
 using JALVORO.Model;
 
@@ -89,11 +92,83 @@ namespace JALVORO.RVT
             ExportProjElementsCmd(uiDoc, projId);
         }
 
-        public void ExportProjElementsCmd(UIDocument uiDoc, string catalogUid)
+        /// <summary>
+        /// Writes the project's elements linked to the catalog, with the ids of the catalog elements
+        /// linked to each and to its type, into the workbook the user picks; false when none is picked
+        /// or it cannot be written.
+        /// </summary>
+        public bool ExportProjElementsCmd(UIDocument uiDoc, string catalogUid)
         {
             
-            RvtDataAccess.GetProjectData(uiDoc, catalogUid);
+            RvtProjCatalogData data = RvtDataAccess.GetProjectData(uiDoc, catalogUid);
+            string path = HostApp.IHstApp.GetService<IRvtDlgSrv>().SaveFileDialogShow(DL.Models.RvtDlgConsts.DOCX_FILTER,
+                Path.GetDirectoryName(uiDoc.Document.PathName), uiDoc.Document.GetDocNameWithoutExtension());
+            if (string.IsNullOrEmpty(path)) return false;
+
+            var table = new DataTable();
+            foreach (string column in ProjElementsColumns) table.Columns.Add(column);
+            table.Rows.Add(ProjElementsColumns);
+            foreach (MappingElements m in data.Elements)
+                table.Rows.Add(m.Element.Category.Name, m.Type?.FamilyName, m.Type?.Name, m.Type?.UniqueId, m.Element.Id.Value, m.Element.UniqueId,
+                    string.Join(";", m.RvtAttachedType.Select(x => x.CatalogElementId)), string.Join(";", m.RvtAttachedInst.Select(x => x.CatalogElementId)));
+            return HostApp.IHstApp.GetService<IXlsxSrv>().ExcelWrite(table, path, ProjElementsSheet).Length > 0;
         }
+
+        /// <summary>
+        /// The inverse of the export: from the workbook the user picks, each listed element and its
+        /// type get the catalog's links the sheet names (keeping what a link already holds); false
+        /// when no workbook is picked or it is not such an export.
+        /// </summary>
+        public bool ImportProjElementsCmd(UIDocument uiDoc, string catalogUid)
+        {
+            IRvtDlgSrv dlgSrv = HostApp.IHstApp.GetService<IRvtDlgSrv>();
+            IXlsxSrv xlsxSrv = HostApp.IHstApp.GetService<IXlsxSrv>();
+            if (!dlgSrv.SelectFileDialog(out string path, DL.Models.RvtDlgConsts.DOCX_FILTER, DL.Models.RvtDlgConsts.TITLE_SELECTCATALOGS)) return false;
+            List<string> sheets = xlsxSrv.GetSheetsList(path);
+            List<List<string>> rows = sheets.Contains(ProjElementsSheet) ? xlsxSrv.GetExcelSheetData(path, ProjElementsSheet) : new List<List<string>>();
+            if (rows.Count == 0 || !rows[0].Take(ProjElementsColumns.Length).SequenceEqual(ProjElementsColumns))
+            {
+                dlgSrv.Warning(NotProjElementsFile + path);
+                return false;
+            }
+
+            Document doc = uiDoc.Document;
+            RvtExtDataStore catalogData = new RvtExtDataStore(catalogUid,
+                CommonConstData.Common.RvtElmntDatEntryShemaName,
+                CommonConstData.Common.RvtElmntDatSchemaGuidStr,
+                CommonConstData.Common.RvtElmntDatFieldName,
+                AccessLevel.Public,
+                AccessLevel.Public);
+            var links = new Dictionary<Element, string>();
+            foreach (List<string> row in rows.Skip(1).Where(r => r.Count > 7))
+            {
+                Element element = doc.GetElement(row[5]);
+                if (element == null) continue;
+                Element type = doc.GetElement(element.GetTypeId());
+                links[element] = importedLinks(catalogData, doc, element, row[7], catalogUid);
+                if (type != null) links[type] = importedLinks(catalogData, doc, type, row[6], catalogUid);
+            }
+            catalogData.SaveDataColl(doc, links.Select(l => new object[] { l.Key, l.Value }).ToList());
+            return true;
+        }
+
+        private static string importedLinks(RvtExtDataStore catalogData, Document doc, Element element, string ids, string catalogUid)
+        {
+            List<CatalogElement> stored = CatalogElement.GetCatElmntColl(catalogData.GetData(doc, element, true));
+            return JsonConvert.SerializeObject(ids.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(id => id.Trim())
+                .Select(id => stored.Find(x => x.CatalogElementId == id) ?? new CatalogElement(catalogUid, id, string.Empty)).ToList());
+        }
+
+        internal const string ProjElementsSheet = "Project Elements";
+
+        internal const string NotProjElementsFile = "The workbook holds no project elements export: ";
+
+        /// <summary>
+        /// The project elements table: each element, its type, and the ids of the catalog elements
+        /// linked to the type and to the element, separated by ";".
+        /// </summary>
+        internal static readonly string[] ProjElementsColumns =
+            { "Category", "Family", "Type", "Type UniqueId", "Element Id", "Element UniqueId", "Type catalog elements", "Element catalog elements" };
 
 
         internal void ExportSelectedElements(UIApplication uiapp, RvtRequestHandler rvtRequestHandler)

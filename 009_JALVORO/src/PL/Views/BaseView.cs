@@ -19,11 +19,17 @@ namespace JALVORO.PL.Views
     }
 
     /// <summary>
-    /// The main panel: the work area view above the status bar and its progress.
+    /// The main panel: the work area view above the status bar and its progress, built when the
+    /// panel is first shown (where WPF is absent, as under Mono, it never is).
     /// </summary>
     public class MainView : BaseView
     {
         public MainView()
+        {
+            Initialized += (sender, e) => Build();
+        }
+
+        private void Build()
         {
             NameScope.SetNameScope(this, new NameScope());
             var status = new TextBlock { Margin = new Thickness(4, 2, 4, 2) };

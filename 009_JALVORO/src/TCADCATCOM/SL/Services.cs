@@ -24,6 +24,12 @@ namespace TCADCATCOM.SL
         bool ExportCalculateItemToExcel(string fileFullPath, List<CalculateItemM> calculateItemMs, string calcTime, string progectName);
 
         void ExportReutToExcel(string fileFullPath, DataTable dataTblReut, string calcTime, string progectName);
+
+        string ExcelWrite(DataTable dtExcel, string outputFileName, string sheetName);
+
+        List<string> GetSheetsList(string fileFullPath);
+
+        List<List<string>> GetExcelSheetData(string fileFullPath, string sheetName);
     }
 
     public interface IWebServiceSrv

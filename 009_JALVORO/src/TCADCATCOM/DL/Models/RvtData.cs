@@ -25,8 +25,13 @@ namespace TCADCATCOM.DL.Models
         public override string ToString() => JsonConvert.SerializeObject(RvtDatas);
     }
 
+    /// <summary>
+    /// A model element with the catalog element links on it and on its type.
+    /// </summary>
     public class MappingElements
     {
+        public Autodesk.Revit.DB.Element Element { get; set; }
+        public Autodesk.Revit.DB.ElementType Type { get; set; }
         public List<RvtData> RvtAttachedInst { get; set; }
         public List<RvtData> RvtAttachedType { get; set; }
     }
@@ -44,6 +49,7 @@ namespace TCADCATCOM.DL.Models
     public class RvtProjCatalogData
     {
         public List<RvtCategory> Categories { get; set; } = new List<RvtCategory>();
+        public List<MappingElements> Elements { get; set; } = new List<MappingElements>();
     }
 
     /// <summary>
