@@ -41,5 +41,25 @@ namespace JALVORO.DL
         ObservableCollection<ParameterM> GetDictinctValueInCatalogElements(Element element, Document document, UnitsCatalogM unitsCatalog, bool onlyPossibles = false);
 
         void AddValueInCatalogElement(RvtCmdType rvtCmdType, CatalogElement catalogElement, Element element);
+
+        void UpdateRvtElmntColl(RvtCmdType rvtCmdType, CatalogElement catElmnt, string rvtElmntInstId);
+
+        void GetRvtSelectedItemsProps();
+
+        void OnShowRevitItemsWithData();
+
+        void OnShowRevitItemsWithoutData();
+
+        void ExportRvtMap();
+
+        void ImportRvtMap();
+
+        void RemoveAllRvtMapSettings();
+
+        void CatConvertFromXlsxToJson(bool isNewCatalog = false);
+
+        bool UpdataCatalogByWeb();
+
+        bool DeleteCatalog(string catUID);
     }
 }

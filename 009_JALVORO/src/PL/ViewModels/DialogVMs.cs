@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using CommunityToolkit.Mvvm.Input;
+using JALVORO.DL;
+using TCADCATCOM.DL.Models.CalcSettings;
+using CalcParameter = TCADCATCOM.DL.Models.CalcSettings.Parameter;
 using JALVORO.DL.Models;
 using JALVORO.PL.Models;
 using JALVORO.PL.Views;
@@ -66,6 +70,17 @@ namespace JALVORO.PL.ViewModels
     /// </summary>
     public class RvtParametersMapingVM : BaseVM
     {
+        public RvtParametersMapingVM()
+        {
+            SaveCmd = new RelayCommand(OnSave);
+        }
+
+        /// <summary>
+        /// Links the catalog element to the model element (or its type, as RvtElement.RvtCmdType
+        /// says), its quantity calculated from the checked parameters.
+        /// </summary>
+        public RelayCommand SaveCmd { get; }
+
         public ObservableCollection<ParameterM> Parameters { get; set; }
 
         public TreeItemM CatalogItem { get; set; }
@@ -73,6 +88,16 @@ namespace JALVORO.PL.ViewModels
         public RvtSelectedElmntM RvtElement { get; set; }
 
         public ObservableCollection<RuleCalcListItem> Rules { get; set; }
+
+        private void OnSave()
+        {
+            var mainVM = HostApp.IHstApp.GetService<MainVM>();
+            var catalogElement = new CatalogElement(mainVM.ActiveCatalogInfo.Uid, CatalogItem.ItemId, CatalogItem.Description);
+            foreach (RuleCalcListItem rule in Rules.Where(r => r.IsChecked))
+                catalogElement.Parameters.Add(new CalcParameter(rule.ParameterName,
+                    Parameters.FirstOrDefault(p => p.GetBuiltInParameterName() == rule.ParameterName)?.IsBuiltInParameter ?? false, string.Empty));
+            HostApp.IHstApp.GetService<IDataProvider>().UpdateRvtElmntColl(RvtElement.RvtCmdType, catalogElement, RvtElement.Inst_UId);
+        }
     }
 
     public class SelectedCatalogItemsVM : BaseVM

@@ -27,6 +27,17 @@ namespace JALVORO.PL.ViewModels
         {
             ShowCatBrowserCmd = new RelayCommand<object>(_ => OnShowCatBrowser());
             RvtParameterMapingCmd = new RelayCommand<object[]>(OnRvtParameterMaping);
+            IDataProvider dp = HostApp.IHstApp.GetService<IDataProvider>();
+            ShowSelectedItemsCmd = new RelayCommand(dp.GetRvtSelectedItemsProps);
+            ShowRvtItemsWithDataCmd = new RelayCommand(dp.OnShowRevitItemsWithData);
+            ShowRvtItemsWithoutDataCmd = new RelayCommand(dp.OnShowRevitItemsWithoutData);
+            ExportRvtMapCmd = new RelayCommand(dp.ExportRvtMap);
+            ImportRvtMapCmd = new RelayCommand(dp.ImportRvtMap);
+            RemoveAllRvtMapSettingsCmd = new RelayCommand(dp.RemoveAllRvtMapSettings);
+            NewCatalogCmd = new RelayCommand(() => dp.CatConvertFromXlsxToJson(true));
+            UpdateCatalogCmd = new RelayCommand(() => dp.CatConvertFromXlsxToJson());
+            UpdateCatalogByWebCmd = new RelayCommand(() => dp.UpdataCatalogByWeb());
+            DeleteCatalogCmd = new RelayCommand(() => dp.DeleteCatalog(ActiveCatalogInfo.Uid));
 
             IDataProvider dataProvider = HostApp.IHstApp.GetService<IDataProvider>();
             AppSettings = dataProvider.AppSettingsRead();
@@ -77,6 +88,35 @@ namespace JALVORO.PL.ViewModels
         /// Shows the parameter mapping of a catalog element: [parameters, catalog item, selected element, rules].
         /// </summary>
         public RelayCommand<object[]> RvtParameterMapingCmd { get; }
+
+        /// <summary>
+        /// The catalog elements linked to the selected elements and their types, in the selected-items dialog.
+        /// </summary>
+        public RelayCommand ShowSelectedItemsCmd { get; }
+
+        public RelayCommand ShowRvtItemsWithDataCmd { get; }
+
+        public RelayCommand ShowRvtItemsWithoutDataCmd { get; }
+
+        /// <summary>
+        /// The mapping rules (the links of the model's types and elements) to a file, from a file, and cleared.
+        /// </summary>
+        public RelayCommand ExportRvtMapCmd { get; }
+
+        public RelayCommand ImportRvtMapCmd { get; }
+
+        public RelayCommand RemoveAllRvtMapSettingsCmd { get; }
+
+        /// <summary>
+        /// A new catalog from a workbook; the active one updated from a workbook or from the web; the active one deleted.
+        /// </summary>
+        public RelayCommand NewCatalogCmd { get; }
+
+        public RelayCommand UpdateCatalogCmd { get; }
+
+        public RelayCommand UpdateCatalogByWebCmd { get; }
+
+        public RelayCommand DeleteCatalogCmd { get; }
 
         private void OnShowCatBrowser()
         {

@@ -42,7 +42,19 @@ namespace JALVORO.PL.Views
             progress.SetBinding(VisibilityProperty, new Binding("StatusBar.ProgressVis") { Converter = new BooleanToVisibilityConverter() });
             var work = new ContentControl();
             work.SetBinding(ContentProperty, "WorkPanelView");
+            var tools = new WrapPanel();
+            foreach (var (text, command) in new[] { ("Catalog", "ShowCatBrowserCmd"), ("Selected items", "ShowSelectedItemsCmd"),
+                ("With catalog data", "ShowRvtItemsWithDataCmd"), ("Without catalog data", "ShowRvtItemsWithoutDataCmd"),
+                ("Export mapping", "ExportRvtMapCmd"), ("Import mapping", "ImportRvtMapCmd"), ("Clear mapping", "RemoveAllRvtMapSettingsCmd"),
+                ("New catalog", "NewCatalogCmd"), ("Update catalog", "UpdateCatalogCmd"), ("Update from web", "UpdateCatalogByWebCmd"), ("Delete catalog", "DeleteCatalogCmd") })
+            {
+                var button = new Button { Content = text, Margin = new Thickness(2) };
+                button.SetBinding(Button.CommandProperty, command);
+                tools.Children.Add(button);
+            }
             var panel = new DockPanel();
+            DockPanel.SetDock(tools, Dock.Top);
+            panel.Children.Add(tools);
             DockPanel.SetDock(status, Dock.Bottom);
             DockPanel.SetDock(progress, Dock.Bottom);
             panel.Children.Add(status);
@@ -76,15 +88,22 @@ namespace JALVORO.PL.Views
     }
 
     /// <summary>
-    /// The parameter mapping: the element parameters, checked where the catalog element calculates from them.
+    /// The parameter mapping: the element parameters, checked where the catalog element calculates from
+    /// them, and Save.
     /// </summary>
     public class RvtParametersMaping : BaseView
     {
         public RvtParametersMaping()
         {
-            var list = new DataGrid { AutoGenerateColumns = true, IsReadOnly = true };
+            var list = new DataGrid { AutoGenerateColumns = true, CanUserAddRows = false };
             list.SetBinding(ItemsControl.ItemsSourceProperty, "Rules");
-            Content = list;
+            var save = new Button { Content = "Save", HorizontalAlignment = HorizontalAlignment.Right };
+            save.SetBinding(Button.CommandProperty, "SaveCmd");
+            var panel = new DockPanel();
+            DockPanel.SetDock(save, Dock.Bottom);
+            panel.Children.Add(save);
+            panel.Children.Add(list);
+            Content = panel;
         }
     }
 
