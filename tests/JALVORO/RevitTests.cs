@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -9,6 +10,9 @@ using JALVORO.DL;
 using JALVORO.PL.Models;
 using JALVORO.PL.ViewModels;
 using JALVORO.RVT.Commands;
+using JALVORO.SL;
+using TCADCATCOM.DL.Models;
+using TCADCATCOM.PL.Models;
 using NPOI.XSSF.UserModel;
 using TCADCATCOM.Utils;
 using Xunit;
@@ -98,6 +102,31 @@ namespace Tests.JALVORO
             Assert.True(host.DP.GetCatalogElement(RvtCmdType.Instance, wall1, "1.1").IsBlank());
             host.Get<MainVM>().ShowRvtItemsWithDataCmd.Execute(null);
             Assert.Equal("0 Items Found", host.Get<MainVM>().StatusBar.Message);
+        }
+
+        [Fact]
+        public void ParameterMappingLinksTheCatalogItemByTheCheckedParametersOnly()
+        {
+            using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-p");
+            host.AddCatalog(JalvoroHost.SampleCatalog("cat-p", "1.0"));
+            var (uiApp, wall1, wall2, door) = Model(host);
+            var mapping = new RvtParametersMapingVM
+            {
+                Parameters = host.DP.GetDictinctValueInCatalogElements(wall1, wall1.Document, host.Get<ICatalogSrv>().GetCatalogItemById("cat-p", "1.1").UnitsCatalogM),
+                CatalogItem = host.Get<ICatalogSrv>().GetCatalogItemById("cat-p", "1.1"),
+                RvtElement = new RvtSelectedElmntM { Inst_UId = wall1.UniqueId, RvtCmdType = RvtCmdType.Type },
+                Rules = new ObservableCollection<RuleCalcListItem>
+                {
+                    new RuleCalcListItem { ParameterName = "CURVE_ELEM_LENGTH", IsChecked = true },
+                    new RuleCalcListItem { ParameterName = "Width" }
+                }
+            };
+
+            mapping.SaveCmd.Execute(null);
+            ExternalEvent.RunPending(uiApp);
+
+            var link = host.DP.GetCatalogElement(RvtCmdType.Type, wall2, "1.1");
+            Assert.Equal(("Plaster", "CURVE_ELEM_LENGTH", true), (link.Name, link.Parameters.Single().Name, link.Parameters.Single().IsBuiltIn));
         }
 
         [Fact]
