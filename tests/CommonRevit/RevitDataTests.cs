@@ -56,9 +56,14 @@ namespace Tests.CommonRevit
             new ViewDrafting(proto) { Name = "Table 2" };
             new ViewSchedule(proto) { Name = "Areas" };
             new Element(proto) { Name = "cell", OwnerViewId = table.Id };
+            string path = Path.GetTempFileName();
+            proto.SaveAs(path);
+            proto = new Autodesk.Revit.ApplicationServices.Application().OpenDocumentFile(path);
+            File.Delete(path);
             var project = new Document();
 
-            DuplicateViewUtils.DuplicateDraftingViews(proto, new List<ViewDrafting> { table }, project);
+            List<ViewDrafting> tables = new FilteredElementCollector(proto).OfType<ViewDrafting>().Where(v => v.Name == "Table 1").ToList();
+            DuplicateViewUtils.DuplicateDraftingViews(proto, tables, project);
             DuplicateViewUtils.DuplicateSchedules(proto, new FilteredElementCollector(proto).OfType<ViewSchedule>(), project);
 
             View copy = new FilteredElementCollector(project).OfType<ViewDrafting>().Single();

@@ -1,5 +1,5 @@
-// Stand-in for the Revit API (Autodesk.Revit.ApplicationServices.Application): the host's database side: the shared parameter
-// file in use, and opening models from the stand-in's model files.
+// Stand-in for the Revit API (Autodesk.Revit.ApplicationServices.Application): the host's database side, opening models
+// from the stand-in's model files (DB/ModelFile.cs).
 using System.IO;
 using Autodesk.Revit.DB;
 
@@ -7,6 +7,8 @@ namespace Autodesk.Revit.ApplicationServices
 {
     public class Application
     {
+        public Document OpenDocumentFile(string fileName) => ModelFile.Read(fileName);
+
         public Creation.Application Create { get; } = new Creation.Application();
 
         public string SharedParametersFilename { get; set; } = string.Empty;
@@ -16,11 +18,5 @@ namespace Autodesk.Revit.ApplicationServices
         /// </summary>
         public DefinitionFile OpenSharedParameterFile() =>
             string.IsNullOrEmpty(SharedParametersFilename) || !File.Exists(SharedParametersFilename) ? null : new DefinitionFile(SharedParametersFilename);
-
-        public Document OpenDocumentFile(string fileName)
-        {
-            if (!File.Exists(fileName)) throw new Exceptions.ArgumentException("The file does not exist: " + fileName);
-            return new Document { PathName = fileName };
-        }
     }
 }
