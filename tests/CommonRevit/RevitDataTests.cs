@@ -93,6 +93,7 @@ namespace Tests.CommonRevit
 
             // Groups of the plan are told apart by a hidden name part (StringConstants.areaGroupPartName): it stops there.
             var label = new AnnotationSymbol(doc) { OwnerViewId = plan.Id };
+            Assert.Null(GetRevitData.GetParameter(label, "Area_Code"));
             using (var t = new Transaction(doc, "group"))
             {
                 t.Start();

@@ -9,6 +9,7 @@ namespace Autodesk.Revit.DB
         OST_Windows = -2000014,
         OST_Floors = -2000032,
         OST_Rooms = -2000160,
+        OST_Areas = -2003200,
         OST_Views = -2000279
     }
 }
