@@ -6,7 +6,7 @@
 //       <box min="x y z" max="x y z" />
 //       <data schema="guid" name="schema name"><field name="">text</field></data>  (extensible storage)
 //     </type>
-//     <element ... type="type id" /> <view ... hidden="id id" /> <view3d /> <room Number="" />
+//     <element ... type="type id" owner="id of the view that owns it" /> <view ... hidden="id id" /> <view3d /> <room Number="" />
 //   </model>
 // Doubles are in internal units (feet), written with the invariant culture.
 using System;
@@ -27,6 +27,15 @@ namespace Autodesk.Revit.DB
         /// </summary>
         private static readonly List<(string Tag, Type Type, Func<Document, Element> Make)> Kinds = new List<(string, Type, Func<Document, Element>)>
         {
+            ("schedule", typeof(ViewSchedule), d => new ViewSchedule(d)),
+            ("drafting", typeof(ViewDrafting), d => new ViewDrafting(d)),
+            ("sheet", typeof(ViewSheet), d => new ViewSheet(d)),
+            ("section", typeof(ViewSection), d => new ViewSection(d)),
+            ("plan", typeof(ViewPlan), d => new ViewPlan(d)),
+            ("level", typeof(Level), d => new Level(d)),
+            ("areascheme", typeof(AreaScheme), d => new AreaScheme(d)),
+            ("wall", typeof(Wall), d => new Wall(d)),
+            ("projectinfo", typeof(ProjectInfo), d => new ProjectInfo(d)),
             ("type", typeof(ElementType), d => new ElementType(d)),
             ("view3d", typeof(View3D), d => new View3D(d)),
             ("view", typeof(View), d => new View(d)),
@@ -50,6 +59,7 @@ namespace Autodesk.Revit.DB
                 if (x.Attribute("category") != null)
                     e.Category = Category.GetCategory(doc, (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), (string)x.Attribute("category")));
                 if (x.Attribute("type") != null) e.ChangeTypeId(new ElementId((long)x.Attribute("type")));
+                if (x.Attribute("owner") != null) e.OwnerViewId = new ElementId((long)x.Attribute("owner"));
                 foreach (PropertyInfo p in OwnProperties(e))
                     if (x.Attribute(p.Name) != null) p.SetValue(e, Convert.ChangeType((string)x.Attribute(p.Name), p.PropertyType, Inv));
                 if (e is View view) view.HideElements(Ids((string)x.Attribute("hidden")));
@@ -75,6 +85,7 @@ namespace Autodesk.Revit.DB
                     new XAttribute("id", e.Id.Value), new XAttribute("uid", e.UniqueId), new XAttribute("name", e.Name));
                 if (e.Category != null) x.Add(new XAttribute("category", ((BuiltInCategory)e.Category.Id.Value).ToString()));
                 if (e.GetTypeId() != ElementId.InvalidElementId) x.Add(new XAttribute("type", e.GetTypeId().Value));
+                if (e.OwnerViewId != ElementId.InvalidElementId) x.Add(new XAttribute("owner", e.OwnerViewId.Value));
                 foreach (PropertyInfo p in OwnProperties(e))
                     x.Add(new XAttribute(p.Name, Convert.ToString(p.GetValue(e), Inv)));
                 if (e is View view && view.HiddenElementIds.Count > 0)
