@@ -38,6 +38,9 @@ namespace Autodesk.Revit.DB
 
         public XYZ Center { get; }
 
+        /// <summary>The axis the arc runs counter-clockwise about.</summary>
+        public XYZ Normal => _normal;
+
         public override double Length => Radius * _sweep;
 
         private double AngleOf(XYZ point)

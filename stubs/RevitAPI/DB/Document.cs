@@ -73,6 +73,7 @@ namespace Autodesk.Revit.DB
             if (!IsModifiable) throw new InvalidOperationException("Attempt to modify the model outside of a transaction.");
             Element element = GetElement(elementId);
             List<Element> deleted = _elements.Where(e => e == element || e.OwnerViewId == elementId || (e as FamilySymbol)?.Family == element
+                || (element as Group)?.MemberIds.Contains(e.Id) == true
                 || ((e as FamilyInstance)?.Symbol is FamilySymbol s && (s == element || s.Family == element))).ToList();
             _elements.RemoveAll(deleted.Contains);
             return deleted.Select(e => e.Id).ToList();
@@ -101,6 +102,23 @@ namespace Autodesk.Revit.DB
             family = loaded;
             return true;
         }
+
+        /// <summary>
+        /// Values that depend on others are worked out when read in the stand-in: nothing is left to regenerate.
+        /// </summary>
+        public void Regenerate() { }
+
+        /// <summary>The document's default type of the group: its first text note type.</summary>
+        public ElementId GetDefaultElementTypeId(ElementTypeGroup defaultTypeId) =>
+            _elements.OfType<TextNoteType>().FirstOrDefault()?.Id ?? ElementId.InvalidElementId;
+
+        /// <summary>A family's document (a family file), as opposed to a project.</summary>
+        public bool IsFamilyDocument { get; set; }
+
+        private FamilyManager _familyManager;
+
+        /// <summary>The family parameters of a family document; null for a project.</summary>
+        public FamilyManager FamilyManager => IsFamilyDocument ? _familyManager ??= new FamilyManager(this) : null;
 
         internal void Add(Element element)
         {

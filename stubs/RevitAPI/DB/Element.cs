@@ -63,6 +63,11 @@ namespace Autodesk.Revit.DB
         /// </summary>
         public ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
 
+        /// <summary>
+        /// Where the element stands (a point for rooms, areas and symbols); null for elements without a place.
+        /// </summary>
+        public Location Location { get; set; }
+
         public bool DeleteEntity(Schema schema)
         {
             if (!Document.IsModifiable)

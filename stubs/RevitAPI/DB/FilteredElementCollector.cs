@@ -22,6 +22,14 @@ namespace Autodesk.Revit.DB
                 && (e.OwnerViewId == ElementId.InvalidElementId || e.OwnerViewId == viewId));
         }
 
+        /// <summary>
+        /// The given elements of the document.
+        /// </summary>
+        public FilteredElementCollector(Document document, ICollection<ElementId> elementIds)
+        {
+            _elements = document.Elements.Where(e => elementIds.Contains(e.Id));
+        }
+
         public FilteredElementCollector WhereElementIsNotElementType()
         {
             _elements = _elements.Where(e => !(e is ElementType));

@@ -12,5 +12,27 @@ namespace Autodesk.Revit.DB
         public IList<ElementId> GetMemberIds() => new List<ElementId>(_memberIds);
 
         internal List<ElementId> MemberIds => _memberIds;
+
+        public GroupType GroupType => Document.GetElement(GetTypeId()) as GroupType;
+
+        /// <summary>A group bears its type's name.</summary>
+        public override string Name
+        {
+            get => GroupType?.Name ?? base.Name;
+            set
+            {
+                if (GroupType != null) GroupType.Name = value;
+                else base.Name = value;
+            }
+        }
+
+        /// <summary>Deletes the group (its type stays), its members staying in the model; gives the members' ids.</summary>
+        public ICollection<ElementId> UngroupMembers()
+        {
+            IList<ElementId> members = GetMemberIds();
+            _memberIds.Clear();
+            Document.Delete(Id);
+            return members;
+        }
     }
 }

@@ -7,6 +7,10 @@
 //       <data schema="guid" name="schema name"><field name="">text</field></data>  (extensible storage)
 //     </type>
 //     <element ... type="type id" owner="id of the view that owns it" /> <view ... hidden="id id" /> <view3d /> <room Number="" />
+//     <area location="x y z"><loop><line from="x y z" to="x y z" /><arc from="" to="" through="" /></loop></area>  (boundary loops)
+//     <plan ViewType="AreaPlan" GenLevel="level id" AreaScheme="scheme id" />  (a property naming an element holds its id)
+//     <group type="group type id" members="id id" />
+//     <familyparam name="" spec="autodesk.spec:..." instance="true" />  (a family document's parameters: <model family="true">)
 //   </model>
 // Doubles are in internal units (feet), written with the invariant culture.
 using System;
@@ -27,6 +31,22 @@ namespace Autodesk.Revit.DB
         /// </summary>
         private static readonly List<(string Tag, Type Type, Func<Document, Element> Make)> Kinds = new List<(string, Type, Func<Document, Element>)>
         {
+            ("annotation", typeof(AnnotationSymbol), d => new AnnotationSymbol(d)),
+            ("instance", typeof(FamilyInstance), d => new FamilyInstance(d)),
+            ("familysymbol", typeof(FamilySymbol), d => new FamilySymbol(d)),
+            ("family", typeof(Family), d => new Family(d)),
+            ("group", typeof(Group), d => new Group(d)),
+            ("grouptype", typeof(GroupType), d => new GroupType(d)),
+            ("textnotetype", typeof(TextNoteType), d => new TextNoteType(d)),
+            ("textnote", typeof(TextNote), d => new TextNote(d)),
+            ("label", typeof(TextElement), d => new TextElement(d)),
+            ("area", typeof(Area), d => new Area(d)),
+            ("areatag", typeof(AreaTag), d => new AreaTag(d)),
+            ("roomtag", typeof(RoomTag), d => new RoomTag(d)),
+            ("detailline", typeof(DetailLine), d => new DetailLine(d)),
+            ("detailcurve", typeof(DetailCurve), d => new DetailCurve(d)),
+            ("linestyle", typeof(GraphicsStyle), d => new GraphicsStyle(d)),
+            ("linepattern", typeof(LinePatternElement), d => new LinePatternElement(d)),
             ("schedule", typeof(ViewSchedule), d => new ViewSchedule(d)),
             ("drafting", typeof(ViewDrafting), d => new ViewDrafting(d)),
             ("sheet", typeof(ViewSheet), d => new ViewSheet(d)),
@@ -48,8 +68,11 @@ namespace Autodesk.Revit.DB
         public static Document Read(string path)
         {
             XElement root = XDocument.Load(path).Root;
-            var doc = new Document { PathName = path, IsModifiable = true };
-            foreach (XElement x in root.Elements())
+            var doc = new Document { PathName = path, IsModifiable = true, IsFamilyDocument = (bool?)root.Attribute("family") ?? false };
+            var references = new List<(Element Element, PropertyInfo Property, long Id)>();
+            foreach (XElement x in root.Elements("familyparam"))
+                doc.FamilyManager.AddParameter((string)x.Attribute("name"), null, new ForgeTypeId((string)x.Attribute("spec") ?? string.Empty), (bool?)x.Attribute("instance") ?? true);
+            foreach (XElement x in root.Elements().Where(x => x.Name != "familyparam"))
             {
                 var kind = Kinds.FirstOrDefault(k => k.Tag == x.Name.LocalName);
                 if (kind.Tag == null) throw new FormatException("Unknown element kind in the model file: " + x.Name);
@@ -60,14 +83,24 @@ namespace Autodesk.Revit.DB
                     e.Category = Category.GetCategory(doc, (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), (string)x.Attribute("category")));
                 if (x.Attribute("type") != null) e.ChangeTypeId(new ElementId((long)x.Attribute("type")));
                 if (x.Attribute("owner") != null) e.OwnerViewId = new ElementId((long)x.Attribute("owner"));
-                foreach (PropertyInfo p in OwnProperties(e))
-                    if (x.Attribute(p.Name) != null) p.SetValue(e, Convert.ChangeType((string)x.Attribute(p.Name), p.PropertyType, Inv));
+                foreach (PropertyInfo p in OwnProperties(e).Where(p => x.Attribute(p.Name) != null))
+                {
+                    if (typeof(Element).IsAssignableFrom(p.PropertyType)) references.Add((e, p, (long)x.Attribute(p.Name)));
+                    else if (p.PropertyType.IsEnum) p.SetValue(e, Enum.Parse(p.PropertyType, (string)x.Attribute(p.Name)));
+                    else p.SetValue(e, Convert.ChangeType((string)x.Attribute(p.Name), p.PropertyType, Inv));
+                }
+                if (x.Attribute("location") != null) e.Location = new LocationPoint(Point((string)x.Attribute("location")));
+                foreach (XElement loop in x.Elements("loop")) ((SpatialElement)e).Boundary.Add(loop.Elements().Select(ReadCurve).ToList());
+                if (e is DetailCurve detailCurve) detailCurve.GeometryCurve = x.Elements().Where(c => c.Name == "line" || c.Name == "arc").Select(ReadCurve).FirstOrDefault();
+                if (e is Group group) group.MemberIds.AddRange(Ids((string)x.Attribute("members")));
                 if (e is View view) view.HideElements(Ids((string)x.Attribute("hidden")));
                 XElement box = x.Element("box");
                 if (box != null) e.BoundingBox = new BoundingBoxXYZ { Min = Point((string)box.Attribute("min")), Max = Point((string)box.Attribute("max")) };
                 foreach (XElement p in x.Elements("param")) e.Parameters.Insert(ReadParameter(p));
                 foreach (XElement data in x.Elements("data")) e.SetEntity(ReadEntity(data));
             }
+            foreach (var (element, property, id) in references)
+                property.SetValue(element, doc.GetElement(new ElementId(id)));
             doc.IsModifiable = false;
             doc.ActiveView = doc.GetElement(new ElementId((long?)root.Attribute("active-view") ?? -1)) as View;
             doc.Selection.SetElementIds(Ids((string)root.Attribute("selection")));
@@ -79,6 +112,13 @@ namespace Autodesk.Revit.DB
             var root = new XElement("model",
                 new XAttribute("active-view", doc.ActiveView?.Id.Value ?? -1),
                 new XAttribute("selection", string.Join(" ", doc.Selection.GetElementIds().Select(id => id.Value))));
+            if (doc.IsFamilyDocument)
+            {
+                root.Add(new XAttribute("family", true));
+                foreach (FamilyParameter p in doc.FamilyManager.Parameters)
+                    root.Add(new XElement("familyparam", new XAttribute("name", p.Definition.Name), new XAttribute("spec", p.Definition.GetDataType().TypeId),
+                        new XAttribute("instance", p.IsInstance)));
+            }
             foreach (Element e in doc.Elements)
             {
                 var x = new XElement(Kinds.First(k => k.Type.IsInstanceOfType(e)).Tag,
@@ -86,8 +126,13 @@ namespace Autodesk.Revit.DB
                 if (e.Category != null) x.Add(new XAttribute("category", ((BuiltInCategory)e.Category.Id.Value).ToString()));
                 if (e.GetTypeId() != ElementId.InvalidElementId) x.Add(new XAttribute("type", e.GetTypeId().Value));
                 if (e.OwnerViewId != ElementId.InvalidElementId) x.Add(new XAttribute("owner", e.OwnerViewId.Value));
-                foreach (PropertyInfo p in OwnProperties(e))
-                    x.Add(new XAttribute(p.Name, Convert.ToString(p.GetValue(e), Inv)));
+                foreach (PropertyInfo p in OwnProperties(e).Where(p => p.GetValue(e) != null))
+                    x.Add(new XAttribute(p.Name, p.GetValue(e) is Element reference ? reference.Id.Value : Convert.ToString(p.GetValue(e), Inv)));
+                if (e.Location is LocationPoint location) x.Add(new XAttribute("location", Text(location.Point)));
+                if (e is SpatialElement spatial)
+                    x.Add(spatial.Boundary.Select(loop => new XElement("loop", loop.Select(WriteCurve))));
+                if (e is DetailCurve detailCurve && detailCurve.GeometryCurve != null) x.Add(WriteCurve(detailCurve.GeometryCurve));
+                if (e is Group group) x.Add(new XAttribute("members", string.Join(" ", group.MemberIds.Select(id => id.Value))));
                 if (e is View view && view.HiddenElementIds.Count > 0)
                     x.Add(new XAttribute("hidden", string.Join(" ", view.HiddenElementIds.Select(id => id.Value))));
                 if (e.BoundingBox != null)
@@ -102,11 +147,25 @@ namespace Autodesk.Revit.DB
         }
 
         /// <summary>
-        /// The simple properties a kind adds to its base (as ElementType.FamilyName, Room.Number).
+        /// The simple properties a kind adds to Element (as ElementType.FamilyName, Room.Number, View.ViewType), and those
+        /// naming another element (as View.GenLevel), kept as its id.
         /// </summary>
         private static IEnumerable<PropertyInfo> OwnProperties(Element e) =>
-            e.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
-                .Where(p => p.DeclaringType != typeof(Element) && p.CanWrite && p.SetMethod.IsPublic && (p.PropertyType == typeof(string) || p.PropertyType.IsPrimitive));
+            e.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.GetMethod.GetBaseDefinition().DeclaringType != typeof(Element) && p.CanWrite && p.SetMethod.IsPublic
+                    && (p.PropertyType == typeof(string) || p.PropertyType.IsPrimitive || p.PropertyType.IsEnum || typeof(Element).IsAssignableFrom(p.PropertyType)));
+
+        /// <summary>A line (from, to) or an arc (from, to, through a point on it).</summary>
+        private static Curve ReadCurve(XElement x) => x.Name == "arc"
+            ? Arc.Create(Point((string)x.Attribute("from")), Point((string)x.Attribute("to")), Point((string)x.Attribute("through")))
+            : (Curve)Line.CreateBound(Point((string)x.Attribute("from")), Point((string)x.Attribute("to")));
+
+        private static XElement WriteCurve(Curve c)
+        {
+            var x = new XElement(c is Arc ? "arc" : "line", new XAttribute("from", Text(c.GetEndPoint(0))), new XAttribute("to", Text(c.GetEndPoint(1))));
+            if (c is Arc) x.Add(new XAttribute("through", Text(c.Evaluate(0.5, true))));
+            return x;
+        }
 
         private static Parameter ReadParameter(XElement x)
         {

@@ -7,6 +7,14 @@ namespace Autodesk.Revit.DB
     {
         public View(Document document) : base(document) { }
 
+        public ViewType ViewType { get; set; }
+
+        /// <summary>The level of a plan view, else null.</summary>
+        public Level GenLevel { get; set; }
+
+        /// <summary>The view's direction to the right on the screen (the model's X in a plan).</summary>
+        public XYZ RightDirection { get; set; } = XYZ.BasisX;
+
         internal HashSet<ElementId> HiddenElementIds { get; } = new HashSet<ElementId>();
 
         public void HideElements(ICollection<ElementId> elementIdSet)

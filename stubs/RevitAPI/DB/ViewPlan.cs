@@ -4,5 +4,8 @@ namespace Autodesk.Revit.DB
     public class ViewPlan : View
     {
         public ViewPlan(Document document) : base(document) { }
+
+        /// <summary>The area scheme of an area plan, else null.</summary>
+        public AreaScheme AreaScheme { get; set; }
     }
 }

@@ -16,6 +16,8 @@ namespace Autodesk.Revit.DB
         public double Y { get; }
         public double Z { get; }
 
+        public static XYZ BasisX { get; } = new XYZ(1, 0, 0);
+
         public static XYZ BasisZ { get; } = new XYZ(0, 0, 1);
 
         public double GetLength() => System.Math.Sqrt(X * X + Y * Y + Z * Z);

@@ -7,6 +7,11 @@ namespace Autodesk.Revit.UI
 
         public ApplicationServices.Application Application { get; set; } = new ApplicationServices.Application();
 
+        /// <summary>
+        /// Revit's main window on the screen, in pixels.
+        /// </summary>
+        public DB.Rectangle MainWindowExtents { get; set; } = new DB.Rectangle(0, 0, 1920, 1080);
+
         public DockablePane GetDockablePane(DockablePaneId id) => DockablePane.Registered[id];
     }
 }

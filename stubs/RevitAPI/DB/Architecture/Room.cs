@@ -1,11 +1,9 @@
 // Stand-in for the Revit API (Autodesk.Revit.DB.Architecture.Room): a room, whose extent is its bounding box.
 namespace Autodesk.Revit.DB.Architecture
 {
-    public class Room : Element
+    public class Room : SpatialElement
     {
         public Room(Document document) : base(document) { }
-
-        public string Number { get; set; } = string.Empty;
 
         public bool IsPointInRoom(XYZ point)
         {
