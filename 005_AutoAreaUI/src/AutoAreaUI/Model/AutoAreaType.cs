@@ -19,6 +19,26 @@ namespace AutoAreaUI.Model
             LicenseManager.Validate(typeof(AutoAreaType));
         }
 
+        /// <summary>
+        /// An area type of the settings: its code and description, whether the description may not be edited, whether
+        /// it is listed, and its group. Its table column updates automatically until the user says otherwise.
+        /// </summary>
+        public AutoAreaType(int code, string codeDescription, bool isReadOnly, bool isVisible, AreaTypeGroup group)
+        {
+            _code = code;
+            _codeDescription = codeDescription;
+            _isReadOnly = isReadOnly;
+            _isVisible = isVisible;
+            _isAutoUpdate = true;
+            _group = group;
+            SetGroupName(group);
+        }
+
+        public AutoAreaType(int code, string codeDescription, bool isReadOnly, AreaTypeGroup group)
+            : this(code, codeDescription, isReadOnly, true, group)
+        {
+        }
+
         private int _code;
         /// <summary>
         /// Код типового помещения
@@ -159,6 +179,18 @@ namespace AutoAreaUI.Model
             get { return _groupIndex; }
             set { _groupIndex = value; }
         }
+
+        /// <summary>
+        /// The key the lists group and sort the types by: the group's place in the order, then its name.
+        /// </summary>
+        public string GroupKey => GroupIndex + ". " + GroupName;
+
+        public string CodeGroupName => GroupKey;
+
+        /// <summary>
+        /// What the lists show of a type.
+        /// </summary>
+        public string Name => CodeDescription;
 
         /// <summary>
         /// Установить названия группы

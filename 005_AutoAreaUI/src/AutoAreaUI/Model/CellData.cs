@@ -118,6 +118,12 @@ namespace AutoAreaUI.Model
             set { manualCodes = value; }
         }
 
+        private CellData()
+        {
+            Codes = new List<int>();
+            collectionOfSymbToCalculateThisCell = new List<AnnotationSymbol>();
+        }
+
         [global::System.Runtime.CompilerServices.MethodImpl
         (global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public CellData(Parameter p, List<int> manualUpdatedCodes) : this()

@@ -51,6 +51,20 @@ namespace AutoAreaUI.Model
         /// Passed to each CellData when the symbol is read.
         /// </summary>
         public List<int> ManualUpdatedCodes;
+        /// <summary>
+        /// The table of the symbol: a cell per parameter, the area types of the settings.
+        /// </summary>
+        public FirstPageTableData(Autodesk.Revit.DB.AnnotationSymbol symb, Autodesk.Revit.UI.ExternalCommandData commandData)
+        {
+            tableRevitSymb = symb;
+            _commandData = commandData;
+            TableName = symb.Name;
+            RevitId = symb.Id;
+            ManualUpdatedCodes = ShareAppData.ShareData.ManualUpdateCodes;
+            ReadFromSymbolToCells();
+            CodesCollection = GetAutoAreaTypes();
+        }
+
         #region Validate Floors
 
         public bool ValidateFloors(List<FptFloor> floors, ref string message)

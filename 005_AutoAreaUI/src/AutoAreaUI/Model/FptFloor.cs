@@ -34,6 +34,31 @@ namespace AutoAreaUI.Model
             LicenseManager.Validate(Type.GetTypeFromHandle(Metadata.TypeHandleResolver.ResolveTypeHandle(33554489)));
         }
 
+        public FptFloor()
+        {
+            LanrerexAAreaLabels = new List<ElementId>();
+        }
+
+        /// <summary>
+        /// A floor of the saved order ("index#name").
+        /// </summary>
+        public FptFloor(string index, string floorName) : this()
+        {
+            Index = Convert.ToInt32(index);
+            FloorName = floorName;
+        }
+
+        public FptFloor(FptFloor floor)
+        {
+            RelativeViewId = floor.RelativeViewId;
+            LanrerexAAreaLabels = new List<ElementId>(floor.LanrerexAAreaLabels);
+            RelativeElevation = floor.RelativeElevation;
+            UnderGround = floor.UnderGround;
+            FloorName = floor.FloorName;
+            Index = floor.Index;
+            Typical = floor.Typical;
+        }
+
         public ElementId RelativeViewId { get; set; }
 
         public List<ElementId> LanrerexAAreaLabels { get; set; }

@@ -31,6 +31,12 @@ namespace AutoAreaUI.Model
             ComponentInitializer.Bootstrap.Initialize();
         }
 
+        public RevitElement(string name, string id) : this()
+        {
+            Name = name;
+            Id = id;
+        }
+
         public string Name { get; set; }
 
         public string Id { get; set; }

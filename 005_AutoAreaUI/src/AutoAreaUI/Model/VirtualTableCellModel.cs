@@ -28,6 +28,27 @@ namespace AutoAreaUI.Model
         public int RowNumber { get; set; }
         public List<int> Codes { get; set; }
 
+        /// <summary>
+        /// The cell of a table parameter, its name parsed as "row_Sqr_code_Sqr_code", its content the parameter's.
+        /// "PageTitle..." cells are the user's.
+        /// </summary>
+        public VirtualTableCellModel(Parameter p, VirtualTableModel vtm)
+        {
+            _p = p;
+            _vtm = vtm;
+            _lableNameSeparator = "_Sqr_";
+            _lableNotAppName = "PageTitle";
+            LabelName = p.Definition.Name;
+            Codes = new List<int>();
+            BasedOnSymbolsList = new List<AnnotationSymbol>();
+            SetContentAsString(p.AsString());
+            ParseLabelName(LabelName);
+            SetColumnAndRowTypes(LabelName);
+            ParseLabelCodes();
+            if (IsManualUpdated())
+                UpdateType = TableUpdateType.Manual;
+        }
+
         public string GetPartNameForColumnGrouping()
         {
             // for sapce group

@@ -31,6 +31,22 @@ namespace AutoAreaUI.Model
 
         internal ObservableCollection<AutoAreaType> CodesCollection { get => _codesCollection; set => _codesCollection = value; }
 
+        /// <summary>
+        /// The table of the symbol: a cell per parameter. The code lists are the area type groups that CalculateFloor
+        /// sums: main existing, main additional (the main types other than existing), 80X, special service, 82X.
+        /// </summary>
+        public VirtualTableModel(AnnotationSymbol firstPageTableSymbol, ExternalCommandData commandData)
+        {
+            _commandData = commandData;
+            _firstPageTableSymbol = firstPageTableSymbol;
+            MainExistCodes = new List<int> { 210, 230, 211, 212, 213, 214, 215, 216, 217, 218, 850 };
+            MainOtherTypesCodes = new List<int> { 851, 852, 853, 854, 855, 856, 857, 858, 859 };
+            Main82XCodes = new List<int> { 802, 803, 804, 805, 806, 807, 808, 809 };
+            ServiceCodes = new List<int> { 103, 104, 105, 26 };
+            ServiceSpetialCodes = new List<int> { 821, 822, 823, 824, 825 };
+            ReadDataFromRevitSymbol(firstPageTableSymbol);
+        }
+
         public void CalculateTableSubtract(List<FptFloor> floors)
         {
             string messageError = string.Empty;

@@ -35,6 +35,11 @@ public partial class AreaNumberingView : Window
         LicenseManager.Validate(typeof(AreaNumberingView));
     }
 
+    public AreaNumberingView()
+    {
+        InitializeComponent();
+    }
+
     private void Window_Closed(object sender, System.EventArgs e)
     {
     }

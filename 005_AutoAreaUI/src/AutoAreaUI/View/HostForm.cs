@@ -13,6 +13,11 @@ public class HostForm : Form
         LicenseManager.Validate(typeof(HostForm));
     }
 
+    public HostForm()
+    {
+        InitializeComponent();
+    }
+
     // Methods
     protected override void Dispose(bool disposing)
     {

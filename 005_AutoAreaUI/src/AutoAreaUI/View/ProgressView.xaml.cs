@@ -13,6 +13,11 @@ namespace AutoAreaUI.View
     /// </summary>
     public partial class ProgressView : Window
     {
+        public ProgressView()
+        {
+            InitializeComponent();
+        }
+
         public ProgressViewModel ViewModel
         {
             // Null unless DataContext is a ProgressViewModel; set it before the window loads.

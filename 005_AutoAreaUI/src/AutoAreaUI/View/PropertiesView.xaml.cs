@@ -9,6 +9,11 @@ namespace AutoAreaUI.View
 {
     public partial class PropertiesView : UserControl
     {
+        public PropertiesView()
+        {
+            InitializeComponent();
+        }
+
         private static PropertiesView _instance = null;
         /// <summary>
         /// Lazily creates one shared view on first read; setting null makes the next read build a

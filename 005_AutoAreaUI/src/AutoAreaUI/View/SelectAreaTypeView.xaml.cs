@@ -10,6 +10,11 @@ namespace AutoAreaUI.View
   /// </summary>
   public partial class SelectAreaTypeView
   {
+    public SelectAreaTypeView()
+    {
+      InitializeComponent();
+    }
+
     private static SelectAreaTypeView _instance;
 
     public static SelectAreaTypeView Instance

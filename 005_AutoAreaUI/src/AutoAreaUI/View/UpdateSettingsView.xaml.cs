@@ -9,5 +9,9 @@ namespace AutoAreaUI.View
   /// </summary>
   public partial class UpdateSettingsView : UserControl
   {
+    public UpdateSettingsView()
+    {
+      InitializeComponent();
+    }
   }
 }

@@ -21,6 +21,16 @@ namespace AutoAreaUI.View
     }
     public UpdateTableViewModel ViewModel => DataContext as UpdateTableViewModel;
 
+    /// <summary>
+    /// The view hosted in the form, which bears the title.
+    /// </summary>
+    public UpdateTableView(WrapperWinForm hostView, string title)
+    {
+      InitializeComponent();
+      HostView = hostView;
+      hostView.SetWindowTitle(title);
+    }
+
     private void cb_AreaScheamNames_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
       // Null when nothing is selected; any item that is not a RevitElement throws here.

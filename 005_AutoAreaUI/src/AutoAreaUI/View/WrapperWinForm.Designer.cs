@@ -1,6 +1,6 @@
 namespace AutoAreaUI.View
 {
-    public class WrapperWinForm : System.Windows.Forms.Form
+    public partial class WrapperWinForm : System.Windows.Forms.Form
     {
         /// <summary> 
         /// Required designer variable.

@@ -16,6 +16,12 @@ namespace AutoAreaUI.ViewModel
         private AreaNumberingView _view
         { get; set; }
 
+        public AreaNumberingViewModel(AreaNumberingView view, ExternalCommandData commandData)
+        {
+            _view = view;
+            _commandData = commandData;
+        }
+
         public ExternalCommandData _commandData
         {get; set;}
         public int FirstFreeAreaNum

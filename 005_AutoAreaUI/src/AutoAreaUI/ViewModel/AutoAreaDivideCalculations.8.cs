@@ -5,7 +5,6 @@ using Autodesk.Revit.UI;
 using AutoAreaUI.Model;
 using AutoAreaUI.View;
 using System.Windows;
-using Section = Autodesk.Revit.DB.Section;
 using View = Autodesk.Revit.DB.View;
 using AutoAreaUI.ViewModel;
 using CommonRevit.RevitAccess;

@@ -47,7 +47,7 @@ namespace AutoAreaUI.ViewModel
         private Autodesk.Revit.DB.Element elDimLineType;  // all detail lines must be the same style
         private Autodesk.Revit.DB.Element elBoundaryLineType;  // all detail lines must be the same style
     
-        private List<ElementId> group_det;
+        private List<ElementId> group_det = new List<ElementId>();
         
         private XYZ room_ins_pt;
         private string roomName;

@@ -54,6 +54,16 @@ namespace AutoAreaUI.ViewModel
         /// </summary>
         public ObservableCollection<AutoAreaUI.Model.AutoAreaType> CodesCollection;
 
+        /// <summary>
+        /// The division dialog: its view, shown in the host form.
+        /// </summary>
+        public DividePolygonsViewModel(SelectAreaTypeView view, ExternalCommandData commandData, HostForm hostForm)
+        {
+            _view = view;
+            _commandData = commandData;
+            this.hostForm = hostForm;
+        }
+
         public string Title
         {
             get { return _title; }

@@ -14,6 +14,12 @@ namespace AutoAreaUI.ViewModel
         ProgressView _view;
         public bool ProgressCanceled { get; set; }
 
+        public ProgressViewModel(ProgressView view, ExternalCommandData commandData)
+        {
+            _view = view;
+            _commandData = commandData;
+        }
+
         /// <summary>
         /// StepSize defaults to 0, so StepUpTopProgress changes nothing until it is set.
         /// </summary>

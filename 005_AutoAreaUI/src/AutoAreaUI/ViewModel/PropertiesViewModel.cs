@@ -35,6 +35,16 @@ public class PropertiesViewModel : ViewModelBaseDialog
     private bool _dividePolygonMethodIsByRevit;
 
     /// <summary>
+    /// The settings dialog: its view, shown in the host form.
+    /// </summary>
+    public PropertiesViewModel(PropertiesView view, ExternalCommandData commandData, HostForm hostForm)
+    {
+        _view = view;
+        _commandData = commandData;
+        this.hostForm = hostForm;
+    }
+
+    /// <summary>
     /// This stays null until OnWindowLoad runs.
     /// </summary>
     public ObservableCollection<AutoAreaType> CodesCollection;

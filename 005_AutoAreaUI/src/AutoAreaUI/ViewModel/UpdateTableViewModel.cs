@@ -40,6 +40,23 @@ namespace AutoAreaUI.ViewModel
         private RevitElement _currentScheme;                                // סכימת שטח נוכחית
         #endregion
 
+        /// <summary>
+        /// The dialog of the table symbol: reads the settings and the area types (the table's columns), then the floors
+        /// (the area plans holding area labels) in their saved order.
+        /// </summary>
+        public UpdateTableViewModel(UpdateTableView view, ExternalCommandData commandData, AnnotationSymbol firstPageTable, AutoAreaUI.Common.FirstPageTableType firstPageTableType)
+        {
+            View = view;
+            _commandData = commandData;
+            _firstPageTable = firstPageTable;
+            _currentFPT = new ObservableCollection<FptFloor>();
+            _currentAreaViews = new ObservableCollection<ViewPlan>();
+            _currentSchemes = new ObservableCollection<RevitElement>();
+            ReadDataAtInitDialog();
+            ColumnsFPT = CodesCollection;
+            GetFirstPageTableData();
+        }
+
         #region Properties
         public UpdateTableView View
         {

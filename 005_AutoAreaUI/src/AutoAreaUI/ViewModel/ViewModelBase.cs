@@ -69,7 +69,7 @@ namespace AutoAreaUI.ViewModel
         /// Raises this object's PropertyChanged event.
         /// </summary>
         /// <param name="propertyName">The property that has a new value.</param>
-        protected virtual void OnPropertyChanged(string propertyName)
+        protected virtual void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             // This call is compiled out of Release builds because VerifyPropertyName is
             // conditional on DEBUG, so the check costs nothing there.

@@ -1,0 +1,9 @@
+namespace AutoAreaUI.Common
+{
+    /// <summary>
+    /// Marks a dialog's view model.
+    /// </summary>
+    public interface IViewModel
+    {
+    }
+}
