@@ -273,7 +273,7 @@ namespace AutoAreaUI.Model
                     if (code != int.MinValue)
                         Codes.Add(code);
                     else
-                        Name = Name + ValueConverter.StringToInt32(LabelPartsOfName.ElementAt(i)).ToString();
+                        Name = Name + LabelPartsOfName.ElementAt(i);
                 }
             }
         }

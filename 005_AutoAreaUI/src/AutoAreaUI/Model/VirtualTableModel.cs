@@ -74,7 +74,7 @@ namespace AutoAreaUI.Model
 
             // When this check returns, automatic cells are already cleared and titles already
             // filled in _data.
-            double lotArea = GetCellDataByName(ShareAppData.StringConstants.PAGE1_Lot_Area).GetContentAsDouble();
+            double lotArea = GetCellDataByName(ShareAppData.StringConstants.PAGE1_Lot_Area)?.GetContentAsDouble() ?? 0;
             if (lotArea <= 0)
             {
                 Message.ShowError("Внимание! Площадь участка не задана или равна нулю! Расчет процентов не доступен.");
@@ -498,16 +498,16 @@ namespace AutoAreaUI.Model
 
                 bool isAllExcluded = true;
 
-                // Code -1 and existing-main codes never appear in the title. A code that has
+                // A part that is no code and existing-main codes never appear in the title. A code that has
                 // labels on any floor adds its description.
                 foreach (int code in cell.Codes)
                 {
-                    if (code == -1)
+                    if (code == int.MinValue)
                         continue;
                     if (MainExistCodes.Contains(code))
                         continue;
 
-                    string kind = GetAreaTypeByCode(code).CodeDescription;
+                    string kind = GetAreaTypeByCode(code)?.CodeDescription;
                     List<AutoAreaLabel> tempArray = GetLabelByCodeInSymbols(allSymbols, code);
                     if (tempArray.Count > 0)
                     {
@@ -532,7 +532,7 @@ namespace AutoAreaUI.Model
                 // If nothing was gathered, the first code's description is used, unless the last
                 // unlabeled code was main-other.
                 if (str.Length == 0 && isAllExcluded)
-                    str += GetAreaTypeByCode(cell.Codes.FirstOrDefault()).CodeDescription + Environment.NewLine;
+                    str += GetAreaTypeByCode(cell.Codes.FirstOrDefault())?.CodeDescription + Environment.NewLine;
 
                 cell.SetContentAsString(str);
             }

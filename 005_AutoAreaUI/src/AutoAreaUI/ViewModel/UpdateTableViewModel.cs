@@ -103,7 +103,7 @@ namespace AutoAreaUI.ViewModel
         // כשמשנים סכימת שטח זמינה נרשום את שמה בעמוד המקרא
         public void SetAreaSchemeName(RevitElement re)
         {
-            CurrentScheme.Name = re.Name;
+            CurrentScheme = re;
         }
 
         public bool ButtonRb_AreasIsChecked
@@ -269,7 +269,7 @@ namespace AutoAreaUI.ViewModel
 
 
                 var elevation = GetRevitData.GetLevelElevation(_commandData.Application.ActiveUIDocument.Document, item.GenLevel.Id);
-                if (elevation != double.NaN)
+                if (!double.IsNaN(elevation))
                 {
                     fptFloor.RelativeElevation = elevation;
                 }
@@ -503,7 +503,7 @@ namespace AutoAreaUI.ViewModel
                 // steps are skipped.
                 AutoAreaProperties.SetProperty("קבוע מקרא שטח", _firstPageTable.Id.ToString());
 
-                AutoAreaProperties.SetProperty("סכימת שטח בתבנית", CurrentScheme.Name);
+                AutoAreaProperties.SetProperty("סכימת שטח בתבנית", CurrentScheme?.Name);
 
                 AutoAreaProperties.SetProperty("שורות להעלאה בחלוקת התוואי", FloorsNamesByUserSort());
 
