@@ -194,10 +194,9 @@ namespace AutoAreaUI.Model
         (global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public int StringToInt32(string str)
         {
-            int ret = -1;
-            int.TryParse(str, out ret);
-
-            return ret;
+            int ret;
+            // -1 for text that is no whole number: the value the callers test for.
+            return int.TryParse(str, out ret) ? ret : -1;
         }
 
         [global::System.Runtime.CompilerServices.MethodImpl
@@ -411,8 +410,8 @@ namespace AutoAreaUI.Model
                 // 사용자가 수정한 code라면 해당 data는 수식 계산에 사용되어선 안된다.
                 ColumnType = ColumnType.Code;
 
-                if (!str.StartsWith(Common.Strings.TypeCellColumnSummaryRow) ||
-                    !str.StartsWith(Common.Strings.TypeCellColumnSummaryWithGround) ||
+                if (!str.StartsWith(Common.Strings.TypeCellColumnSummaryRow) &&
+                    !str.StartsWith(Common.Strings.TypeCellColumnSummaryWithGround) &&
                     !str.StartsWith(Common.Strings.TypeCellColumnSummaryWithUnderGround))
                 {
                     CellUpdateType = CellUpdateType.User;

@@ -561,7 +561,7 @@ namespace AutoAreaUI.Model
                     AddSummaryUnderAbove(floor, subkey, cottages);
 
                     subkey = ":4621";
-                    var residental = SumListOfCellData(GetCellDataContaintsCode(MainOtherTypesCodes, i)) + cottages;
+                    var residental = SumListOfCellData(GetCellDataContaintsCode(MainOtherTypesCodes, i));
 
                     var mainResidental = residental + cottages;
                     GetCellDataByName(i + subkey).Content = mainResidental.ToString();
@@ -587,7 +587,7 @@ namespace AutoAreaUI.Model
                     }
 
                     subkey = ":4521";
-                    var boxArea = mainResidental - sectionSum;
+                    var boxArea = mainResidental + sectionSum;
                     GetCellDataByName(i + ":4521").Content = boxArea.ToString();
                     AddSummaryUnderAbove(floor, subkey, boxArea);
 
@@ -613,8 +613,8 @@ namespace AutoAreaUI.Model
 
                 foreach (var cell in data.Where(cell => cell.LabelName.StartsWith("SUMMARY")))
                 {
-                    var numUnder = GetCellDataByName("Подземная часть " + cell.LabelName.Substring(2)).GetContentAsDouble();
-                    var numAbove = GetCellDataByName("Надземная часть " + cell.LabelName.Substring(2)).GetContentAsDouble();
+                    var numUnder = GetCellDataByName("Подземная часть " + cell.LabelName.Substring("SUMMARY".Length)).GetContentAsDouble();
+                    var numAbove = GetCellDataByName("Надземная часть " + cell.LabelName.Substring("SUMMARY".Length)).GetContentAsDouble();
                     cell.Content = (numUnder + numAbove).ToString();
                 }
                 #endregion
