@@ -28,3 +28,14 @@ namespace System.Windows.Controls
     {
     }
 }
+
+namespace System.Windows.Markup
+{
+    /// <summary>
+    /// Hooks up the event setters of a view's styles (generated from its XAML).
+    /// </summary>
+    public interface IStyleConnector
+    {
+        void Connect(int connectionId, object target);
+    }
+}

@@ -8,6 +8,11 @@ namespace Autodesk.Revit.UI
 
         public static TaskDialogResult? Answer { get; set; }
 
+        /// <summary>
+        /// The dialog shown last: what the user would have read.
+        /// </summary>
+        public static TaskDialog LastShown { get; private set; }
+
         public string Title { get; }
 
         public bool TitleAutoPrefix { get; set; } = true;
@@ -26,6 +31,7 @@ namespace Autodesk.Revit.UI
 
         public TaskDialogResult Show()
         {
+            LastShown = this;
             if (Answer.HasValue && Offers(Answer.Value)) return Answer.Value;
             foreach (TaskDialogResult result in new[] { TaskDialogResult.Ok, TaskDialogResult.Yes, TaskDialogResult.No, TaskDialogResult.Cancel, TaskDialogResult.Retry, TaskDialogResult.Close })
             {
