@@ -31,6 +31,22 @@ namespace AutoAreaUI.Model
 
         internal ObservableCollection<AutoAreaType> CodesCollection { get => _codesCollection; set => _codesCollection = value; }
 
+        /// <summary>
+        /// The table of the symbol: a cell per parameter. The code lists are the area type groups that CalculateFloor
+        /// sums: main existing, main additional (the main types other than existing), 80X, special service, 82X.
+        /// </summary>
+        public VirtualTableModel(AnnotationSymbol firstPageTableSymbol, ExternalCommandData commandData)
+        {
+            _commandData = commandData;
+            _firstPageTableSymbol = firstPageTableSymbol;
+            MainExistCodes = new List<int> { 210, 230, 211, 212, 213, 214, 215, 216, 217, 218, 850 };
+            MainOtherTypesCodes = new List<int> { 851, 852, 853, 854, 855, 856, 857, 858, 859 };
+            Main82XCodes = new List<int> { 802, 803, 804, 805, 806, 807, 808, 809 };
+            ServiceCodes = new List<int> { 103, 104, 105, 26 };
+            ServiceSpetialCodes = new List<int> { 821, 822, 823, 824, 825 };
+            ReadDataFromRevitSymbol(firstPageTableSymbol);
+        }
+
         public void CalculateTableSubtract(List<FptFloor> floors)
         {
             string messageError = string.Empty;
@@ -58,7 +74,7 @@ namespace AutoAreaUI.Model
 
             // When this check returns, automatic cells are already cleared and titles already
             // filled in _data.
-            double lotArea = GetCellDataByName(ShareAppData.StringConstants.PAGE1_Lot_Area).GetContentAsDouble();
+            double lotArea = GetCellDataByName(ShareAppData.StringConstants.PAGE1_Lot_Area)?.GetContentAsDouble() ?? 0;
             if (lotArea <= 0)
             {
                 Message.ShowError("Внимание! Площадь участка не задана или равна нулю! Расчет процентов не доступен.");
@@ -482,16 +498,16 @@ namespace AutoAreaUI.Model
 
                 bool isAllExcluded = true;
 
-                // Code -1 and existing-main codes never appear in the title. A code that has
+                // A part that is no code and existing-main codes never appear in the title. A code that has
                 // labels on any floor adds its description.
                 foreach (int code in cell.Codes)
                 {
-                    if (code == -1)
+                    if (code == int.MinValue)
                         continue;
                     if (MainExistCodes.Contains(code))
                         continue;
 
-                    string kind = GetAreaTypeByCode(code).CodeDescription;
+                    string kind = GetAreaTypeByCode(code)?.CodeDescription;
                     List<AutoAreaLabel> tempArray = GetLabelByCodeInSymbols(allSymbols, code);
                     if (tempArray.Count > 0)
                     {
@@ -516,7 +532,7 @@ namespace AutoAreaUI.Model
                 // If nothing was gathered, the first code's description is used, unless the last
                 // unlabeled code was main-other.
                 if (str.Length == 0 && isAllExcluded)
-                    str += GetAreaTypeByCode(cell.Codes.FirstOrDefault()).CodeDescription + Environment.NewLine;
+                    str += GetAreaTypeByCode(cell.Codes.FirstOrDefault())?.CodeDescription + Environment.NewLine;
 
                 cell.SetContentAsString(str);
             }

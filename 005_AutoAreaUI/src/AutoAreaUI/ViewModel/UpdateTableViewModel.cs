@@ -40,6 +40,23 @@ namespace AutoAreaUI.ViewModel
         private RevitElement _currentScheme;                                // סכימת שטח נוכחית
         #endregion
 
+        /// <summary>
+        /// The dialog of the table symbol: reads the settings and the area types (the table's columns), then the floors
+        /// (the area plans holding area labels) in their saved order.
+        /// </summary>
+        public UpdateTableViewModel(UpdateTableView view, ExternalCommandData commandData, AnnotationSymbol firstPageTable, AutoAreaUI.Common.FirstPageTableType firstPageTableType)
+        {
+            View = view;
+            _commandData = commandData;
+            _firstPageTable = firstPageTable;
+            _currentFPT = new ObservableCollection<FptFloor>();
+            _currentAreaViews = new ObservableCollection<ViewPlan>();
+            _currentSchemes = new ObservableCollection<RevitElement>();
+            ReadDataAtInitDialog();
+            ColumnsFPT = CodesCollection;
+            GetFirstPageTableData();
+        }
+
         #region Properties
         public UpdateTableView View
         {
@@ -86,7 +103,7 @@ namespace AutoAreaUI.ViewModel
         // כשמשנים סכימת שטח זמינה נרשום את שמה בעמוד המקרא
         public void SetAreaSchemeName(RevitElement re)
         {
-            CurrentScheme.Name = re.Name;
+            CurrentScheme = re;
         }
 
         public bool ButtonRb_AreasIsChecked
@@ -252,7 +269,7 @@ namespace AutoAreaUI.ViewModel
 
 
                 var elevation = GetRevitData.GetLevelElevation(_commandData.Application.ActiveUIDocument.Document, item.GenLevel.Id);
-                if (elevation != double.NaN)
+                if (!double.IsNaN(elevation))
                 {
                     fptFloor.RelativeElevation = elevation;
                 }
@@ -486,7 +503,7 @@ namespace AutoAreaUI.ViewModel
                 // steps are skipped.
                 AutoAreaProperties.SetProperty("קבוע מקרא שטח", _firstPageTable.Id.ToString());
 
-                AutoAreaProperties.SetProperty("סכימת שטח בתבנית", CurrentScheme.Name);
+                AutoAreaProperties.SetProperty("סכימת שטח בתבנית", CurrentScheme?.Name);
 
                 AutoAreaProperties.SetProperty("שורות להעלאה בחלוקת התוואי", FloorsNamesByUserSort());
 
