@@ -139,77 +139,75 @@ namespace AutoAreaUI.Model
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<AutoAreaType> GetAutoAreaTypes(bool addMainFrameToCollection)
         {
-            // Each GetProperty call below adds an empty entry for a key that is missing. The
-            // numeric ids and the key names differ, for example 210 with "410_Name", so keep each
-            // pair exactly as written. addMainFrameToCollection is passed only to the first entry.
+            // Each description is read under its code as text, the key PropertiesViewModel saves it
+            // under; GetProperty adds an empty entry for a key that is missing.
+            // addMainFrameToCollection is passed only to the first entry.
             List<AutoAreaType> autoAreaOptions = [];
 
 
             //101 Mainframe
 
-            AutoAreaType aat = new AutoAreaType(101, GetProperty("MainFrame_Name"), true, addMainFrameToCollection, AreaTypeGroup.Frame); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            AutoAreaType aat = new AutoAreaType(101, GetProperty("101"), true, addMainFrameToCollection, AreaTypeGroup.Frame); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
             //210-230
-            aat = new AutoAreaType(210, GetProperty("410_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(211, GetProperty("411_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(212, GetProperty("412_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(213, GetProperty("413_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(214, GetProperty("414_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(215, GetProperty("415_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(216, GetProperty("416_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(217, GetProperty("417_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(210, GetProperty("210"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(211, GetProperty("211"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(212, GetProperty("212"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(213, GetProperty("213"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(214, GetProperty("214"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(215, GetProperty("215"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(216, GetProperty("216"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(217, GetProperty("217"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
             // Unlike its neighbours, this entry passes false as the third argument.
-            aat = new AutoAreaType(218, GetProperty("418_Name"), false, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(230, GetProperty("430_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(218, GetProperty("218"), false, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(230, GetProperty("230"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
             // Also passes false as the third argument.
-            aat = new AutoAreaType(123, GetProperty("423_Name"), false, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(103, GetProperty("403_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(104, GetProperty("404_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(105, GetProperty("405_Name"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(123, GetProperty("123"), false, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(103, GetProperty("103"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(104, GetProperty("104"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(105, GetProperty("105"), true, true, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
 
 
             //850 Summary
-            aat = new AutoAreaType(850, GetProperty("HIDDEN_Sum_Area_Group_Name"), false, false, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(850, GetProperty("850"), false, false, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
 
 
             //102 Empty and Gross
-            aat = new AutoAreaType(102, GetProperty("EmptyAndGrossArea_Name"), true, false, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(102, GetProperty("102"), true, false, AreaTypeGroup.ServiceRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
 
 
             //normal
-            aat = new AutoAreaType(801, GetProperty("1001_Name"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(802, GetProperty("1002_Name"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
-            aat = new AutoAreaType(803, GetProperty("1003_Name"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
+            aat = new AutoAreaType(801, GetProperty("801"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(802, GetProperty("802"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
+            aat = new AutoAreaType(803, GetProperty("803"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
 
             // This group and lines 182 to 185 are the only entries with IsNotManualUpdate set to
             // false.
-            aat = new AutoAreaType(851, GetProperty("961_Name"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);            
-            aat = new AutoAreaType(852, GetProperty("973_Name"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);            
-            aat = new AutoAreaType(853, GetProperty("975_Name"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);            
+            aat = new AutoAreaType(851, GetProperty("851"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);            
+            aat = new AutoAreaType(852, GetProperty("852"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);            
+            aat = new AutoAreaType(853, GetProperty("853"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);            
 
 
-            aat = new AutoAreaType(821, GetProperty("471_Name"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
-            aat = new AutoAreaType(822, GetProperty("472_Name"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
-            aat = new AutoAreaType(823, GetProperty("473_Name"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
-            aat = new AutoAreaType(824, GetProperty("474_Name"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
-            aat = new AutoAreaType(825, GetProperty("475_Name"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);     
+            aat = new AutoAreaType(821, GetProperty("821"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
+            aat = new AutoAreaType(822, GetProperty("822"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
+            aat = new AutoAreaType(823, GetProperty("823"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
+            aat = new AutoAreaType(824, GetProperty("824"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);            
+            aat = new AutoAreaType(825, GetProperty("825"), false, AreaTypeGroup.MainRegular); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);     
             
 
             
             //extended
             
-            aat = new AutoAreaType(122, GetProperty("1022_Name"),  true, AreaTypeGroup.ServiceExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            // Id 26 is paired with key "1026_Name", which does not follow the numbering of the
-            // other ids.
-            aat = new AutoAreaType(26, GetProperty("1026_Name"),  true, AreaTypeGroup.ServiceExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(122, GetProperty("122"),  true, AreaTypeGroup.ServiceExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(26, GetProperty("26"),  true, AreaTypeGroup.ServiceExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
             
-            aat = new AutoAreaType(804, GetProperty("972_Name"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(805, GetProperty("974_Name"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(806, GetProperty("976_Name"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(807, GetProperty("977_Name"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(854, GetProperty("994_Name"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(855, GetProperty("995_Name"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(856, GetProperty("996_Name"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);
-            aat = new AutoAreaType(857, GetProperty("997_Name"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(804, GetProperty("804"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(805, GetProperty("805"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(806, GetProperty("806"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(807, GetProperty("807"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = true; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(854, GetProperty("854"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(855, GetProperty("855"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(856, GetProperty("856"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);
+            aat = new AutoAreaType(857, GetProperty("857"),  false, AreaTypeGroup.MainExtended); aat.IsNotManualUpdate = false; autoAreaOptions.Add(aat);
 
             return autoAreaOptions;
         }
