@@ -11,6 +11,10 @@ namespace System.Windows
         /// </summary>
         public event EventHandler Initialized;
     }
+
+    public class Window : Controls.ContentControl
+    {
+    }
 }
 
 namespace System.Windows.Controls

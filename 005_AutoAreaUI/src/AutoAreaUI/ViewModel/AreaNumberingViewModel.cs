@@ -20,6 +20,11 @@ namespace AutoAreaUI.ViewModel
         {
             _view = view;
             _commandData = commandData;
+            // The dialog opens on the active view's name, its first free area number and its typical floor count.
+            CurrentViewName = commandData.Application.ActiveUIDocument.Document.ActiveView.Name;
+            List<AnnotationSymbol> viewSymbols = CommonRevit.RevitAccess.GetRevitData.GetAAreaSymbolsFromCurrentView(commandData);
+            FirstFreeAreaNum = SearchFirstFreeNumber(viewSymbols);
+            TypicalFloorNum = GetTipicalFloorNumFromMainFrame(viewSymbols);
         }
 
         public ExternalCommandData _commandData
