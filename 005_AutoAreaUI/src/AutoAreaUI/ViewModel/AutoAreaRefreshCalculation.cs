@@ -29,8 +29,16 @@ namespace AutoAreaUI.ViewModel
                 var groupName = group.Name;
                 if (revitGroup != null && group.Name.Contains(StringConstants.areaGroupPartName))
                 {
+                    // The settings are read before the group's transaction: reading them opens one of its own.
+                    AutoAreaProperties.GetProperties(commandData);
+                    var autoAreaTypes = new ObservableCollection<AutoAreaType>(AutoAreaProperties.GetAutoAreaTypes(true));
+                    var groupTypeId = revitGroup.GetTypeId();
+                    using var transaction = new Transaction(currentProject, "Refresh area group");
+                    transaction.Start();
                     //ungroup group and create a list of ids
                     var groupMembersId = revitGroup.UngroupMembers().ToList();
+                    // The old group's type stays after ungrouping; it goes so that the new type may take its name.
+                    currentProject.Delete(groupTypeId);
 
                     foreach (var revitId in groupMembersId)
                     {
@@ -40,8 +48,6 @@ namespace AutoAreaUI.ViewModel
                             continue;
                         var symbolModel = AutoAreaLabel.ConvertLanrerexLableToAppModel(symbol);
 
-                        AutoAreaProperties.GetProperties(commandData);
-                        var autoAreaTypes = new ObservableCollection<AutoAreaType>(AutoAreaProperties.GetAutoAreaTypes(true));
                         // Each label code must match exactly one area type; no match or a
                         // duplicate throws and stops the whole refresh.
                         if (autoAreaTypes.Where(x => x.Code.ToString() == symbolModel.Code).Count() != 1)
@@ -69,6 +75,7 @@ namespace AutoAreaUI.ViewModel
                         AutoAreaLabel.FillLanrerexLabelAppModelToRevitLabel(ref symbol, label);
                     }
                     MakeGrop(groupMembersId, groupName, currentProject);
+                    transaction.Commit();
                 }
             }
             Message.ShowMessage(String.Format("Групп обновлено: {0}", groupsAmount));
