@@ -28,10 +28,11 @@ namespace Tests.AutoAreaUI
             var doc = new Document();
             var command = new ExternalCommandData { Application = new UIApplication { ActiveUIDocument = new UIDocument(doc) } };
 
-            // What the dialog's Save writes (its radio buttons are WPF's): the methods, each description under its code.
+            // What the dialog's Save writes (its radio buttons are WPF's): the methods, each description under its code;
+            // the divide method as the division dialog writes it.
             AutoAreaProperties.PropertyCollection = new Dictionary<string, string>();
             AutoAreaProperties.SetProperty(StringConstants.CalculationMethod, StringConstants.CalculationMethodAdd);
-            AutoAreaProperties.SetProperty(StringConstants.DividePolygonMethod, StringConstants.DividePolygonByPrimitives);
+            AutoAreaProperties.SetProperty("DividePolygonsToPrimitives", "True");
             AutoAreaProperties.SetProperty("801", "Квартира");
             AutoAreaProperties.SetProperties(command);
             IDictionary<string, string> stored = V2022DataStore.GetData(doc, doc.ProjectInformation);
