@@ -2,7 +2,7 @@
 // from, so that their types load; with no display, nothing here is drawn.
 namespace System.Windows
 {
-    public class FrameworkElement
+    public class FrameworkElement : UIElement
     {
         public object DataContext { get; set; }
 

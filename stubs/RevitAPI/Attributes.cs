@@ -17,4 +17,31 @@ namespace Autodesk.Revit.Attributes
 
         public TransactionMode Mode { get; }
     }
+
+    public enum JournalingMode
+    {
+        UsingCommandData,
+        NoCommandData
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class JournalingAttribute : Attribute
+    {
+        public JournalingAttribute(JournalingMode mode) { Mode = mode; }
+
+        public JournalingMode Mode { get; }
+    }
+
+    public enum RegenerationOption
+    {
+        Manual
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class RegenerationAttribute : Attribute
+    {
+        public RegenerationAttribute(RegenerationOption option) { Option = option; }
+
+        public RegenerationOption Option { get; }
+    }
 }
