@@ -12,7 +12,7 @@ namespace AutoAreaCommands
     /// Manual mode: the command itself must open a transaction before any model change.
     /// </summary>
     [Autodesk.Revit.Attributes.Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
-    internal class CreateByLabelsCommand : IExternalCommand
+    public class CreateByLabelsCommand : IExternalCommand
     {
         private UIApplication m_app;
         private Document m_doc;
@@ -23,9 +23,8 @@ namespace AutoAreaCommands
                 return Result.Failed;
 
             m_app = commandData.Application;
-            // If no document is active, ActiveUIDocument is null and this line throws before
-            // reaching the null check below.
-            m_doc = m_app.ActiveUIDocument.Document;
+            // If no document is active, ActiveUIDocument is null, and so is m_doc.
+            m_doc = m_app.ActiveUIDocument?.Document;
 
             try
             {
@@ -42,6 +41,8 @@ namespace AutoAreaCommands
 
                 // Only text elements from the selection are processed; an empty selection still
                 // ends with Succeeded.
+                using var transaction = new Transaction(m_doc, "Create by labels");
+                transaction.Start();
                 foreach (var element in GetSelectedLabels())
                 {
                     var label = (TextElement)element;
@@ -74,6 +75,7 @@ namespace AutoAreaCommands
                         }
                     }
                 }
+                transaction.Commit();
 
                 return Result.Succeeded;
             }

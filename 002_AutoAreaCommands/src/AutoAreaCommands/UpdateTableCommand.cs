@@ -56,6 +56,7 @@ namespace AutoAreaCommands
                     Message.ShowError("您未选择表格！");
                     return Result.Cancelled;
                 }
+                firstPageTableType = ValidateFirstPageTableByName(symTable);
 
                 WrapperWinForm Window = new WrapperWinForm();
                 try

@@ -14,6 +14,11 @@ namespace AutoAreaUI.ViewModel
         ProgressView _view;
         public bool ProgressCanceled { get; set; }
 
+        /// <summary>
+        /// The division dialog's settings, which the division runs with.
+        /// </summary>
+        public DividePolygonsViewModel DividePolygons { get; set; }
+
         public ProgressViewModel(ProgressView view, ExternalCommandData commandData)
         {
             _view = view;
@@ -82,6 +87,10 @@ namespace AutoAreaUI.ViewModel
 
         public void ProcessStart()
         {
+            var calculations = new AutoAreaDivideCalculations();
+            calculations.Init(_commandData, DividePolygons, _view);
+            calculations.RunProcess();
+            _view.DialogResult = true;
         }
 
         public void StepUpTopProgress()
