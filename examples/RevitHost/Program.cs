@@ -68,7 +68,16 @@ namespace RevitHost
                     continue;
                 }
                 string message = string.Empty;
-                Result result = ((IExternalCommand)Create(command.Assembly, command.Class)).Execute(new ExternalCommandData { Application = uiApp }, ref message, new ElementSet());
+                Result result;
+                try
+                {
+                    result = ((IExternalCommand)Create(command.Assembly, command.Class)).Execute(new ExternalCommandData { Application = uiApp }, ref message, new ElementSet());
+                }
+                catch (Exception e)
+                {
+                    // Revit reports a command's exception as its failure.
+                    (result, message) = (Result.Failed, $"{e.GetType().Name}: {e.Message}");
+                }
                 Console.WriteLine($"{command.Class}: {result} {message}".TrimEnd());
                 // What the command asked Revit to run once it is idle.
                 ExternalEvent.RunPending(uiApp);
