@@ -11,10 +11,6 @@ namespace System.Windows
         /// </summary>
         public event EventHandler Initialized;
     }
-
-    public class Window : Controls.ContentControl
-    {
-    }
 }
 
 namespace System.Windows.Controls
