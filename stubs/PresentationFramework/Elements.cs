@@ -27,6 +27,25 @@ namespace System.Windows.Controls
     public class UserControl : ContentControl
     {
     }
+
+    public class Button : ContentControl
+    {
+    }
+
+    public class ProgressBar : Control
+    {
+    }
+
+    public class TextBlock : FrameworkElement
+    {
+    }
+}
+
+namespace System.Windows
+{
+    public class Window : Controls.ContentControl
+    {
+    }
 }
 
 namespace System.Windows.Markup
