@@ -332,9 +332,9 @@ namespace AutoAreaUI.ViewModel
                 return;
             }
 
-            // When the same plan is counted several times, the area is multiplied, e.g. 3 × 12.5 =
-            // 37.5. The count is also prefixed to the formula.
-            if (iNumViewCalculations != 0)
+            // When the plan stands for several typical floors, the area is multiplied, e.g. 3 × 12.5
+            // = 37.5. The count is also prefixed to the formula; a single floor (1) leaves both.
+            if (iNumViewCalculations > 1)
             {
                 area *= iNumViewCalculations;
                 formula = formula.Insert(0, iNumViewCalculations.ToString() + StringConstants.NumViewCalculations);

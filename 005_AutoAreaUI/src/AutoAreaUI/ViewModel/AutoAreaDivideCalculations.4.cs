@@ -569,7 +569,7 @@ namespace AutoAreaUI.ViewModel
                 group_det.Add(dim_line.Id);
             length = line_sector.Length;
             length = ConvertAndRoundUnits(length);
-            t = CreateTextNode(length.ToString(), new_pt_line, vector);
+            t = CreateTextNode(length.ToString(), new_pt_line, new_pt_line + vector);
             if (m_text_type != null)
                 t.TextNoteType = m_text_type;
             group_det.Add(t.Id);
@@ -584,7 +584,7 @@ namespace AutoAreaUI.ViewModel
             dim_line = DrawDetailLine(elDimLineType, crv);
             if (dim_line != null)
                 group_det.Add(dim_line.Id);
-            t = CreateTextNode(length.ToString(), new_pt_line, vector);
+            t = CreateTextNode(length.ToString(), new_pt_line, new_pt_line + vector);
             if (m_text_type != null)
                 t.TextNoteType = m_text_type;
             group_det.Add(t.Id);
@@ -610,7 +610,7 @@ namespace AutoAreaUI.ViewModel
             length = ConvertAndRoundUnits(length);
             new_pt_line = GetMidPoint(center, end_pt);
             vector = center - end_pt;
-            t = CreateTextNode(length.ToString(), new_pt_line, vector);
+            t = CreateTextNode(length.ToString(), new_pt_line, new_pt_line + vector);
             if (m_text_type != null)
                 t.TextNoteType = m_text_type;
             group_det.Add(t.Id);

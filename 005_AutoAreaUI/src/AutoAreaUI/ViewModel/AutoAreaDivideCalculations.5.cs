@@ -287,15 +287,18 @@ namespace AutoAreaUI.ViewModel {
             string sformula2 = "";
             double area2 = 0;
 
-            // Cut off triangles until only one triangle is left
-            while (polygon.Count > 3) {
+            // Cut off triangles until only one triangle is left. A pass that cuts none ends the
+            // cutting: no diagonal lies inside, as when the chords of a crescent's arcs cross.
+            bool cut = true;
+            while (polygon.Count > 3 && cut) {
                 int i = 0;
+                cut = false;
 
-                // i stops two short of the end, so the pair made of the last edge and the first
-                // edge is never tried as an ear.
-                while (i < polygon.Count - 2) {
+                // Every pair of neighbouring edges is tried, the last edge with the first too.
+                while (i < polygon.Count && polygon.Count > 3) {
+                    int next = (i + 1) % polygon.Count;
                     pt1 = polygon[i].get_EndPoint(0);
-                    pt2 = polygon[i + 1].get_EndPoint(1);
+                    pt2 = polygon[next].get_EndPoint(1);
                     line2 = Line.CreateBound(pt1, pt2);
                     if (!CheckForIntersectionLines(polygon, line2, pt1, pt2)) // Checking for no subsection of the line2 with a polygon
                     {
@@ -305,7 +308,7 @@ namespace AutoAreaUI.ViewModel {
                         {
                             var templist = new List<WCurve>(3); // temporary, remember primitives for analysis
                             templist.Add(polygon[i]);
-                            templist.Add(polygon[i + 1]);
+                            templist.Add(polygon[next]);
                             templist.Add(new WCurve(line2, curve_type.line));
                             FormatTrig(templist, ref sformula2, ref area2); // This function - acts on the edge number i + 1
                             area += area2;
@@ -313,8 +316,10 @@ namespace AutoAreaUI.ViewModel {
                             // leading "+".
                             if (sformula != "") { sformula += "	+	"; }
                             sformula += sformula2;
-                            polygon.RemoveRange(i, 2); // removes two primitives that do not intersect the line2
-                            polygon.Insert(i, new WCurve(line2, curve_type.line));
+                            polygon[i] = new WCurve(line2, curve_type.line); // line2 takes the place of the two primitives
+                            polygon.RemoveAt(next);
+                            if (next < i) i--; // the first edge went, so line2 moved down one place
+                            cut = true;
                             var dC = DrawDetailLine(elDimLineType, line2); //Draw_line
                             if (dC != null)
                                 group_det.Add(dC.Id);
@@ -327,8 +332,8 @@ namespace AutoAreaUI.ViewModel {
                 }
             }
 
-            // After the loop the count is exactly three, so this check only guards the list. The
-            // last triangle's formula and area are appended last.
+            // After the loop the count is three unless a pass cut nothing. The last triangle's
+            // formula and area are appended last.
             if (polygon.Count == 3)
             {
                 // We add the area of the formed triangle to the main area of the whole figure, and the calculation formula

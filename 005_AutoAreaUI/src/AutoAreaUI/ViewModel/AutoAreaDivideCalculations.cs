@@ -75,9 +75,9 @@ namespace AutoAreaUI.ViewModel
         #endregion
 
         /// <summary>
-        /// Converts a length from internal units to the project's display unit and rounds it. The
-        /// decimal count stays 0 unless Accuracy is negative, so a value such as 3.6 becomes 4.
-        /// Math.Round rounds halves to even, so 2.5 gives 2.
+        /// Converts a length from internal units to the project's display unit and rounds it to the
+        /// decimals of the unit's accuracy (0.01 gives two). Math.Round rounds halves to even, so
+        /// 2.5 at accuracy 1 gives 2.
         /// </summary>
         private double ConvertAndRoundUnits(double num)
         {
@@ -86,12 +86,10 @@ namespace AutoAreaUI.ViewModel
             double d = UnitUtils.ConvertFromInternalUnits(num, lenUnit.GetUnitTypeId());
 
             double unit_accuracy = lenUnit.Accuracy;
-            double temp = 1;
             int decimals = 0;
-            if (unit_accuracy < 0)
+            if (unit_accuracy < 1)
             {
-                temp /= unit_accuracy;
-                decimals = temp.ToString().Count(c => c == '.');
+                decimals = (int)Math.Ceiling(-Math.Log10(unit_accuracy) - 1e-9);
             }
             return Math.Round(d, decimals);
         }
