@@ -21,10 +21,11 @@ namespace AutoAreaUI.ViewModel
       Parameter prm;
       LocationPoint lp;
 
-      if (encl.Number != null)
-      {
-        roomNumber = encl.Number;
-      }
+      // Each element starts from its own values: one lacking a code or a type must not keep
+      // the previous element's.
+      roomNumber = encl.Number ?? string.Empty;
+      iCode = 0;
+      roomName = string.Empty;
 
       prm = GetRevitData.GetParameter(encl, StringConstants.ElementAreaRoomCode);
 

@@ -164,7 +164,7 @@ namespace AutoAreaUI.ViewModel
                 // category find it without another insertion.
                 if (sp.LookupParameter(StringConstants.ElementAreaRoomCode) == null)
                 {
-                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomCode, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.TEXT);
+                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomCode, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.INTEGER);
                 }
                 // Setting a parameter changes the document, so the caller must have a transaction
                 // open.
@@ -172,7 +172,7 @@ namespace AutoAreaUI.ViewModel
 
                 if (sp.LookupParameter(StringConstants.ElementAreaRoomType) == null)
                 {
-                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomType, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.INTEGER);
+                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomType, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.TEXT);
                 }
                 sp.LookupParameter(StringConstants.ElementAreaRoomType).Set(aat.CodeDescription);
                 
@@ -249,14 +249,15 @@ namespace AutoAreaUI.ViewModel
         }
         
         /// <summary>
-        /// Function to get the detail line types for dimensions and for the boundary.
+        /// Function to get the detail line types (line styles, as DetailCurve.LineStyle takes) for
+        /// dimensions and for the boundary.
         /// </summary>
         private void GetLineTypes()
         {
             // The scan stops once both styles are found. A style that is not found leaves its
             // field unchanged, which is null on the first call.
             bool bDimDone = false, bBoundaryDone = false;
-            foreach (Autodesk.Revit.DB.Element elLineStyle in new FilteredElementCollector(m_document).OfClass(typeof(LinePatternElement)).ToElements())
+            foreach (Autodesk.Revit.DB.Element elLineStyle in new FilteredElementCollector(m_document).OfClass(typeof(GraphicsStyle)).ToElements())
             {
                 // The name is upper-cased before comparing, so the match ignores case only for
                 // upper-case constants.
@@ -407,6 +408,10 @@ namespace AutoAreaUI.ViewModel
             curr_units = new CurrentUnits(m_document);
 
             progressDialog = processView;
+
+            // The styles of the lines and notes the division draws.
+            GetLineTypes();
+            GetTextType();
         }
 
         /// <summary>
@@ -505,11 +510,12 @@ namespace AutoAreaUI.ViewModel
                                     AnnotationSymbol symb = TryToGetFamilySymbolFromDetailGroup(grp);
                                     if (symb != null)
                                     {
-                                        // two parameters that need to be stored in spatial elements
+                                        // two parameters that need to be stored in spatial elements,
+                                        // under the names CalculateArea reads
                                         string detail_group_parameter_01 = "Code_Param";
                                         string detail_group_parameter_02 = "Desc_Param";
-                                        string space_element_parameter_01 = "Area_Code";
-                                        string space_element_parameter_02 = "Area_Code_Description";
+                                        string space_element_parameter_01 = StringConstants.ElementAreaRoomCode;
+                                        string space_element_parameter_02 = StringConstants.ElementAreaRoomType;
                                         Parameter paramd1 = symb.LookupParameter(detail_group_parameter_01);
                                         Parameter paramd2 = symb.LookupParameter(detail_group_parameter_02);
                                         Parameter param1 = rm.LookupParameter(space_element_parameter_01);
@@ -518,8 +524,9 @@ namespace AutoAreaUI.ViewModel
                                         // exist on the element. If the symbol lacks Code_Param or
                                         // Desc_Param, the exception is swallowed below, so neither
                                         // value is copied, but the group is still deleted.
+                                        // The code is a whole number on the label and on the element.
                                         if (param1 != null)
-                                            param1.Set(paramd1.AsString());
+                                            param1.Set(paramd1.AsInteger());
                                         if (param2 != null)
                                             param2.Set(paramd2.AsString());
 
