@@ -10,6 +10,7 @@ using AutoAreaUI.Common;
 using AutoAreaUI.Model;
 using AutoAreaUI.View;
 using CommonRevit.RevitAccess;
+using ShareAppData;
 
 namespace AutoAreaUI.ViewModel
 {
@@ -156,11 +157,12 @@ namespace AutoAreaUI.ViewModel
         public void Save()
         {
             // The stored flag is taken from the checkbox, not from DividePolygonsToPrimitives; an
-            // unchecked or indeterminate (null) box is saved as "False".
+            // unchecked or indeterminate (null) box is saved as the Revit method. The settings
+            // dialog keeps the same key and values.
             if (_view.chb_DivideOptions.IsChecked == true)
-                AutoAreaProperties.SetProperty("DividePolygonsToPrimitives", "True");
+                AutoAreaProperties.SetProperty(StringConstants.DividePolygonMethod, StringConstants.DividePolygonByPrimitives);
             else
-                AutoAreaProperties.SetProperty("DividePolygonsToPrimitives", "False");
+                AutoAreaProperties.SetProperty(StringConstants.DividePolygonMethod, StringConstants.DividePolygonByRevit);
 
             // The code is stored as text so that GetLastAreaTypeSelection can match it against
             // Code.ToString() on the next load.
@@ -183,10 +185,8 @@ namespace AutoAreaUI.ViewModel
         /// </summary>
         public void OnWindowClose()
         {
-            if (SelectAreaTypeView.Instance != null)
-            {
-                SelectAreaTypeView.Instance = null;
-            }
+            // Reading Instance would build a new view, so the link is cleared without a test.
+            SelectAreaTypeView.Instance = null;
         }
 
         public void OnWindowLoad()
@@ -249,7 +249,7 @@ namespace AutoAreaUI.ViewModel
         /// <returns></returns>
         private int GetTipicalFloorNumFromMainFrame(List<AnnotationSymbol> viewSymbolsList)
         {
-            // 1 is returned when the list is null, when no label has the "Квартира" code, or when
+            // 1 is returned when the list is null, when no label has the main frame's code, or when
             // no such formula splits into exactly three parts.
             int numberFreeNum = 1;
 
@@ -258,13 +258,13 @@ namespace AutoAreaUI.ViewModel
                 foreach (AnnotationSymbol symbol_ in viewSymbolsList)
                 {
                     AutoAreaLabel vnaLabelObj = AutoAreaLabel.ConvertLanrerexLableToAppModel(symbol_);
-                    if (vnaLabelObj.Code == "Квартира")
+                    if (vnaLabelObj.Code == StringConstants.areaTag_MainFrame_CODE)
                     {
                         try
                         {
-                            // The formula is split on this fixed marker. For a formula of three
-                            // parts whose first part is "5", the result is 5.
-                            string delimiter = "j3h4j";
+                            // The formula is split on spaces, as the numbering dialog reads it. For
+                            // a formula of three parts whose first part is "5", the result is 5.
+                            string delimiter = " ";
                             string[] parametersArr = vnaLabelObj.Formula.Split(new string[] { delimiter }, StringSplitOptions.None);
 
                             // Only the first matching label with three parts is used, because the
@@ -336,13 +336,13 @@ namespace AutoAreaUI.ViewModel
         /// </summary>
         private void GetDividePolygonMethod()
         {
-            string methodSettings = AutoAreaProperties.GetProperty("DividePolygonsToPrimitives");
+            string methodSettings = AutoAreaProperties.GetProperty(StringConstants.DividePolygonMethod);
 
-            // The check is case-sensitive. Any value other than exactly "True", including null,
-            // turns the option off.
-            if (methodSettings == "True")
+            // The check is case-sensitive. Any value other than exactly the primitives method,
+            // including null, turns the option off.
+            if (methodSettings == StringConstants.DividePolygonByPrimitives)
                 DividePolygonsToPrimitives = true;
-            else if (methodSettings == "False")
+            else if (methodSettings == StringConstants.DividePolygonByRevit)
                 DividePolygonsToPrimitives = false;
             else
             {
