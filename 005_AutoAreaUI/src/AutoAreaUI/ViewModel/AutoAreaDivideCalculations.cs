@@ -75,9 +75,9 @@ namespace AutoAreaUI.ViewModel
         #endregion
 
         /// <summary>
-        /// Converts a length from internal units to the project's display unit and rounds it. The
-        /// decimal count stays 0 unless Accuracy is negative, so a value such as 3.6 becomes 4.
-        /// Math.Round rounds halves to even, so 2.5 gives 2.
+        /// Converts a length from internal units to the project's display unit and rounds it to the
+        /// decimals of the unit's accuracy (0.01 gives two). Math.Round rounds halves to even, so
+        /// 2.5 at accuracy 1 gives 2.
         /// </summary>
         private double ConvertAndRoundUnits(double num)
         {
@@ -86,12 +86,10 @@ namespace AutoAreaUI.ViewModel
             double d = UnitUtils.ConvertFromInternalUnits(num, lenUnit.GetUnitTypeId());
 
             double unit_accuracy = lenUnit.Accuracy;
-            double temp = 1;
             int decimals = 0;
-            if (unit_accuracy < 0)
+            if (unit_accuracy < 1)
             {
-                temp /= unit_accuracy;
-                decimals = temp.ToString().Count(c => c == '.');
+                decimals = (int)Math.Ceiling(-Math.Log10(unit_accuracy) - 1e-9);
             }
             return Math.Round(d, decimals);
         }
@@ -166,7 +164,7 @@ namespace AutoAreaUI.ViewModel
                 // category find it without another insertion.
                 if (sp.LookupParameter(StringConstants.ElementAreaRoomCode) == null)
                 {
-                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomCode, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.TEXT);
+                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomCode, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.INTEGER);
                 }
                 // Setting a parameter changes the document, so the caller must have a transaction
                 // open.
@@ -174,7 +172,7 @@ namespace AutoAreaUI.ViewModel
 
                 if (sp.LookupParameter(StringConstants.ElementAreaRoomType) == null)
                 {
-                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomType, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.INTEGER);
+                    new CommonRevit.RevitAccess.AddParameter(externalCommandData, bic, true).InsertParameter(StringConstants.ElementAreaRoomType, CommonRevit.RevitAccess.RVT_PARAMETER_TYPE.TEXT);
                 }
                 sp.LookupParameter(StringConstants.ElementAreaRoomType).Set(aat.CodeDescription);
                 
@@ -251,14 +249,15 @@ namespace AutoAreaUI.ViewModel
         }
         
         /// <summary>
-        /// Function to get the detail line types for dimensions and for the boundary.
+        /// Function to get the detail line types (line styles, as DetailCurve.LineStyle takes) for
+        /// dimensions and for the boundary.
         /// </summary>
         private void GetLineTypes()
         {
             // The scan stops once both styles are found. A style that is not found leaves its
             // field unchanged, which is null on the first call.
             bool bDimDone = false, bBoundaryDone = false;
-            foreach (Autodesk.Revit.DB.Element elLineStyle in new FilteredElementCollector(m_document).OfClass(typeof(LinePatternElement)).ToElements())
+            foreach (Autodesk.Revit.DB.Element elLineStyle in new FilteredElementCollector(m_document).OfClass(typeof(GraphicsStyle)).ToElements())
             {
                 // The name is upper-cased before comparing, so the match ignores case only for
                 // upper-case constants.
@@ -409,6 +408,10 @@ namespace AutoAreaUI.ViewModel
             curr_units = new CurrentUnits(m_document);
 
             progressDialog = processView;
+
+            // The styles of the lines and notes the division draws.
+            GetLineTypes();
+            GetTextType();
         }
 
         /// <summary>
@@ -507,11 +510,12 @@ namespace AutoAreaUI.ViewModel
                                     AnnotationSymbol symb = TryToGetFamilySymbolFromDetailGroup(grp);
                                     if (symb != null)
                                     {
-                                        // two parameters that need to be stored in spatial elements
+                                        // two parameters that need to be stored in spatial elements,
+                                        // under the names CalculateArea reads
                                         string detail_group_parameter_01 = "Code_Param";
                                         string detail_group_parameter_02 = "Desc_Param";
-                                        string space_element_parameter_01 = "Area_Code";
-                                        string space_element_parameter_02 = "Area_Code_Description";
+                                        string space_element_parameter_01 = StringConstants.ElementAreaRoomCode;
+                                        string space_element_parameter_02 = StringConstants.ElementAreaRoomType;
                                         Parameter paramd1 = symb.LookupParameter(detail_group_parameter_01);
                                         Parameter paramd2 = symb.LookupParameter(detail_group_parameter_02);
                                         Parameter param1 = rm.LookupParameter(space_element_parameter_01);
@@ -520,8 +524,9 @@ namespace AutoAreaUI.ViewModel
                                         // exist on the element. If the symbol lacks Code_Param or
                                         // Desc_Param, the exception is swallowed below, so neither
                                         // value is copied, but the group is still deleted.
+                                        // The code is a whole number on the label and on the element.
                                         if (param1 != null)
-                                            param1.Set(paramd1.AsString());
+                                            param1.Set(paramd1.AsInteger());
                                         if (param2 != null)
                                             param2.Set(paramd2.AsString());
 
