@@ -121,9 +121,9 @@ namespace Tests.AutoAreaUI
         [Fact]
         public void ArcSegmentsAreAddedToThePolygonOfTheirChords()
         {
-            // A room of 4.21 × 3 whose top is an arc of radius 2.5 sweeping 2 radians (its angle is rounded to
-            // CurrentUnits.iRoundAngle decimals, which nothing sets: whole radians).
-            double half = 2.5 * Math.Sin(1), height = 2.5 * Math.Cos(1);
+            // A room of 3.59 × 3 whose top is an arc of radius 2.5 sweeping 1.6 radians (its angle is rounded to
+            // CurrentUnits.iRoundAngle decimals).
+            double half = 2.5 * Math.Sin(0.8), height = 2.5 * Math.Cos(0.8);
             Curve[] outline = Polygon(M(2 - half, 0), M(2 + half, 0), M(2 + half, 3), M(2 - half, 3));
             outline[2] = Arc.Create(M(2 + half, 3), M(2 - half, 3), M(2, 5.5 - height));
             var (doc, area, adc) = Divide(outline);
@@ -131,10 +131,10 @@ namespace Tests.AutoAreaUI
             // The segment's notes: its triangle's height and chord, its radius, each along its line; then the chords'
             // rectangle, cut in two triangles.
             List<TextNote> notes = Notes(doc);
-            Assert.Equal(new[] { "1.35", "4.21", "2.5", "2.44", "5.17", "2.44", "5.17" }, notes.Select(n => n.Text));
-            Assert.Equal(new[] { Math.PI / 2, 0, 1 - Math.PI / 2 }.Select(r => Math.Round(r, 9)), notes.Take(3).Select(n => Math.Round(n.Rotation, 9)));
+            Assert.Equal(new[] { "1.74", "3.59", "2.5", "2.3", "4.68", "2.3", "4.68" }, notes.Select(n => n.Text));
+            Assert.Equal(new[] { Math.PI / 2, 0, 0.8 - Math.PI / 2 }.Select(r => Math.Round(r, 9)), notes.Take(3).Select(n => Math.Round(n.Rotation, 9)));
 
-            // The label's area: the segment (sector less triangle, 2 × 2.5² / 2 − 1.35 × 4.21 / 2) and the chords'
+            // The label's area: the segment (sector less triangle, 1.6 × 2.5² / 2 − 1.74 × 3.59 / 2) and the chords'
             // triangles; the segment's formula takes hidden words (CryptoFactory 2550–2598), the triangles' are plain.
             var curves = new List<WCurve>();
             Call(adc, "ConvertCurveToWCurve", area.Boundary[0].ToList(), curves);
@@ -143,11 +143,11 @@ namespace Tests.AutoAreaUI
             {
                 t.Start();
                 Assert.False((bool)Call(adc, "CheckForm", segment));
-                Assert.Equal(2 * 2.5 * 2.5 / 2 - 1.35 * 4.21 / 2, (double)segment[1], 6);
-                Assert.Equal(2 * 2.44 * 5.17 / 2, (double)Call(adc, "AreaUnknownForm", chords), 6);
+                Assert.Equal(1.6 * 2.5 * 2.5 / 2 - 1.74 * 3.59 / 2, (double)segment[1], 6);
+                Assert.Equal(2 * 2.3 * 4.68 / 2, (double)Call(adc, "AreaUnknownForm", chords), 6);
             }
-            Assert.Equal("2.44 (5.17)\t+\t2.44 (5.17)", chords[1]);
-            Assert.Equal(SquareMetres(area), (double)segment[1] + 2 * 2.44 * 5.17 / 2, 0.01);
+            Assert.Equal("2.3 (4.68)\t+\t2.3 (4.68)", chords[1]);
+            Assert.Equal(SquareMetres(area), (double)segment[1] + 2 * 2.3 * 4.68 / 2, 0.01);
 
             // A crescent, whose chords cross, gets its label: no triangle is cut, where the cutting used to go on for ever.
             var crescent = Task.Run(() => Divide(Line.CreateBound(M(1, 1), M(0, 1)), Arc.Create(M(0, 1), M(4, 0), M(1.6, -1)), Arc.Create(M(4, 0), M(1, 1), M(2.1, -0.65))));

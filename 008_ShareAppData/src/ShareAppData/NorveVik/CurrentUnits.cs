@@ -13,8 +13,8 @@ namespace ShareAppData.NorveVik
         const double lenFac = 0.3048;
         const int max_prescrition = 12;
         const double tolerance = 0.000000001;
-        public int iRoundAngle = 0;
-        public string sRoundAngle = "0.";
+        public int iRoundAngle = 3;
+        public string sRoundAngle = "0.000";
         public string sRoundLength = "0.";
         public double dRoundLength;
         public int iRoundLength = 0;
