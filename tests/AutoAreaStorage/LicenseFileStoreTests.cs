@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using IntelliLock.Licensing;
 using LicenseUtilities;
+using Licensing;
 using Xunit;
 using RuntimeLicense = IntelliLock.Licensing.License;
 
@@ -60,9 +61,9 @@ namespace Tests.AutoAreaStorage
             string expired = "|ExpirationDate_Enabled|True|ExpirationDate|2000-01-01";
 
             // Locked to this machine, so only the past date refuses it.
-            Assert.Equal(LicenseStatus.FullVersionExpired, LicenseFileStore.ReadTerms(new RuntimeLicense(), Terms(lockedTo + own + expired)));
-            Assert.Equal(LicenseStatus.HardwareNotMatched, LicenseFileStore.ReadTerms(new RuntimeLicense(), Terms(lockedTo + "0-0-0-0-0-0" + expired)));
-            Assert.Equal(LicenseStatus.InvalidSignature, LicenseFileStore.ReadTerms(new RuntimeLicense(), Terms("ExpirationDate|tomorrow")));
+            Assert.Equal(LicenseStatus.FullVersionExpired, ResourceLicenseProvider.ReadTerms(new RuntimeLicense(), Terms(lockedTo + own + expired), LicenseFileStore.MatchesHardware));
+            Assert.Equal(LicenseStatus.HardwareNotMatched, ResourceLicenseProvider.ReadTerms(new RuntimeLicense(), Terms(lockedTo + "0-0-0-0-0-0" + expired), LicenseFileStore.MatchesHardware));
+            Assert.Equal(LicenseStatus.InvalidSignature, ResourceLicenseProvider.ReadTerms(new RuntimeLicense(), Terms("ExpirationDate|tomorrow"), LicenseFileStore.MatchesHardware));
         }
 
         private static byte[] Terms(string e)

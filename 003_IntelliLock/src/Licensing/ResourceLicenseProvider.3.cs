@@ -36,14 +36,7 @@ namespace Licensing
         {
             lock (SyncRoot)
             {
-                // A licence that an earlier check stored as valid is the process's licence; without
-                // one this provider looks for its own.
-                global::System.ComponentModel.License result = EvaluationMonitor.licensechecked && EvaluationMonitor.CurrentLicense.LicenseStatus == LicenseStatus.Licensed
-                    ? new ResourceLicense(Convert.ToBase64String(CurrentLicenseBytes ?? new byte[0]))
-                    : Validate(e, o, s, x, false, false, false, "", "", null, false, false, false);
-                EvaluationMonitor.CheckFinished();
-                // Null refuses: LicenseManager.Validate then throws LicenseException.
-                return result;
+                return Consult(CurrentLicenseBytes, () => Validate(e, o, s, x, false, false, false, "", "", null, false, false, false));
             }
         }
 
@@ -52,34 +45,90 @@ namespace Licensing
         {
             lock (SyncRoot)
             {
-                IntelliLock.Licensing.License license = new IntelliLock.Licensing.License();
-                license.LicenseStatus = LicenseStatus.LicenseFileNotFound;
                 // A licence handed in (am) is checked alone; otherwise the key saved in the licence
                 // context comes first, then the files that StoreLicenseAsResource writes.
-                byte[] data = ar ?? (string.IsNullOrEmpty(aq) ? null : ToLicenseBytes(aq));
-                if (data == null && !am)
-                {
-                    data = FindLicense(e, license);
-                }
-                if (data != null)
-                {
-                    license.LicenseStatus = LicenseValidator.ValidateLicense(data) ? ReadTerms(license, data) : LicenseStatus.InvalidSignature;
-                }
-                EvaluationMonitor.CurrentLicense = license;
-                if (license.LicenseStatus != LicenseStatus.Licensed)
-                {
-                    return null;
-                }
-                CurrentLicenseBytes = data;
-                return new ResourceLicense(Convert.ToBase64String(data));
+                return Check(ar ?? (string.IsNullOrEmpty(aq) ? null : ToLicenseBytes(aq)), am, license => FindLicense(e, license), LicenseValidator.ValidateLicense, MatchesHardware, ref CurrentLicenseBytes);
             }
         }
 
         private static byte[] FindLicense(LicenseContext e, IntelliLock.Licensing.License o)
         {
+            string name = ResolveLicenseName(LicenseCrypto.GetString(1744));
+            return SavedLicense(() => e.GetSavedLicenseKey(Type.GetTypeFromHandle(ResourceLookup.ResourceLookup.ResolveTypeHandle(33554457)), null))
+                ?? LicenseFile(o, GetApplicationLicensePath(name), GetFallbackLicensePath(name));
+        }
+
+        /// <summary>
+        /// The hardware lock of the terms, compared with this machine part by part.
+        /// </summary>
+        private static bool MatchesHardware(IntelliLock.Licensing.License o)
+        {
+            LicenseValidator validator = new LicenseValidator();
+            validator.hvVsH03AP7 = o.HardwareLock_Mainboard;
+            validator.kdXsUQhiLR = o.HardwareLock_CPU;
+            validator.U9msQVYZ3l = o.HardwareLock_BIOS;
+            validator.mTQshJKJjr = o.HardwareLock_HDD;
+            validator.L8Fs5MDx9U = o.HardwareLock_MAC;
+            validator.eyQsae1FAt = o.HardwareLock_OS;
+            validator.VIusB5uAi9 = o.HardwareID;
+            bool[] matches = new bool[6];
+            FmujrfQrfe(0, validator, ref matches[0], ref matches[1], ref matches[2], ref matches[3], ref matches[4], ref matches[5]);
+            return WithinTolerance(o, matches);
+        }
+
+        // What follows serves the parts' providers too, which keep their licence as signed bytes
+        // as this one does: each passes its own search, signature check and hardware lock.
+
+        /// <summary>
+        /// GetLicense's answer: a licence that an earlier check stored as valid is the process's
+        /// licence (current holds its bytes); without one, check looks for the provider's own.
+        /// Null refuses: LicenseManager.Validate then throws LicenseException.
+        /// </summary>
+        internal static global::System.ComponentModel.License Consult(byte[] current, Func<global::System.ComponentModel.License> check)
+        {
+            global::System.ComponentModel.License result = EvaluationMonitor.licensechecked && EvaluationMonitor.CurrentLicense.LicenseStatus == LicenseStatus.Licensed
+                ? new ResourceLicense(Convert.ToBase64String(current ?? new byte[0]))
+                : check();
+            EvaluationMonitor.CheckFinished();
+            return result;
+        }
+
+        /// <summary>
+        /// The check: the licence handed in (data; handedIn set when one is handed in) is checked
+        /// alone, else find looks for one. Its signature must verify and its terms hold. The
+        /// result becomes the runtime's current licence; a valid licence's bytes are kept in
+        /// current, anything else gives null.
+        /// </summary>
+        internal static global::System.ComponentModel.License Check(byte[] data, bool handedIn, Func<IntelliLock.Licensing.License, byte[]> find, Func<byte[], bool> verify, Func<IntelliLock.Licensing.License, bool> hardwareMatches, ref byte[] current)
+        {
+            IntelliLock.Licensing.License license = new IntelliLock.Licensing.License();
+            license.LicenseStatus = LicenseStatus.LicenseFileNotFound;
+            if (data == null && !handedIn)
+            {
+                data = find(license);
+            }
+            if (data != null)
+            {
+                license.LicenseStatus = verify(data) ? ReadTerms(license, data, hardwareMatches) : LicenseStatus.InvalidSignature;
+            }
+            EvaluationMonitor.CurrentLicense = license;
+            if (license.LicenseStatus != LicenseStatus.Licensed)
+            {
+                return null;
+            }
+            current = data;
+            return new ResourceLicense(Convert.ToBase64String(data));
+        }
+
+        /// <summary>
+        /// The key saved in the licence context (Base64); null when there is none or it can't be
+        /// read.
+        /// </summary>
+        internal static byte[] SavedLicense(Func<string> savedKey)
+        {
             try
             {
-                string key = e.GetSavedLicenseKey(Type.GetTypeFromHandle(ResourceLookup.ResourceLookup.ResolveTypeHandle(33554457)), null);
+                string key = savedKey();
                 if (!string.IsNullOrEmpty(key))
                 {
                     return Convert.FromBase64String(key);
@@ -88,8 +137,15 @@ namespace Licensing
             catch
             {
             }
-            string name = ResolveLicenseName(LicenseCrypto.GetString(1744));
-            foreach (string path in new string[] { GetApplicationLicensePath(name), GetFallbackLicensePath(name) })
+            return null;
+        }
+
+        /// <summary>
+        /// The first of the licence files that exists, found on the disk; null when none does.
+        /// </summary>
+        internal static byte[] LicenseFile(IntelliLock.Licensing.License o, params string[] paths)
+        {
+            foreach (string path in paths)
             {
                 if (File.Exists(path))
                 {
@@ -105,7 +161,7 @@ namespace Licensing
         /// Unicode "name|value" pairs that name License properties. The hardware lock and the
         /// expiry date they set are then checked on this machine. Malformed terms refuse.
         /// </summary>
-        private static LicenseStatus ReadTerms(IntelliLock.Licensing.License o, byte[] e)
+        internal static LicenseStatus ReadTerms(IntelliLock.Licensing.License o, byte[] e, Func<IntelliLock.Licensing.License, bool> hardwareMatches)
         {
             try
             {
@@ -121,34 +177,28 @@ namespace Licensing
                         property.SetValue(o, Convert.ChangeType(terms[i + 1], property.PropertyType, CultureInfo.InvariantCulture), null);
                     }
                 }
+                if (o.HardwareLock_Enabled && !hardwareMatches(o))
+                {
+                    return LicenseStatus.HardwareNotMatched;
+                }
             }
             catch
             {
                 return LicenseStatus.InvalidSignature;
-            }
-            if (o.HardwareLock_Enabled)
-            {
-                LicenseValidator validator = new LicenseValidator();
-                validator.hvVsH03AP7 = o.HardwareLock_Mainboard;
-                validator.kdXsUQhiLR = o.HardwareLock_CPU;
-                validator.U9msQVYZ3l = o.HardwareLock_BIOS;
-                validator.mTQshJKJjr = o.HardwareLock_HDD;
-                validator.L8Fs5MDx9U = o.HardwareLock_MAC;
-                validator.eyQsae1FAt = o.HardwareLock_OS;
-                validator.VIusB5uAi9 = o.HardwareID;
-                bool[] matches = new bool[6];
-                FmujrfQrfe(0, validator, ref matches[0], ref matches[1], ref matches[2], ref matches[3], ref matches[4], ref matches[5]);
-                // HardwareToleranceLevel is the number of parts that may have changed.
-                if (matches.Count(match => !match) > o.HardwareToleranceLevel)
-                {
-                    return LicenseStatus.HardwareNotMatched;
-                }
             }
             if (o.ExpirationDate_Enabled && DateTime.Now > o.ExpirationDate)
             {
                 return LicenseStatus.FullVersionExpired;
             }
             return LicenseStatus.Licensed;
+        }
+
+        /// <summary>
+        /// HardwareToleranceLevel is the number of parts that may have changed.
+        /// </summary>
+        internal static bool WithinTolerance(IntelliLock.Licensing.License o, bool[] matches)
+        {
+            return matches.Count(match => !match) <= o.HardwareToleranceLevel;
         }
 
         internal static byte[] ToLicenseBytes(string e)
@@ -216,18 +266,29 @@ namespace Licensing
             {
                 return;
             }
-            string mac = "";
+            HardwareValues = new string[] { ReadHardwareValue("Win32_BaseBoard", "SerialNumber"), ReadHardwareValue("Win32_BIOS", "SerialNumber"), ReadHardwareValue("Win32_DiskDrive", "SerialNumber"), ReadHardwareValue("Win32_Processor", "ProcessorId"), ReadMacAddress(), ReadHardwareValue("Win32_ComputerSystemProduct", "UUID") };
+        }
+
+        /// <summary>
+        /// The first network adapter's address that isn't the loopback's; empty when none can be
+        /// read.
+        /// </summary>
+        internal static string ReadMacAddress()
+        {
             try
             {
-                mac = NetworkInterface.GetAllNetworkInterfaces().Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback).Select(n => n.GetPhysicalAddress().ToString()).FirstOrDefault(a => a.Length > 0) ?? "";
+                return NetworkInterface.GetAllNetworkInterfaces().Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback).Select(n => n.GetPhysicalAddress().ToString()).FirstOrDefault(a => a.Length > 0) ?? "";
             }
             catch
             {
+                return "";
             }
-            HardwareValues = new string[] { ReadHardwareValue("Win32_BaseBoard", "SerialNumber"), ReadHardwareValue("Win32_BIOS", "SerialNumber"), ReadHardwareValue("Win32_DiskDrive", "SerialNumber"), ReadHardwareValue("Win32_Processor", "ProcessorId"), mac, ReadHardwareValue("Win32_ComputerSystemProduct", "UUID") };
         }
 
-        private static string ReadHardwareValue(string e, string o)
+        /// <summary>
+        /// Property o of the first instance of WMI class e, trimmed; empty when it can't be read.
+        /// </summary>
+        internal static string ReadHardwareValue(string e, string o)
         {
             try
             {
@@ -249,14 +310,33 @@ namespace Licensing
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static string ia9j5D1Ig3(bool e, bool o, bool s, bool x, bool am, bool an)
         {
-            bool[] parts = new bool[] { e, o, s, x, am, an };
+            return ComposeHardwareId(HardwareValues, e, o, s, x, am, an);
+        }
+
+        /// <summary>
+        /// A hardware id of six values: six groups joined by '-', each four hex digits of its
+        /// value's hash, or 0000 for a part left out. 004 builds its id the same way.
+        /// </summary>
+        internal static string ComposeHardwareId(string[] values, params bool[] parts)
+        {
             string[] groups = new string[6];
             for (int i = 0; i < 6; i++)
             {
-                byte[] hash = LicenseCrypto.ComputeHash(Encoding.Unicode.GetBytes(HardwareValues[i]));
+                byte[] hash = LicenseCrypto.ComputeHash(Encoding.Unicode.GetBytes(values[i]));
                 groups[i] = parts[i] ? hash[3].ToString("X2") + hash[11].ToString("X2") : "0000";
             }
             return string.Join("-", groups);
+        }
+
+        /// <summary>
+        /// Compares id with the id of values (ComposeHardwareId), group by group, in the groups'
+        /// order; a group that isn't locked matches.
+        /// </summary>
+        internal static bool[] MatchHardwareId(string id, string[] values, params bool[] locked)
+        {
+            string[] given = (id ?? "").Split('-');
+            string[] current = ComposeHardwareId(values, true, true, true, true, true, true).Split('-');
+            return locked.Select((isLocked, i) => !isLocked || (given.Length == 6 && string.Equals(given[i], current[i], StringComparison.OrdinalIgnoreCase))).ToArray();
         }
 
         /// <summary>
@@ -270,15 +350,13 @@ namespace Licensing
             lock (Qq38LJaG8f)
             {
                 tSVjM3Qepq(false);
-                string[] given = (o.VIusB5uAi9 ?? "").Split('-');
-                string[] current = ia9j5D1Ig3(true, true, true, true, true, true).Split('-');
-                Func<int, bool, bool> match = (i, locked) => !locked || (given.Length == 6 && string.Equals(given[i], current[i], StringComparison.OrdinalIgnoreCase));
-                s = match(0, o.hvVsH03AP7);
-                am = match(1, o.U9msQVYZ3l);
-                an = match(2, o.mTQshJKJjr);
-                x = match(3, o.kdXsUQhiLR);
-                ao = match(4, o.L8Fs5MDx9U);
-                ap = match(5, o.eyQsae1FAt);
+                bool[] match = MatchHardwareId(o.VIusB5uAi9, HardwareValues, o.hvVsH03AP7, o.U9msQVYZ3l, o.mTQshJKJjr, o.kdXsUQhiLR, o.L8Fs5MDx9U, o.eyQsae1FAt);
+                s = match[0];
+                am = match[1];
+                an = match[2];
+                x = match[3];
+                ao = match[4];
+                ap = match[5];
             }
         }
 

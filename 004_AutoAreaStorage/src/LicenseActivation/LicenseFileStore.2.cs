@@ -1,24 +1,18 @@
 using System;
 using System.CodeDom.Compiler;
-using System.Collections;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
-using System.Linq;
-using System.Management;
-using System.Net.NetworkInformation;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.ServiceModel;
-using System.Text;
 using System.Threading;
 using System.Web.Services.Description;
 using System.Web.Services.Protocols;
 using System.Xml.Serialization;
 using IntelliLock.Licensing;
+using RuntimeProvider = Licensing.ResourceLicenseProvider;
 
 namespace LicenseUtilities
 {
@@ -66,14 +60,7 @@ namespace LicenseUtilities
 		{
 			lock (syncRoot)
 			{
-				// A licence that an earlier check stored as valid is the process's licence; without
-				// one this provider looks for its own.
-				System.ComponentModel.License result = EvaluationMonitor.licensechecked && EvaluationMonitor.CurrentLicense.LicenseStatus == LicenseStatus.Licensed
-					? new FileLicense(Convert.ToBase64String(currentLicenseBytes ?? new byte[0]))
-					: evalLicense(e, o, s, x, false, false, false, "", "", null, false, false, false);
-				EvaluationMonitor.CheckFinished();
-				// Null refuses: LicenseManager.Validate then throws LicenseException.
-				return result;
+				return RuntimeProvider.Consult(currentLicenseBytes, () => evalLicense(e, o, s, x, false, false, false, "", "", null, false, false, false));
 			}
 		}
 
@@ -82,103 +69,36 @@ namespace LicenseUtilities
 		{
 			lock (syncRoot)
 			{
-				IntelliLock.Licensing.License license = new IntelliLock.Licensing.License();
-				license.LicenseStatus = LicenseStatus.LicenseFileNotFound;
 				// A licence handed in (am) is checked alone; otherwise the key saved in the licence
 				// context comes first, then the files that StoreLicenseAsResource writes.
-				byte[] data = ar ?? (string.IsNullOrEmpty(aq) ? null : ConvertSerial(aq));
-				if (data == null && !am)
-				{
-					data = FindLicense(e, license);
-				}
-				if (data != null)
-				{
-					license.LicenseStatus = HardwareInfo.VerifySignature(data) ? ReadTerms(license, data) : LicenseStatus.InvalidSignature;
-				}
-				EvaluationMonitor.CurrentLicense = license;
-				if (license.LicenseStatus != LicenseStatus.Licensed)
-				{
-					return null;
-				}
-				currentLicenseBytes = data;
-				return new FileLicense(Convert.ToBase64String(data));
+				return RuntimeProvider.Check(ar ?? (string.IsNullOrEmpty(aq) ? null : ConvertSerial(aq)), am, license => FindLicense(e, license), HardwareInfo.VerifySignature, MatchesHardware, ref currentLicenseBytes);
 			}
 		}
 
 		private static byte[] FindLicense(LicenseContext e, IntelliLock.Licensing.License o)
 		{
-			try
-			{
-				string key = e.GetSavedLicenseKey(Type.GetTypeFromHandle(TypeLookup.TypeHandleResolver.ResolveHandle(33554454)), null);
-				if (!string.IsNullOrEmpty(key))
-				{
-					return Convert.FromBase64String(key);
-				}
-			}
-			catch
-			{
-			}
 			string name = GetLicenseFileName(ResourceLoader.ResourceBootstrap.DecodeResourceString(5052));
-			foreach (string path in new string[] { GetPrimaryLicensePath(name), GetFallbackLicensePath(name) })
-			{
-				if (File.Exists(path))
-				{
-					o.LicenseLocation = LicenseLocation.HDD;
-					return File.ReadAllBytes(path);
-				}
-			}
-			return null;
+			return RuntimeProvider.SavedLicense(() => e.GetSavedLicenseKey(Type.GetTypeFromHandle(TypeLookup.TypeHandleResolver.ResolveHandle(33554454)), null))
+				?? RuntimeProvider.LicenseFile(o, GetPrimaryLicensePath(name), GetFallbackLicensePath(name));
 		}
 
 		/// <summary>
-		/// The signed data (after the length and the signature) holds the licence terms as
-		/// Unicode "name|value" pairs that name License properties. The hardware lock and the
-		/// expiry date they set are then checked on this machine. Malformed terms refuse.
+		/// The hardware lock of the licence terms (RuntimeProvider.ReadTerms), compared with this
+		/// machine part by part.
 		/// </summary>
-		internal static LicenseStatus ReadTerms(IntelliLock.Licensing.License o, byte[] e)
+		internal static bool MatchesHardware(IntelliLock.Licensing.License o)
 		{
-			try
-			{
-				int offset = 4 + BitConverter.ToInt32(e, 0);
-				string[] terms = Encoding.Unicode.GetString(e, offset, e.Length - offset).Split('|');
-				o.LicenseInformation = new SortedList();
-				for (int i = 0; i + 1 < terms.Length; i += 2)
-				{
-					o.LicenseInformation[terms[i]] = terms[i + 1];
-					PropertyInfo property = typeof(IntelliLock.Licensing.License).GetProperty(terms[i]);
-					if (property != null && property.CanWrite)
-					{
-						property.SetValue(o, Convert.ChangeType(terms[i + 1], property.PropertyType, CultureInfo.InvariantCulture), null);
-					}
-				}
-			}
-			catch
-			{
-				return LicenseStatus.InvalidSignature;
-			}
-			if (o.HardwareLock_Enabled)
-			{
-				HardwareInfo info = new HardwareInfo();
-				info.OptionA = o.HardwareLock_Mainboard;
-				info.OptionB = o.HardwareLock_BIOS;
-				info.OptionC = o.HardwareLock_OS;
-				info.OptionD = o.HardwareLock_HDD;
-				info.OptionE = o.HardwareLock_MAC;
-				info.OptionF = o.HardwareLock_CPU;
-				info.HardwareIdText = o.HardwareID;
-				bool[] matches = new bool[6];
-				CompareHardwareID(0, info, ref matches[0], ref matches[1], ref matches[2], ref matches[3], ref matches[4], ref matches[5]);
-				// HardwareToleranceLevel is the number of parts that may have changed.
-				if (matches.Count(match => !match) > o.HardwareToleranceLevel)
-				{
-					return LicenseStatus.HardwareNotMatched;
-				}
-			}
-			if (o.ExpirationDate_Enabled && DateTime.Now > o.ExpirationDate)
-			{
-				return LicenseStatus.FullVersionExpired;
-			}
-			return LicenseStatus.Licensed;
+			HardwareInfo info = new HardwareInfo();
+			info.OptionA = o.HardwareLock_Mainboard;
+			info.OptionB = o.HardwareLock_BIOS;
+			info.OptionC = o.HardwareLock_OS;
+			info.OptionD = o.HardwareLock_HDD;
+			info.OptionE = o.HardwareLock_MAC;
+			info.OptionF = o.HardwareLock_CPU;
+			info.HardwareIdText = o.HardwareID;
+			bool[] matches = new bool[6];
+			CompareHardwareID(0, info, ref matches[0], ref matches[1], ref matches[2], ref matches[3], ref matches[4], ref matches[5]);
+			return RuntimeProvider.WithinTolerance(o, matches);
 		}
 
 		/// <summary>
@@ -186,14 +106,7 @@ namespace LicenseUtilities
 		/// </summary>
 		internal static byte[] ConvertSerial(string e)
 		{
-			try
-			{
-				return Convert.FromBase64String(e);
-			}
-			catch
-			{
-				return null;
-			}
+			return RuntimeProvider.ToLicenseBytes(e);
 		}
 
 		/// <summary>
@@ -263,30 +176,7 @@ namespace LicenseUtilities
 			{
 				return;
 			}
-			string mac = "";
-			try
-			{
-				mac = NetworkInterface.GetAllNetworkInterfaces().Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback).Select(n => n.GetPhysicalAddress().ToString()).FirstOrDefault(a => a.Length > 0) ?? "";
-			}
-			catch
-			{
-			}
-			HardwareValues = new string[] { ReadHardwareValue("Win32_BaseBoard", "SerialNumber"), ReadHardwareValue("Win32_BIOS", "SerialNumber"), ReadHardwareValue("Win32_OperatingSystem", "SerialNumber"), ReadHardwareValue("Win32_DiskDrive", "SerialNumber"), mac, ReadHardwareValue("Win32_Processor", "ProcessorId") };
-		}
-
-		private static string ReadHardwareValue(string e, string o)
-		{
-			try
-			{
-				foreach (ManagementBaseObject item in new ManagementObjectSearcher("SELECT " + o + " FROM " + e).Get())
-				{
-					return Convert.ToString(item[o]).Trim();
-				}
-			}
-			catch
-			{
-			}
-			return "";
+			HardwareValues = new string[] { RuntimeProvider.ReadHardwareValue("Win32_BaseBoard", "SerialNumber"), RuntimeProvider.ReadHardwareValue("Win32_BIOS", "SerialNumber"), RuntimeProvider.ReadHardwareValue("Win32_OperatingSystem", "SerialNumber"), RuntimeProvider.ReadHardwareValue("Win32_DiskDrive", "SerialNumber"), RuntimeProvider.ReadMacAddress(), RuntimeProvider.ReadHardwareValue("Win32_Processor", "ProcessorId") };
 		}
 
 		/// <summary>
@@ -296,14 +186,7 @@ namespace LicenseUtilities
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static string ComputeHardwareID(bool main, bool bios, bool os, bool hd, bool net, bool cpu)
 		{
-			bool[] parts = new bool[] { main, bios, os, hd, net, cpu };
-			string[] groups = new string[6];
-			for (int i = 0; i < 6; i++)
-			{
-				byte[] hash = ResourceLoader.ResourceBootstrap.ComputeHash2(Encoding.Unicode.GetBytes(HardwareValues[i]));
-				groups[i] = parts[i] ? hash[3].ToString("X2") + hash[11].ToString("X2") : "0000";
-			}
-			return string.Join("-", groups);
+			return RuntimeProvider.ComposeHardwareId(HardwareValues, main, bios, os, hd, net, cpu);
 		}
 
 		/// <summary>
@@ -317,15 +200,13 @@ namespace LicenseUtilities
 			lock (hardwareSyncRoot)
 			{
 				Refresh(false);
-				string[] given = (o.HardwareIdText ?? "").Split('-');
-				string[] current = ComputeHardwareID(true, true, true, true, true, true).Split('-');
-				Func<int, bool, bool> match = (i, locked) => !locked || (given.Length == 6 && string.Equals(given[i], current[i], StringComparison.OrdinalIgnoreCase));
-				main = match(0, o.OptionA);
-				bios = match(1, o.OptionB);
-				os = match(2, o.OptionC);
-				hd = match(3, o.OptionD);
-				net = match(4, o.OptionE);
-				cpu = match(5, o.OptionF);
+				bool[] match = RuntimeProvider.MatchHardwareId(o.HardwareIdText, HardwareValues, o.OptionA, o.OptionB, o.OptionC, o.OptionD, o.OptionE, o.OptionF);
+				main = match[0];
+				bios = match[1];
+				os = match[2];
+				hd = match[3];
+				net = match[4];
+				cpu = match[5];
 			}
 		}
 
@@ -421,25 +302,6 @@ namespace LicenseUtilities
 				{
 					return false;
 				}
-			}
-		}
-
-		internal class FileLicense : System.ComponentModel.License
-		{
-			private readonly string key;
-
-			internal FileLicense(string e)
-			{
-				key = e;
-			}
-
-			public override string LicenseKey
-			{
-				get { return key; }
-			}
-
-			public override void Dispose()
-			{
 			}
 		}
 
