@@ -1,16 +1,9 @@
 using System;
-using System.Collections;
 using System.ComponentModel;
-using System.Globalization;
 using System.IO;
-using System.Linq;
-using System.Management;
-using System.Net.NetworkInformation;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
-using System.Text;
 using AppResources;
 using IntelliLock.Licensing;
 
@@ -81,14 +74,7 @@ namespace Licensing
         {
             lock (SyncRoot)
             {
-                // A licence that an earlier check stored as valid is the process's licence; without
-                // one this provider looks for its own.
-                System.ComponentModel.License result = EvaluationMonitor.licensechecked && EvaluationMonitor.CurrentLicense.LicenseStatus == LicenseStatus.Licensed
-                    ? new ResourceLicenseProvider.ResourceLicense(Convert.ToBase64String(CurrentLicenseBytes ?? new byte[0]))
-                    : Validate(context, type, instance, allowExceptions, false, false, false, string.Empty, string.Empty, null, false, false, false);
-                EvaluationMonitor.CheckFinished();
-                // Null refuses: LicenseManager.Validate then throws LicenseException.
-                return result;
+                return ResourceLicenseProvider.Consult(CurrentLicenseBytes, () => Validate(context, type, instance, allowExceptions, false, false, false, string.Empty, string.Empty, null, false, false, false));
             }
         }
 
@@ -103,43 +89,21 @@ namespace Licensing
         {
             lock (SyncRoot)
             {
-                IntelliLock.Licensing.License license = new IntelliLock.Licensing.License();
-                license.LicenseStatus = LicenseStatus.LicenseFileNotFound;
                 byte[] data = licenseBytes;
                 if (data == null && !string.IsNullOrEmpty(licensePath) && File.Exists(licensePath))
                 {
                     data = ReadAllBytes(licensePath);
                 }
-                if (data == null && !loading)
-                {
-                    data = FindLicense(context, license);
-                }
-                if (data != null)
-                {
-                    license.LicenseStatus = LicenseVerifier.IsLicenseValid(data) ? ReadTerms(license, data) : LicenseStatus.InvalidSignature;
-                }
-                EvaluationMonitor.CurrentLicense = license;
-                if (license.LicenseStatus != LicenseStatus.Licensed)
-                {
-                    return null;
-                }
-                CurrentLicenseBytes = data;
-                return new ResourceLicenseProvider.ResourceLicense(Convert.ToBase64String(data));
+                return ResourceLicenseProvider.Check(data, loading, license => FindLicense(context, license), LicenseVerifier.IsLicenseValid, MatchesHardware, ref CurrentLicenseBytes);
             }
         }
 
         private static byte[] FindLicense(LicenseContext context, IntelliLock.Licensing.License license)
         {
-            try
+            byte[] saved = ResourceLicenseProvider.SavedLicense(() => context.GetSavedLicenseKey(Type.GetTypeFromHandle(Metadata.TypeHandleResolver.Resolve(33554519)), null));
+            if (saved != null)
             {
-                string key = context.GetSavedLicenseKey(Type.GetTypeFromHandle(Metadata.TypeHandleResolver.Resolve(33554519)), null);
-                if (!string.IsNullOrEmpty(key))
-                {
-                    return Convert.FromBase64String(key);
-                }
-            }
-            catch
-            {
+                return saved;
             }
             // The licence file is named after the hash of the product's public key; it is kept in
             // the licence directory, or in the temp folder where that can't be written.
@@ -163,43 +127,14 @@ namespace Licensing
         }
 
         /// <summary>
-        /// The signed data (after the length and the signature) holds the licence terms as
-        /// Unicode "name|value" pairs that name License properties, as the runtime's own provider
-        /// reads them. The hardware id and the expiry date they set are then checked on this
-        /// machine. Malformed terms refuse.
+        /// The hardware lock of the licence terms (ResourceLicenseProvider.ReadTerms): the id is
+        /// rebuilt from the parts the licence locks (ComposeKeyFragments takes mainboard, BIOS,
+        /// disk, CPU, MAC and system id as its parts B, C, D, E, A, F) and must equal the
+        /// licence's.
         /// </summary>
-        private static LicenseStatus ReadTerms(IntelliLock.Licensing.License license, byte[] data)
+        private static bool MatchesHardware(IntelliLock.Licensing.License license)
         {
-            try
-            {
-                int offset = 4 + BitConverter.ToInt32(data, 0);
-                string[] terms = Encoding.Unicode.GetString(data, offset, data.Length - offset).Split('|');
-                license.LicenseInformation = new SortedList();
-                for (int i = 0; i + 1 < terms.Length; i += 2)
-                {
-                    license.LicenseInformation[terms[i]] = terms[i + 1];
-                    PropertyInfo property = typeof(IntelliLock.Licensing.License).GetProperty(terms[i]);
-                    if (property != null && property.CanWrite)
-                    {
-                        property.SetValue(license, Convert.ChangeType(terms[i + 1], property.PropertyType, CultureInfo.InvariantCulture), null);
-                    }
-                }
-                // The id is rebuilt here from the parts the licence locks (ComposeKeyFragments takes
-                // mainboard, BIOS, disk, CPU, MAC and system id as its parts B, C, D, E, A, F).
-                if (license.HardwareLock_Enabled && ComposeKeyFragments(license.HardwareLock_Mainboard, license.HardwareLock_BIOS, license.HardwareLock_HDD, license.HardwareLock_CPU, license.HardwareLock_MAC, license.HardwareLock_OS, true) != license.HardwareID)
-                {
-                    return LicenseStatus.HardwareNotMatched;
-                }
-            }
-            catch
-            {
-                return LicenseStatus.InvalidSignature;
-            }
-            if (license.ExpirationDate_Enabled && DateTime.Now > license.ExpirationDate)
-            {
-                return LicenseStatus.FullVersionExpired;
-            }
-            return LicenseStatus.Licensed;
+            return ComposeKeyFragments(license.HardwareLock_Mainboard, license.HardwareLock_BIOS, license.HardwareLock_HDD, license.HardwareLock_CPU, license.HardwareLock_MAC, license.HardwareLock_OS, true) == license.HardwareID;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -244,31 +179,8 @@ namespace Licensing
                 {
                     return;
                 }
-                string mac = "";
-                try
-                {
-                    mac = NetworkInterface.GetAllNetworkInterfaces().Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback).Select(n => n.GetPhysicalAddress().ToString()).FirstOrDefault(a => a.Length > 0) ?? "";
-                }
-                catch
-                {
-                }
-                HardwareValues = new string[] { mac, ReadHardwareValue("Win32_BaseBoard", "SerialNumber"), ReadHardwareValue("Win32_BIOS", "SerialNumber"), ReadHardwareValue("Win32_DiskDrive", "SerialNumber"), ReadHardwareValue("Win32_Processor", "ProcessorId"), ReadHardwareValue("Win32_ComputerSystemProduct", "UUID") };
+                HardwareValues = new string[] { ResourceLicenseProvider.ReadMacAddress(), ResourceLicenseProvider.ReadHardwareValue("Win32_BaseBoard", "SerialNumber"), ResourceLicenseProvider.ReadHardwareValue("Win32_BIOS", "SerialNumber"), ResourceLicenseProvider.ReadHardwareValue("Win32_DiskDrive", "SerialNumber"), ResourceLicenseProvider.ReadHardwareValue("Win32_Processor", "ProcessorId"), ResourceLicenseProvider.ReadHardwareValue("Win32_ComputerSystemProduct", "UUID") };
             }
-        }
-
-        private static string ReadHardwareValue(string className, string propertyName)
-        {
-            try
-            {
-                foreach (ManagementBaseObject item in new ManagementObjectSearcher("SELECT " + propertyName + " FROM " + className).Get())
-                {
-                    return Convert.ToString(item[propertyName]).Trim();
-                }
-            }
-            catch
-            {
-            }
-            return "";
         }
 
         private static string GetId(int index)
