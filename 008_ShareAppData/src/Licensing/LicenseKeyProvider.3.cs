@@ -2,15 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using System.Text;
 using System.Threading;
 using IntelliLock.Licensing;
 using RuntimeLicense = IntelliLock.Licensing.License;
@@ -132,14 +128,7 @@ namespace Licensing
         {
             lock (SyncRoot)
             {
-                // A licence that an earlier check stored as valid is the process's licence; without
-                // one this provider looks for its own.
-                System.ComponentModel.License result = EvaluationMonitor.licensechecked && EvaluationMonitor.CurrentLicense.LicenseStatus == LicenseStatus.Licensed
-                    ? new ResourceLicenseProvider.ResourceLicense(Convert.ToBase64String(BinaryData_ ?? new byte[0]))
-                    : NbHjtMoGAx(e, o, s, x, false, false, false, "", "", null, false, false, false);
-                EvaluationMonitor.CheckFinished();
-                // Null refuses: LicenseManager.Validate then throws LicenseException.
-                return result;
+                return ResourceLicenseProvider.Consult(BinaryData_, () => NbHjtMoGAx(e, o, s, x, false, false, false, "", "", null, false, false, false));
             }
         }
 
@@ -153,24 +142,7 @@ namespace Licensing
         {
             lock (SyncRoot)
             {
-                RuntimeLicense license = new RuntimeLicense();
-                license.LicenseStatus = LicenseStatus.LicenseFileNotFound;
-                byte[] data = ar ?? FromBase64(aq);
-                if (data == null && !am)
-                {
-                    data = FindLicense(e, o, license);
-                }
-                if (data != null)
-                {
-                    license.LicenseStatus = HardwareFlags.zl4sOUZOdZ(data) ? ReadTerms(license, data) : LicenseStatus.InvalidSignature;
-                }
-                EvaluationMonitor.CurrentLicense = license;
-                if (license.LicenseStatus != LicenseStatus.Licensed)
-                {
-                    return null;
-                }
-                BinaryData_ = data;
-                return new ResourceLicenseProvider.ResourceLicense(Convert.ToBase64String(data));
+                return ResourceLicenseProvider.Check(ar ?? FromBase64(aq), am, license => FindLicense(e, o, license), HardwareFlags.zl4sOUZOdZ, MatchesHardware, ref BinaryData_);
             }
         }
 
@@ -207,15 +179,7 @@ namespace Licensing
             {
             }
             string name = GetApplicationdata_(TextResources.CryptoHelper.GetString(3710));
-            foreach (string path in new string[] { BuildLicenseMessage(name), BuildLicenseMessageWithContext(name), BuildTempPathMessage(name) })
-            {
-                if (File.Exists(path))
-                {
-                    license.LicenseLocation = LicenseLocation.HDD;
-                    return ReadAllBytes(path);
-                }
-            }
-            return null;
+            return ResourceLicenseProvider.LicenseFile(license, BuildLicenseMessage(name), BuildLicenseMessageWithContext(name), BuildTempPathMessage(name));
         }
 
         /// <summary>
@@ -227,47 +191,15 @@ namespace Licensing
         }
 
         /// <summary>
-        /// The signed data (after the length and the signature) holds the licence terms as Unicode
-        /// "name|value" pairs that name License properties, as in the runtime's own provider. The
-        /// hardware lock and the expiry date they set are then checked on this machine.
+        /// The hardware lock of the licence terms (ResourceLicenseProvider.ReadTerms), compared
+        /// with this machine part by part.
         /// </summary>
-        private static LicenseStatus ReadTerms(RuntimeLicense o, byte[] e)
+        private static bool MatchesHardware(RuntimeLicense o)
         {
-            try
-            {
-                int offset = 4 + BitConverter.ToInt32(e, 0);
-                string[] terms = Encoding.Unicode.GetString(e, offset, e.Length - offset).Split('|');
-                o.LicenseInformation = new SortedList();
-                for (int i = 0; i + 1 < terms.Length; i += 2)
-                {
-                    o.LicenseInformation[terms[i]] = terms[i + 1];
-                    PropertyInfo property = typeof(RuntimeLicense).GetProperty(terms[i]);
-                    if (property != null && property.CanWrite)
-                    {
-                        property.SetValue(o, Convert.ChangeType(terms[i + 1], property.PropertyType, CultureInfo.InvariantCulture), null);
-                    }
-                }
-            }
-            catch
-            {
-                return LicenseStatus.InvalidSignature;
-            }
-            if (o.HardwareLock_Enabled)
-            {
-                HardwareFlags flags = new HardwareFlags { Component1 = o.HardwareLock_Mainboard, Component2 = o.HardwareLock_CPU, Component3 = o.HardwareLock_MAC, Component4 = o.HardwareLock_HDD, Component5 = o.HardwareLock_OS, Component6 = o.HardwareLock_BIOS, Value = o.HardwareID };
-                bool[] matches = new bool[6];
-                CompareHardwareID(0, flags, ref matches[0], ref matches[1], ref matches[2], ref matches[3], ref matches[4], ref matches[5]);
-                // HardwareToleranceLevel is the number of parts that may have changed.
-                if (matches.Count(match => !match) > o.HardwareToleranceLevel)
-                {
-                    return LicenseStatus.HardwareNotMatched;
-                }
-            }
-            if (o.ExpirationDate_Enabled && DateTime.Now > o.ExpirationDate)
-            {
-                return LicenseStatus.FullVersionExpired;
-            }
-            return LicenseStatus.Licensed;
+            HardwareFlags flags = new HardwareFlags { Component1 = o.HardwareLock_Mainboard, Component2 = o.HardwareLock_CPU, Component3 = o.HardwareLock_MAC, Component4 = o.HardwareLock_HDD, Component5 = o.HardwareLock_OS, Component6 = o.HardwareLock_BIOS, Value = o.HardwareID };
+            bool[] matches = new bool[6];
+            CompareHardwareID(0, flags, ref matches[0], ref matches[1], ref matches[2], ref matches[3], ref matches[4], ref matches[5]);
+            return ResourceLicenseProvider.WithinTolerance(o, matches);
         }
 
         /// <summary>
