@@ -34,17 +34,7 @@ namespace LicenseGuard
                 }
                 IntelliLock.Licensing.License license = new IntelliLock.Licensing.License();
                 license.LicenseStatus = LicenseStatus.LicenseFileNotFound;
-                byte[] data = z;
-                if (data == null && !string.IsNullOrEmpty(y))
-                {
-                    try
-                    {
-                        data = Convert.FromBase64String(y);
-                    }
-                    catch (FormatException)
-                    {
-                    }
-                }
+                byte[] data = z ?? (string.IsNullOrEmpty(y) ? null : RuntimeProvider.ToLicenseBytes(y));
                 if (data == null && !u)
                 {
                     data = FindLicense(e, license);
@@ -74,14 +64,7 @@ namespace LicenseGuard
                     return Convert.FromBase64String(key);
                 }
                 string name = GetLicenseName(StringTable.GetString(3620));
-                foreach (string path in new string[] { FormatLicenseError(name), GetFallbackLicensePath(name) })
-                {
-                    if (File.Exists(path))
-                    {
-                        r.LicenseLocation = LicenseLocation.HDD;
-                        return ReadLicenseFile(path);
-                    }
-                }
+                return RuntimeProvider.LicenseFile(r, FormatLicenseError(name), GetFallbackLicensePath(name));
             }
             catch
             {
