@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Management;
-using System.Net.NetworkInformation;
 using System.Numerics;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -17,6 +15,7 @@ using System.Web.Services.Protocols;
 using System.Xml;
 using IntelliLock.Licensing;
 using RuntimeLicense = IntelliLock.Licensing.License;
+using RuntimeProvider = Licensing.ResourceLicenseProvider;
 
 namespace LicenseValidation
 {
@@ -229,31 +228,8 @@ namespace LicenseValidation
                 {
                     return;
                 }
-                string mac = "";
-                try
-                {
-                    mac = NetworkInterface.GetAllNetworkInterfaces().Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback).Select(n => n.GetPhysicalAddress().ToString()).FirstOrDefault(a => a.Length > 0) ?? "";
-                }
-                catch
-                {
-                }
-                HardwareValues = new string[] { ReadHardwareValue("Win32_VideoController", "PNPDeviceID"), ReadHardwareValue("Win32_Processor", "ProcessorId"), ReadHardwareValue("Win32_DiskDrive", "SerialNumber"), mac, ReadHardwareValue("Win32_BaseBoard", "SerialNumber"), ReadHardwareValue("Win32_PhysicalMemory", "SerialNumber") };
+                HardwareValues = new string[] { RuntimeProvider.ReadHardwareValue("Win32_VideoController", "PNPDeviceID"), RuntimeProvider.ReadHardwareValue("Win32_Processor", "ProcessorId"), RuntimeProvider.ReadHardwareValue("Win32_DiskDrive", "SerialNumber"), RuntimeProvider.ReadMacAddress(), RuntimeProvider.ReadHardwareValue("Win32_BaseBoard", "SerialNumber"), RuntimeProvider.ReadHardwareValue("Win32_PhysicalMemory", "SerialNumber") };
             }
-        }
-
-        private static string ReadHardwareValue(string e, string r)
-        {
-            try
-            {
-                foreach (ManagementBaseObject item in new ManagementObjectSearcher("SELECT " + r + " FROM " + e).Get())
-                {
-                    return Convert.ToString(item[r]).Trim();
-                }
-            }
-            catch
-            {
-            }
-            return "";
         }
 
         private static string HardwareValue(int e)
