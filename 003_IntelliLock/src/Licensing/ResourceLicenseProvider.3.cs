@@ -9,7 +9,9 @@ using System.Net.NetworkInformation;
 using System.Numerics;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
 using IntelliLock.Licensing;
 using Utilities;
 
@@ -199,6 +201,28 @@ namespace Licensing
         internal static bool WithinTolerance(IntelliLock.Licensing.License o, bool[] matches)
         {
             return matches.Count(match => !match) <= o.HardwareToleranceLevel;
+        }
+
+        [DllImport("kernel32.dll", EntryPoint = "TerminateProcess", SetLastError = true)]
+        private static extern bool TerminateProcess(IntPtr e, int o);
+
+        [DllImport("kernel32.dll", EntryPoint = "GetCurrentProcess", SetLastError = true)]
+        private static extern IntPtr GetCurrentProcess();
+
+        /// <summary>
+        /// Ends the process when the timer of a failure handler (004, 005, 008) fires. The timer is
+        /// disposed first, so its 30000 ms period never causes a second call.
+        /// </summary>
+        internal static void EndProcess(Timer e)
+        {
+            e.Dispose();
+            try
+            {
+                TerminateProcess(GetCurrentProcess(), 1);
+            }
+            catch
+            {
+            }
         }
 
         internal static byte[] ToLicenseBytes(string e)

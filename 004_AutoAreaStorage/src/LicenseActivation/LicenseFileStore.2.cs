@@ -309,21 +309,10 @@ namespace LicenseUtilities
 		{
 			internal static Timer ActiveTimer;
 
-			/// <summary>
-			/// The timer is disposed before termination so that its 30000 ms period never causes a
-			/// second call.
-			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal void OnElapsed(object e)
 			{
-				ActiveTimer.Dispose();
-				try
-				{
-					TerminateProcess(GetCurrentProcessHandle(), 1);
-				}
-				catch
-				{
-				}
+				RuntimeProvider.EndProcess(ActiveTimer);
 			}
 		}
 

@@ -180,15 +180,7 @@ namespace Licensing
 
             internal void OnTick(object state)
             {
-                // Disposed first, so its 30000 ms period never causes a second call.
-                ActiveTimer.Dispose();
-                try
-                {
-                    TerminateProcess(GetCurrentProcess(), 1);
-                }
-                catch
-                {
-                }
+                ResourceLicenseProvider.EndProcess(ActiveTimer);
             }
         }
 

@@ -368,15 +368,7 @@ namespace Licensing
 
             internal void eqKoqyccVK(object e)
             {
-                // Disposed first, so the 30000 ms period never calls again.
-                hWSoj2dqZv.Dispose();
-                try
-                {
-                    TerminateProcess(GetCurrentProcess(), 1);
-                }
-                catch
-                {
-                }
+                ResourceLicenseProvider.EndProcess(hWSoj2dqZv);
             }
         }
 
