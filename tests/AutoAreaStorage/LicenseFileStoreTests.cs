@@ -20,16 +20,15 @@ namespace Tests.AutoAreaStorage
 
         public LicenseFileStoreTests()
         {
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense();
+            LicenceState.Reset();
         }
 
         [Fact]
         public void CheckRefusesWithoutLicence()
         {
-            Assert.Throws<LicenseException>(() => LicenseManager.Validate(typeof(Gated)));
-            Assert.Equal(LicenseStatus.LicenseFileNotFound, EvaluationMonitor.CurrentLicense.LicenseStatus);
+            LicenceState.AssertRefused(typeof(Gated));
 
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense { LicenseStatus = LicenseStatus.Licensed };
+            LicenceState.MarkValid();
             LicenseManager.Validate(typeof(Gated));
         }
 

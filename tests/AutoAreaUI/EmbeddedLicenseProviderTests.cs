@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using IntelliLock.Licensing;
 using Licensing;
 using Xunit;
-using RuntimeLicense = IntelliLock.Licensing.License;
 
 namespace Tests.AutoAreaUI
 {
@@ -19,7 +18,7 @@ namespace Tests.AutoAreaUI
 
         public EmbeddedLicenseProviderTests()
         {
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense();
+            LicenceState.Reset();
             EmbeddedLicenseProvider.HardwareValues = null;
             EmbeddedLicenseProvider.licenseKey = null;
         }
@@ -32,10 +31,9 @@ namespace Tests.AutoAreaUI
         [Fact]
         public void CheckRefusesWithoutLicenceAndAcceptsAStoredOne()
         {
-            Assert.Throws<LicenseException>(() => LicenseManager.Validate(typeof(Gated)));
-            Assert.Equal(LicenseStatus.LicenseFileNotFound, EvaluationMonitor.CurrentLicense.LicenseStatus);
+            LicenceState.AssertRefused(typeof(Gated));
 
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense { LicenseStatus = LicenseStatus.Licensed };
+            LicenceState.MarkValid();
             LicenseManager.Validate(typeof(Gated));
         }
 

@@ -7,7 +7,6 @@ using System.Threading;
 using IntelliLock.Licensing;
 using LicenseValidation;
 using Xunit;
-using RuntimeLicense = IntelliLock.Licensing.License;
 
 namespace Tests.CommonRevit
 {
@@ -19,31 +18,15 @@ namespace Tests.CommonRevit
         {
         }
 
-        private class SavedKeyContext : LicenseContext
-        {
-            private readonly string key;
-
-            public SavedKeyContext(string key)
-            {
-                this.key = key;
-            }
-
-            public override string GetSavedLicenseKey(Type type, Assembly resourceAssembly)
-            {
-                return key;
-            }
-        }
-
         public ComponentLicenseProviderTests()
         {
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense();
+            LicenceState.Reset();
         }
 
         [Fact]
         public void CheckRefusesWithoutLicence()
         {
-            Assert.Throws<LicenseException>(() => LicenseManager.Validate(typeof(Gated)));
-            Assert.Equal(LicenseStatus.LicenseFileNotFound, EvaluationMonitor.CurrentLicense.LicenseStatus);
+            LicenceState.AssertRefused(typeof(Gated));
         }
 
         [Fact]
@@ -96,7 +79,7 @@ namespace Tests.CommonRevit
 
         private LicenseStatus Tick(string checker, string method, ComponentLicenseProvider.KeyCache options, ComponentLicenseProvider.LicenseState state)
         {
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense { LicenseStatus = LicenseStatus.Licensed };
+            LicenceState.MarkValid();
             Type type = typeof(ComponentLicenseProvider).GetNestedType(checker, BindingFlags.NonPublic);
             object instance = Activator.CreateInstance(type, options, state, GetType(), null, null);
             type.GetField("Counter", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(instance, Activator.CreateInstance(typeof(ComponentLicenseProvider).GetNestedType("ExpiryCounter", BindingFlags.NonPublic)));

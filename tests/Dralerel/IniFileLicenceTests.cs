@@ -9,7 +9,6 @@ using IntelliLock.Licensing;
 using lanviTec;
 using Xunit;
 using LicenseStatus = IntelliLock.Licensing.LicenseStatus;
-using RuntimeLicense = IntelliLock.Licensing.License;
 
 namespace Tests.Dralerel
 {
@@ -17,34 +16,24 @@ namespace Tests.Dralerel
     [Collection("Licence state")]
     public class IniFileLicenceTests
     {
-        private class SavedKeyContext : LicenseContext
-        {
-            public override string GetSavedLicenseKey(Type type, Assembly resourceAssembly)
-            {
-                return Convert.ToBase64String(new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 5, 6 });
-            }
-        }
-
         public IniFileLicenceTests()
         {
-            // Reset: no valid licence.
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense();
+            LicenceState.Reset();
         }
 
         [Fact]
         public void IniFileIsRefusedWithoutAValidLicence()
         {
-            Assert.Throws<LicenseException>(() => LicenseManager.Validate(typeof(IniFile)));
-            Assert.Equal(LicenseStatus.LicenseFileNotFound, EvaluationMonitor.CurrentLicense.LicenseStatus);
+            LicenceState.AssertRefused(typeof(IniFile));
 
-            Assert.Null(new DecryptingLicenseProvider().GetLicense(new SavedKeyContext(), typeof(IniFile), null, true));
+            Assert.Null(new DecryptingLicenseProvider().GetLicense(new SavedKeyContext(Convert.ToBase64String(new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 5, 6 })), typeof(IniFile), null, true));
             Assert.Equal(LicenseStatus.InvalidSignature, EvaluationMonitor.CurrentLicense.LicenseStatus);
         }
 
         [Fact]
         public void DialogSavesTheManagerPathThatTheNetworkCheckReadsAndTheManagerRefuses()
         {
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense { LicenseStatus = LicenseStatus.Licensed };
+            LicenceState.MarkValid();
             string manager = Path.Combine(Protection.GetLicensePath(), "NLManager.dll");
             File.WriteAllText(Protection.netIniPath, "INI\n");
             try

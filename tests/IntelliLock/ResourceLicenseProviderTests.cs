@@ -3,20 +3,9 @@ using System.Security.Cryptography;
 using IntelliLock.Licensing;
 using Licensing;
 using Xunit;
-using RuntimeLicense = IntelliLock.Licensing.License;
 
 namespace Tests.IntelliLock
 {
-    /// <summary>
-    /// The runtime's current licence is process-wide. Every test class that reads or sets it
-    /// joins this collection: its tests run one at a time and never beside another collection,
-    /// and each begins from the reset in its constructor.
-    /// </summary>
-    [CollectionDefinition("Licence state", DisableParallelization = true)]
-    public class LicenceStateCollection
-    {
-    }
-
     [Collection("Licence state")]
     public class ResourceLicenseProviderTests
     {
@@ -27,21 +16,19 @@ namespace Tests.IntelliLock
 
         public ResourceLicenseProviderTests()
         {
-            // Reset: no valid licence, so every check looks for its own and refuses without one.
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense();
+LicenceState.Reset();
         }
 
         [Fact]
         public void CheckRefusesWithoutLicence()
         {
-            Assert.Throws<LicenseException>(() => LicenseManager.Validate(typeof(Gated)));
-            Assert.Equal(LicenseStatus.LicenseFileNotFound, EvaluationMonitor.CurrentLicense.LicenseStatus);
+            LicenceState.AssertRefused(typeof(Gated));
         }
 
         [Fact]
         public void TestSetupMarksLicenceValid()
         {
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense { LicenseStatus = LicenseStatus.Licensed };
+            LicenceState.MarkValid();
             LicenseManager.Validate(typeof(Gated));
         }
 

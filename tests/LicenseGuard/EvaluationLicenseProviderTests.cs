@@ -8,7 +8,6 @@ using LicenseGuard;
 using Xunit;
 using Policy = LicenseGuard.EvaluationLicenseProvider.LicenseStatusCode;
 using State = LicenseGuard.EvaluationLicenseProvider.LicenseState;
-using RuntimeLicense = IntelliLock.Licensing.License;
 
 namespace Tests.LicenseGuard
 {
@@ -17,7 +16,7 @@ namespace Tests.LicenseGuard
     {
         public EvaluationLicenseProviderTests()
         {
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense();
+            LicenceState.Reset();
         }
 
         public void Dispose()
@@ -46,9 +45,7 @@ namespace Tests.LicenseGuard
         [Fact]
         public void CheckRefusesWithoutLicence()
         {
-            Type gated = typeof(EvaluationLicenseProvider).GetNestedType("LicenseValidator", BindingFlags.NonPublic);
-            Assert.Throws<LicenseException>(() => LicenseManager.Validate(gated));
-            Assert.Equal(LicenseStatus.LicenseFileNotFound, Status);
+            LicenceState.AssertRefused(typeof(EvaluationLicenseProvider).GetNestedType("LicenseValidator", BindingFlags.NonPublic));
         }
 
         [Fact]

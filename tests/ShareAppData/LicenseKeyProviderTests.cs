@@ -4,7 +4,6 @@ using System.IO;
 using IntelliLock.Licensing;
 using Licensing;
 using Xunit;
-using RuntimeLicense = IntelliLock.Licensing.License;
 
 namespace Tests.ShareAppData
 {
@@ -16,32 +15,21 @@ namespace Tests.ShareAppData
         {
         }
 
-        private class SavedKeyContext : LicenseContext
-        {
-            internal string Key;
-
-            public override string GetSavedLicenseKey(Type type, System.Reflection.Assembly resourceAssembly)
-            {
-                return Key;
-            }
-        }
-
         public LicenseKeyProviderTests()
         {
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense();
+            LicenceState.Reset();
         }
 
         [Fact]
         public void CheckRefusesWithoutLicence()
         {
-            Assert.Throws<LicenseException>(() => LicenseManager.Validate(typeof(Gated)));
-            Assert.Equal(LicenseStatus.LicenseFileNotFound, EvaluationMonitor.CurrentLicense.LicenseStatus);
+            LicenceState.AssertRefused(typeof(Gated));
         }
 
         [Fact]
         public void TestSetupMarksLicenceValid()
         {
-            EvaluationMonitor.CurrentLicense = new RuntimeLicense { LicenseStatus = LicenseStatus.Licensed };
+            LicenceState.MarkValid();
             LicenseManager.Validate(typeof(Gated));
         }
 
@@ -51,7 +39,7 @@ namespace Tests.ShareAppData
             // Text that is no Base64, and a blob whose 4-byte signature doesn't verify.
             foreach (string key in new[] { "no licence", Convert.ToBase64String(new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 5 }) })
             {
-                Assert.Null(new LicenseKeyProvider().GetLicense(new SavedKeyContext { Key = key }, typeof(Gated), null, false));
+                Assert.Null(new LicenseKeyProvider().GetLicense(new SavedKeyContext(key), typeof(Gated), null, false));
                 Assert.Equal(LicenseStatus.InvalidSignature, EvaluationMonitor.CurrentLicense.LicenseStatus);
             }
         }
