@@ -53,8 +53,6 @@ namespace LicenseUtilities
 
 		internal static string[] HardwareValues;
 
-		internal static string StoreKey;
-
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override System.ComponentModel.License GetLicense(LicenseContext e, Type o, object s, bool x)
 		{
@@ -210,58 +208,6 @@ namespace LicenseUtilities
 			}
 		}
 
-		/// <summary>
-		/// Custom state is kept per machine: Prepare names the store after this machine's
-		/// hardware id, each load fills the record from its store if it is still empty, and Save
-		/// writes the type's store.
-		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void Prepare(bool e)
-		{
-			lock (hardwareSyncRoot)
-			{
-				Refresh(false);
-				StoreKey = ComputeHardwareID(e, e, e, e, e, e);
-			}
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void Load(ref LicenseData e, object o, bool s)
-		{
-			ReadState(ref e, GetPrimaryLicensePath(StoreKey));
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void LoadForType(ref LicenseData e, Type o, object s)
-		{
-			ReadState(ref e, GetFallbackLicensePath(StoreKey + o.FullName));
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void Read(ref LicenseData e, object o, bool s)
-		{
-			ReadState(ref e, GetFallbackLicensePath(StoreKey));
-		}
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void Save(ref LicenseData e, Type o, bool s, object x)
-		{
-			File.WriteAllText(GetFallbackLicensePath(StoreKey + o.FullName), e.CustomValue);
-		}
-
-		private static void ReadState(ref LicenseData e, string o)
-		{
-			if (e == null && File.Exists(o))
-			{
-				e = new LicenseData();
-				e.CustomValue = File.ReadAllText(o);
-			}
-		}
-
-		internal class LicenseData
-		{
-			internal string CustomValue;
-		}
 
 		internal class HardwareInfo
 		{
