@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -65,8 +66,15 @@ namespace Tests.AutoAreaCommands
             Licensed();
             var family = Family();
             Assert.Equal(Result.Succeeded, Run(new CreateByLabelsCommand(), family.Data));
-            Assert.Equal("AREA", family.Doc.FamilyManager.GetAssociatedFamilyParameter(family.Label).Definition.Name);
             Assert.False(family.Doc.IsModifiable);
+
+            // The link is kept in the saved family.
+            string path = Path.GetTempFileName();
+            family.Doc.SaveAs(path);
+            Document saved = new Autodesk.Revit.ApplicationServices.Application().OpenDocumentFile(path);
+            File.Delete(path);
+            Parameter label = new FilteredElementCollector(saved).OfType<TextElement>().Single().Parameters.Cast<Parameter>().Single();
+            Assert.Equal("AREA", saved.FamilyManager.GetAssociatedFamilyParameter(label).Definition.Name);
 
             // A project, or no document at all, is no family: the command stops.
             MessageManager.MessageBuff.Clear();

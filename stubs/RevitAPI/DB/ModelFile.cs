@@ -3,8 +3,10 @@
 //   <model active-view="id" selection="id id">
 //     <type id="" uid="" category="OST_Walls" name="" FamilyName="">  (a kind's own properties are attributes)
 //       <param name="" builtin="CURVE_ELEM_LENGTH" storage="Double" unit="autodesk.unit.unit:meters-1.0.1" value="" />
+//       <param name="Label" storage="String" value="" familyparam="" />  (in a family document: the family parameter it is linked to)
 //       <box min="x y z" max="x y z" />
 //       <data schema="guid" name="schema name"><field name="">text</field></data>  (extensible storage)
+//       <data ...><map name=""><entry key="">text</entry></map></data>  (a map field of strings)
 //     </type>
 //     <element ... type="type id" owner="id of the view that owns it" /> <view ... hidden="id id" /> <view3d /> <room Number="" />
 //     <area location="x y z"><loop><line from="x y z" to="x y z" /><arc from="" to="" through="" /></loop></area>  (boundary loops)
@@ -96,7 +98,7 @@ namespace Autodesk.Revit.DB
                 if (e is View view) view.HideElements(Ids((string)x.Attribute("hidden")));
                 XElement box = x.Element("box");
                 if (box != null) e.BoundingBox = new BoundingBoxXYZ { Min = Point((string)box.Attribute("min")), Max = Point((string)box.Attribute("max")) };
-                foreach (XElement p in x.Elements("param")) e.Parameters.Insert(ReadParameter(p));
+                foreach (XElement p in x.Elements("param")) e.Parameters.Insert(ReadParameter(p, doc));
                 foreach (XElement data in x.Elements("data")) e.SetEntity(ReadEntity(data));
             }
             foreach (var (element, property, id) in references)
@@ -137,10 +139,12 @@ namespace Autodesk.Revit.DB
                     x.Add(new XAttribute("hidden", string.Join(" ", view.HiddenElementIds.Select(id => id.Value))));
                 if (e.BoundingBox != null)
                     x.Add(new XElement("box", new XAttribute("min", Text(e.BoundingBox.Min)), new XAttribute("max", Text(e.BoundingBox.Max))));
-                foreach (Parameter p in e.Parameters) x.Add(WriteParameter(p));
+                foreach (Parameter p in e.Parameters) x.Add(WriteParameter(p, doc));
                 foreach (Entity entity in e.Entities)
                     x.Add(new XElement("data", new XAttribute("schema", entity.Schema.GUID), new XAttribute("name", entity.Schema.SchemaName),
-                        entity.Values.Select(v => new XElement("field", new XAttribute("name", v.Key), Convert.ToString(v.Value, Inv)))));
+                        entity.Values.Select(v => v.Value is IDictionary<string, string> map
+                            ? new XElement("map", new XAttribute("name", v.Key), map.Select(m => new XElement("entry", new XAttribute("key", m.Key), m.Value)))
+                            : new XElement("field", new XAttribute("name", v.Key), Convert.ToString(v.Value, Inv)))));
                 root.Add(x);
             }
             new XDocument(root).Save(path);
@@ -167,7 +171,7 @@ namespace Autodesk.Revit.DB
             return x;
         }
 
-        private static Parameter ReadParameter(XElement x)
+        private static Parameter ReadParameter(XElement x, Document doc)
         {
             var storage = (StorageType)Enum.Parse(typeof(StorageType), (string)x.Attribute("storage"));
             ForgeTypeId unit = x.Attribute("unit") == null ? null : new ForgeTypeId((string)x.Attribute("unit"));
@@ -176,16 +180,22 @@ namespace Autodesk.Revit.DB
                 : new Parameter((BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), (string)x.Attribute("builtin")), name, storage, unit);
             string value = (string)x.Attribute("value") ?? string.Empty;
             if (storage == StorageType.Double) p.Set(double.Parse(value, Inv));
+            else if (storage == StorageType.Integer) p.Set(int.Parse(value, Inv));
             else p.Set(value);
+            if (x.Attribute("familyparam") != null)
+                doc.FamilyManager.AssociateElementParameterToFamilyParameter(p, doc.FamilyManager.Parameters.First(f => f.Definition.Name == (string)x.Attribute("familyparam")));
             return p;
         }
 
-        private static XElement WriteParameter(Parameter p)
+        private static XElement WriteParameter(Parameter p, Document doc)
         {
             var x = new XElement("param", new XAttribute("name", p.Definition.Name), new XAttribute("storage", p.StorageType));
             if (p.Id.Value < 0) x.Add(new XAttribute("builtin", ((BuiltInParameter)p.Id.Value).ToString()));
             if (p.GetUnitTypeId() != null) x.Add(new XAttribute("unit", p.GetUnitTypeId().TypeId));
-            x.Add(new XAttribute("value", p.StorageType == StorageType.Double ? p.AsDouble().ToString("R", Inv) : p.AsString() ?? string.Empty));
+            x.Add(new XAttribute("value", p.StorageType == StorageType.Double ? p.AsDouble().ToString("R", Inv)
+                : p.StorageType == StorageType.Integer ? p.AsInteger().ToString(Inv) : p.AsString() ?? string.Empty));
+            FamilyParameter linked = doc.FamilyManager?.GetAssociatedFamilyParameter(p);
+            if (linked != null) x.Add(new XAttribute("familyparam", linked.Definition.Name));
             return x;
         }
 
@@ -195,9 +205,11 @@ namespace Autodesk.Revit.DB
         private static Entity ReadEntity(XElement x)
         {
             var guid = (Guid)x.Attribute("schema");
-            Schema schema = Schema.Lookup(guid) ?? new Schema(guid, (string)x.Attribute("name"), x.Elements("field").Select(f => (string)f.Attribute("name")));
+            Schema schema = Schema.Lookup(guid) ?? new Schema(guid, (string)x.Attribute("name"), x.Elements().Select(f => (string)f.Attribute("name")));
             var entity = new Entity(schema);
             foreach (XElement f in x.Elements("field")) entity.Set((string)f.Attribute("name"), f.Value);
+            foreach (XElement m in x.Elements("map"))
+                entity.Set<IDictionary<string, string>>((string)m.Attribute("name"), m.Elements("entry").ToDictionary(e => (string)e.Attribute("key"), e => e.Value));
             return entity;
         }
 
