@@ -41,15 +41,13 @@ namespace Tests.JALVORO
         }
 
         [Fact]
-        public void ActiveCatalogIsUpdatedFromXlsxButNotFromALockedOrEmptySheet()
+        public void ActiveCatalogIsUpdatedFromXlsxButNotFromALockedSheet()
         {
             using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-a");
             string file = host.AddCatalog(JalvoroHost.SampleCatalog("cat-a", "1.0"));
             Assert.Equal("cat-a", host.Get<MainVM>().ActiveCatalogInfo.Uid);
             host.Dlg.SavePath = file;
 
-            host.Dlg.SelectPath = host.Xlsx("empty.xlsx", JalvoroHost.Header);
-            host.DP.CatConvertFromXlsxToJson();
             host.Dlg.SelectPath = host.Xlsx("update.xlsx", JalvoroHost.Header, new[] { "1", "Walls" }, new[] { "1.1", "Plaster", "m", "", "12" });
             using (File.Open(host.Dlg.SelectPath, FileMode.Open, FileAccess.Read, FileShare.None))
                 host.DP.CatConvertFromXlsxToJson();

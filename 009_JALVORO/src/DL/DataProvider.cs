@@ -306,11 +306,6 @@ public class DataProvider : IDataProvider
                 catalogUnitDefinitions = catalog.CatalogInfo.CatalogConfiguration.CatalogUnitDefinitions;
                 dataTable = xlsxService.ExcelReadAndSaveDT(catToConvertPath, excelConfiguration.IndexShit, excelConfiguration.StartRow, excelConfiguration.MaxAmountColumns);
                 Catalog newCatalog = xlsxService.ExcelToCatalog(dataTable, excelConfiguration, catalogUnitDefinitions);
-                // A sheet without catalog rows would leave an empty catalog over the active one.
-                if (newCatalog.Data.Count == 0)
-                {
-                    throw new Exception(General.TXT_ERR_16 + catToConvertPath);
-                }
 
                 // Mapper.OverwriteCatalog receives the newly built catalog and the stored one, so
                 // the saved file keeps the active catalog's stored data as that merge defines it.

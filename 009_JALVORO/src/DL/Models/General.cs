@@ -36,7 +36,6 @@ namespace JALVORO.DL.Models
         public const string TXT_ERR_9 = "Catalog conversion: ";
         public const string TXT_ERR_14 = "The catalog could not be updated from the web.";
         public const string TXT_ERR_15 = "Web catalog update: ";
-        public const string TXT_ERR_16 = "The spreadsheet has no catalog rows: ";
     }
 
     public static class RvtDlgConsts
