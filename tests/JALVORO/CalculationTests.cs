@@ -5,13 +5,13 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.UI;
+using JALVORO.PL.Models;
 using JALVORO.PL.ViewModels;
 using NPOI.XSSF.UserModel;
-using TCADCATCOM.DL.Models.CalcSettings;
+using TCADCATCOM.DL.Models;
 using TCADCATCOM.PL.Models;
 using TCADCATCOM.Utils;
 using Xunit;
-using CalcParameter = TCADCATCOM.DL.Models.CalcSettings.Parameter;
 using Parameter = Autodesk.Revit.DB.Parameter;
 
 namespace Tests.JALVORO
@@ -20,37 +20,54 @@ namespace Tests.JALVORO
     public class CalculationTests
     {
         [Fact]
-        public void LinkedElementsAreCalculatedAndExportedToXlsx()
+        public void LinkedElementsAreCalculatedByLengthCountAndAreaAndExportedToXlsx()
         {
             using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-c");
-            host.AddCatalog(JalvoroHost.SampleCatalog("cat-c", "1.0"));
+            Catalog catalog = JalvoroHost.SampleCatalog("cat-c", "1.0");
+            catalog.CatalogInfo.CatalogConfiguration.CatalogUnitDefinitions.Add(new CatalogUnitDefinition { UnitValue = "m2", CalcTypeUid = "area", CalcTypeUnitsUid = "m2" });
+            catalog.Data.Add(new TreeItem { ItemId = "3.1", Description = "Screed", Unit = "m2", CatUnitId = catalog.CatalogInfo.TryToAddUnits("m2"), Price = 5, IsPrice = true });
+            host.AddCatalog(catalog);
             var doc = new Document { PathName = Path.Combine(host.Dir, "Project.rvt") };
             doc.ActiveView = new View3D(doc);
             var wallType = new ElementType(doc) { Name = "Generic 200", FamilyName = "Basic Wall" };
-            Element wall1 = Wall(doc, wallType, 4, new XYZ(0, 0, 0), new XYZ(13, 1, 10));
-            Element wall2 = Wall(doc, wallType, 6, new XYZ(50, 0, 0), new XYZ(70, 1, 10));
+            var doorType = new ElementType(doc) { Name = "0915 x 2134", FamilyName = "Single-Flush" };
+            var floorType = new ElementType(doc) { Name = "Generic 300", FamilyName = "Floor" };
+            Element wall1 = Add(doc, wallType, BuiltInCategory.OST_Walls, Measure(BuiltInParameter.CURVE_ELEM_LENGTH, UnitTypeId.Meters, 4), new XYZ(0, 0, 0), new XYZ(13, 1, 10));
+            Element wall2 = Add(doc, wallType, BuiltInCategory.OST_Walls, Measure(BuiltInParameter.CURVE_ELEM_LENGTH, UnitTypeId.Meters, 6), new XYZ(50, 0, 0), new XYZ(70, 1, 10));
+            Element door1 = Add(doc, doorType, BuiltInCategory.OST_Doors, null), door2 = Add(doc, doorType, BuiltInCategory.OST_Doors, null);
+            Element floor = Add(doc, floorType, BuiltInCategory.OST_Floors, Measure(BuiltInParameter.HOST_AREA_COMPUTED, UnitTypeId.SquareMeters, 20));
             new Room(doc) { Name = "Office", Number = "101", BoundingBox = new BoundingBoxXYZ { Min = new XYZ(-5, -5, 0), Max = new XYZ(20, 20, 10) } };
             var uiApp = new UIApplication { ActiveUIDocument = new UIDocument(doc) };
             host.Get<HostVM>().RvtDataProvider.RvtUIApp = uiApp;
             Assert.Equal("cat-c", host.Get<MainVM>().ActiveCatalogInfo.Uid);
 
-            // Plaster by the walls' length, linked on their type; a door on wall 1 with nothing to count it by.
-            var plaster = new CatalogElement("cat-c", "1.1", "by length");
-            plaster.Parameters.Add(new CalcParameter(nameof(BuiltInParameter.CURVE_ELEM_LENGTH), true, string.Empty));
-            host.DP.AddValueInCatalogElement(RvtCmdType.Type, plaster, wall1);
-            ExternalEvent.RunPending(uiApp);
-            host.DP.AddValueInCatalogElement(RvtCmdType.Instance, new CatalogElement("cat-c", "2.1", "door"), wall1);
-            ExternalEvent.RunPending(uiApp);
+            // Each item linked through its own commands, with the element selected: plaster by the
+            // walls' length, the door counted on its type, the screed by the floor's area and on
+            // wall 1, which has no area to measure it by.
+            void Link(string itemId, Element element, bool onType)
+            {
+                var item = (FileM)host.DP.GetCatalogMById("cat-c").TreeItemsColl.SelectMany(i => i.Children.Prepend(i)).Single(i => i.ItemId == itemId).Data;
+                uiApp.ActiveUIDocument.Selection.SetElementIds(new[] { element.Id });
+                (onType ? item.AddCatalogTypeDataCmd : item.AddCatalogInstanceDataCmd).Execute(null);
+                ExternalEvent.RunPending(uiApp);
+            }
+            Link("1.1", wall1, true);
+            Link("2.1", door1, true);
+            Link("3.1", floor, true);
+            Link("3.1", wall1, false);
+            Assert.Equal("Count", host.DP.GetCatalogElement(RvtCmdType.Type, door2, "2.1").Parameters.Single().Name);
 
             List<object> result = host.DP.Calculte(RvtFilterType.withcat.ToString());
 
             var items = (ObservableCollection<CalculateItemM>)result[0];
-            Assert.Equal(new[] { "1.1", "2.1" }, items.Select(x => x.Id));
-            Assert.Equal((2, 10.0, 100.0, "m"), (items[0].Quantity, items[0].TotalValue, items[0].Sum, items[0].Units));
+            Assert.Equal(new[] { "1.1", "3.1", "2.1" }, items.Select(x => x.Id));
+            Assert.Equal(new[] { (2, 10.0, 100.0, "m"), (2, 20.0, 100.0, "m2"), (2, 2.0, 200.0, "pcs") }, items.Select(x => (x.Quantity, x.TotalValue, x.Sum, x.Units)));
             Assert.Equal(new[] { wall1.Id.Value, wall2.Id.Value }, items[0].InstanceList);
+            Assert.Equal(new[] { wall1.Id.Value, floor.Id.Value }, items[1].InstanceList);
             var rows = (ObservableCollection<DebugM.Result1M>)result[1];
-            Assert.Equal(new[] { "Office", "Office", "" }, rows.Select(x => x.Room_name));
-            Assert.Equal(new[] { "2.1" }, (List<string>)result[3]);
+            Assert.Equal(new[] { "1.1", "3.1" }, rows.Where(x => x.Room_name == "Office").Select(x => x.CatalogId));
+            Assert.Equal(new[] { "3.1" }, (List<string>)result[3]);
+            Assert.Empty(host.Dlg.Warnings);
 
             string xlsx = Path.Combine(host.Dir, "calculation.xlsx");
             Assert.True(host.DP.ExportCalculateItemToExcel(xlsx, items, "today", "Project"));
@@ -63,14 +80,19 @@ namespace Tests.JALVORO
                 Assert.False(host.DP.ExportCalculateItemToExcel(xlsx, items, "today", "Project"));
         }
 
-        private static Element Wall(Document doc, ElementType type, double metres, XYZ min, XYZ max)
+        private static Element Add(Document doc, ElementType type, BuiltInCategory category, Parameter measure, XYZ min = null, XYZ max = null)
         {
-            var wall = new Element(doc) { Category = Category.GetCategory(doc, BuiltInCategory.OST_Walls), BoundingBox = new BoundingBoxXYZ { Min = min, Max = max } };
-            wall.ChangeTypeId(type.Id);
-            var length = new Parameter(BuiltInParameter.CURVE_ELEM_LENGTH, "Length", StorageType.Double, UnitTypeId.Meters);
-            length.Set(metres / 0.3048);
-            wall.Parameters.Insert(length);
-            return wall;
+            var element = new Element(doc) { Category = Category.GetCategory(doc, category), BoundingBox = min == null ? null : new BoundingBoxXYZ { Min = min, Max = max } };
+            element.ChangeTypeId(type.Id);
+            if (measure != null) element.Parameters.Insert(measure);
+            return element;
+        }
+
+        private static Parameter Measure(BuiltInParameter builtIn, ForgeTypeId unit, double value)
+        {
+            var measure = new Parameter(builtIn, builtIn == BuiltInParameter.HOST_AREA_COMPUTED ? "Area" : "Length", StorageType.Double, unit);
+            measure.Set(UnitUtils.ConvertToInternalUnits(value, unit));
+            return measure;
         }
     }
 }

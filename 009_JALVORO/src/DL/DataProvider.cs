@@ -676,15 +676,22 @@ public class DataProvider : IDataProvider
             parameters = catalogSrv.GetPossibleParams(document, rvtInstElmntUId, rvtTypeElmntUId, false, null);
         }
 
-        // Area units skip the parameter lookup result entirely and always return one fixed
-        // built-in entry, even though the lookup above has already run.
+        // The counted unit (as CalculateRvtTypeItem counts it) is measured by no parameter: it offers
+        // the count itself, one piece an element.
+        if (_unitsCatalog.UnitsRvt.Uid.Equals("38d71202-5e1b-4626-b39b-16f7a7dfa502"))
+        {
+            return new ObservableCollection<ParameterM> { new ParameterM { ParameterName = "Count", StringValue = "1", IsBuiltInParameter = true, ConvertParamValue = 1, Rvt_Mapping = "Count" } };
+        }
+        // Area units offer one built-in entry, the element's area in the catalog's unit: the first
+        // of its parameters measured in one of the unit's areas.
         if (_unitsCatalog.UnitsRvt.Type.Equals("Area", StringComparison.OrdinalIgnoreCase))
         {
             var item = new ParameterM();
             item.ParameterName = "Area";
             item.StringValue = "Km2";
             item.IsBuiltInParameter = true;
-            item.ConvertParamValue = 1;
+            item.ConvertParamValue = Mapper.Map(catalogSrv.GetPossibleParams(document, rvtInstElmntUId, rvtTypeElmntUId, true, _unitsCatalog),
+                _unitsCatalog.CalculationUnit.Rvt_mapping_per_version).FirstOrDefault()?.ConvertParamValue ?? 0;
             item.Rvt_Mapping = "Area";
 
             return new ObservableCollection<ParameterM>
