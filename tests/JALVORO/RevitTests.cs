@@ -12,6 +12,7 @@ using JALVORO.PL.ViewModels;
 using JALVORO.RVT.Commands;
 using JALVORO.SL;
 using TCADCATCOM.DL.Models;
+using CatalogElement = TCADCATCOM.DL.Models.CalcSettings.CatalogElement;
 using TCADCATCOM.PL.Models;
 using NPOI.XSSF.UserModel;
 using TCADCATCOM.Utils;
@@ -157,16 +158,20 @@ namespace Tests.JALVORO
         }
 
         [Fact]
-        public void ProjectElementsAreExportedToXlsxAndImportedBack()
+        public void ProjectElementsAreExportedToXlsxAndImportedBackWithTheSameEstimate()
         {
             using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-x");
             host.AddCatalog(JalvoroHost.SampleCatalog("cat-x", "1.0"));
             var (uiApp, wall1, wall2, door) = Model(host);
             Link(host, uiApp, RvtCmdType.Type, wall1, "1.1");
-            Link(host, uiApp, RvtCmdType.Instance, door, "2.1");
+            Link(host, uiApp, RvtCmdType.Instance, door, "2.1", "Count");
             var data = new ExternalCommandData { Application = uiApp };
             string message = string.Empty;
             string xlsx = Path.Combine(host.Dir, "elements.xlsx");
+            string Estimate() => string.Join(" ", ((ObservableCollection<CalculateItemM>)host.DP.Calculte(RvtFilterType.withcat.ToString())[0])
+                .Select(x => FormattableString.Invariant($"{x.Id}:{x.TotalValue:0.###}:{x.Sum:0.##}")));
+            string estimate = Estimate();
+            Assert.Equal("1.1:6.096:60.96 2.1:1:100", estimate);
 
             Licensed(() =>
             {
@@ -177,7 +182,8 @@ namespace Tests.JALVORO
                 {
                     var sheet = new XSSFWorkbook(stream).GetSheet("Project Elements");
                     Assert.Equal(3, sheet.LastRowNum);
-                    Assert.Equal(new[] { door.UniqueId, "", "2.1" }, new[] { 5, 6, 7 }.Select(i => sheet.GetRow(3).GetCell(i).StringCellValue));
+                    Assert.Equal(new[] { door.UniqueId, "[]" }, new[] { 5, 6 }.Select(i => sheet.GetRow(3).GetCell(i).StringCellValue));
+                    Assert.Equal("Count", CatalogElement.GetCatElmntColl(sheet.GetRow(3).GetCell(7).StringCellValue).Single().Parameters.Single().Name);
                 }
 
                 host.Get<MainVM>().RemoveAllRvtMapSettingsCmd.Execute(null);
@@ -187,9 +193,19 @@ namespace Tests.JALVORO
                 Assert.Single(host.Dlg.Warnings);
                 host.Dlg.SelectPath = xlsx;
                 Assert.Equal(Result.Succeeded, new ImportProjElementsCmd().Execute(data, ref message, new ElementSet()));
+                Assert.Equal(estimate, Estimate());
+
+                // A sheet whose links are ids only (as before) changes nothing.
+                XSSFWorkbook workbook;
+                using (var stream = File.OpenRead(xlsx))
+                    workbook = new XSSFWorkbook(stream);
+                workbook.GetSheet("Project Elements").GetRow(3).GetCell(7).SetCellValue("1.1;2.1");
+                using (var stream = File.Create(xlsx))
+                    workbook.Write(stream);
+                Assert.Equal(Result.Cancelled, new ImportProjElementsCmd().Execute(data, ref message, new ElementSet()));
+                Assert.Equal(2, host.Dlg.Warnings.Count);
             });
-            Assert.False(host.DP.GetCatalogElement(RvtCmdType.Type, wall2, "1.1").IsBlank());
-            Assert.False(host.DP.GetCatalogElement(RvtCmdType.Instance, door, "2.1").IsBlank());
+            Assert.Equal(estimate, Estimate());
             Assert.True(host.DP.GetCatalogElement(RvtCmdType.Instance, wall1, "2.1").IsBlank());
         }
 
@@ -219,7 +235,7 @@ namespace Tests.JALVORO
                 e.ChangeTypeId(type.Id);
                 if (category != BuiltInCategory.OST_Walls) return e;
                 var length = new Parameter(BuiltInParameter.CURVE_ELEM_LENGTH, "Length", StorageType.Double, UnitTypeId.Meters);
-                length.Set(10);
+                length.Set(10.0);
                 e.Parameters.Insert(length);
                 return e;
             }
@@ -230,10 +246,10 @@ namespace Tests.JALVORO
             return (uiApp, wall1, wall2, door);
         }
 
-        private static void Link(JalvoroHost host, UIApplication uiApp, RvtCmdType level, Element element, string itemId)
+        private static void Link(JalvoroHost host, UIApplication uiApp, RvtCmdType level, Element element, string itemId, string parameter = "CURVE_ELEM_LENGTH")
         {
-            var link = new TCADCATCOM.DL.Models.CalcSettings.CatalogElement(host.Get<MainVM>().ActiveCatalogInfo.Uid, itemId, itemId);
-            link.Parameters.Add(new TCADCATCOM.DL.Models.CalcSettings.Parameter("CURVE_ELEM_LENGTH", true, string.Empty));
+            var link = new CatalogElement(host.Get<MainVM>().ActiveCatalogInfo.Uid, itemId, itemId);
+            link.Parameters.Add(new TCADCATCOM.DL.Models.CalcSettings.Parameter(parameter, true, string.Empty));
             host.DP.AddValueInCatalogElement(level, link, element);
             ExternalEvent.RunPending(uiApp);
         }

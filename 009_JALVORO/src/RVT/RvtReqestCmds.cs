@@ -93,9 +93,9 @@ namespace JALVORO.RVT
         }
 
         /// <summary>
-        /// Writes the project's elements linked to the catalog, with the ids of the catalog elements
-        /// linked to each and to its type, into the workbook the user picks; false when none is picked
-        /// or it cannot be written.
+        /// Writes the project's elements linked to the catalog, with the links on each and on its type
+        /// (whole, as the element keeps them), into the workbook the user picks; false when none is
+        /// picked or it cannot be written.
         /// </summary>
         public bool ExportProjElementsCmd(UIDocument uiDoc, string catalogUid)
         {
@@ -110,14 +110,14 @@ namespace JALVORO.RVT
             table.Rows.Add(ProjElementsColumns);
             foreach (MappingElements m in data.Elements)
                 table.Rows.Add(m.Element.Category.Name, m.Type?.FamilyName, m.Type?.Name, m.Type?.UniqueId, m.Element.Id.Value, m.Element.UniqueId,
-                    string.Join(";", m.RvtAttachedType.Select(x => x.CatalogElementId)), string.Join(";", m.RvtAttachedInst.Select(x => x.CatalogElementId)));
+                    JsonConvert.SerializeObject(m.RvtAttachedType), JsonConvert.SerializeObject(m.RvtAttachedInst));
             return HostApp.IHstApp.GetService<IXlsxSrv>().ExcelWrite(table, path, ProjElementsSheet).Length > 0;
         }
 
         /// <summary>
         /// The inverse of the export: from the workbook the user picks, each listed element and its
-        /// type get the catalog's links the sheet names (keeping what a link already holds); false
-        /// when no workbook is picked or it is not such an export.
+        /// type get the links the sheet holds; false, changing nothing, when no workbook is picked, it
+        /// is not such an export or a cell of it holds no links.
         /// </summary>
         public bool ImportProjElementsCmd(UIDocument uiDoc, string catalogUid)
         {
@@ -140,23 +140,24 @@ namespace JALVORO.RVT
                 AccessLevel.Public,
                 AccessLevel.Public);
             var links = new Dictionary<Element, string>();
-            foreach (List<string> row in rows.Skip(1).Where(r => r.Count > 7))
+            try
             {
-                Element element = doc.GetElement(row[5]);
-                if (element == null) continue;
-                Element type = doc.GetElement(element.GetTypeId());
-                links[element] = importedLinks(catalogData, doc, element, row[7], catalogUid);
-                if (type != null) links[type] = importedLinks(catalogData, doc, type, row[6], catalogUid);
+                foreach (List<string> row in rows.Skip(1).Where(r => r.Count > 7))
+                {
+                    Element element = doc.GetElement(row[5]);
+                    if (element == null) continue;
+                    Element type = doc.GetElement(element.GetTypeId());
+                    links[element] = JsonConvert.SerializeObject(CatalogElement.GetCatElmntColl(row[7]));
+                    if (type != null) links[type] = JsonConvert.SerializeObject(CatalogElement.GetCatElmntColl(row[6]));
+                }
+            }
+            catch (JsonException)
+            {
+                dlgSrv.Warning(NotProjElementsFile + path);
+                return false;
             }
             catalogData.SaveDataColl(doc, links.Select(l => new object[] { l.Key, l.Value }).ToList());
             return true;
-        }
-
-        private static string importedLinks(RvtExtDataStore catalogData, Document doc, Element element, string ids, string catalogUid)
-        {
-            List<CatalogElement> stored = CatalogElement.GetCatElmntColl(catalogData.GetData(doc, element, true));
-            return JsonConvert.SerializeObject(ids.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(id => id.Trim())
-                .Select(id => stored.Find(x => x.CatalogElementId == id) ?? new CatalogElement(catalogUid, id, string.Empty)).ToList());
         }
 
         internal const string ProjElementsSheet = "Project Elements";
@@ -164,8 +165,8 @@ namespace JALVORO.RVT
         internal const string NotProjElementsFile = "The workbook holds no project elements export: ";
 
         /// <summary>
-        /// The project elements table: each element, its type, and the ids of the catalog elements
-        /// linked to the type and to the element, separated by ";".
+        /// The project elements table: each element, its type, and the links on the type and on the
+        /// element, each as the JSON text the element keeps them in.
         /// </summary>
         internal static readonly string[] ProjElementsColumns =
             { "Category", "Family", "Type", "Type UniqueId", "Element Id", "Element UniqueId", "Type catalog elements", "Element catalog elements" };
