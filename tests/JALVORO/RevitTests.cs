@@ -105,6 +105,27 @@ namespace Tests.JALVORO
         }
 
         [Fact]
+        public void SelectedItemsTreeJoinsCategoriesFamiliesAndTypes()
+        {
+            SelectedTreeViewItem Branch(string category, string family, string type, long instance) => new SelectedTreeViewItem
+            {
+                Title = category,
+                Childs = { new SelectedTreeViewItem { Title = family, Childs = { new SelectedTreeViewItem { Title = type, Childs = { new SelectedTreeViewItem { Title = "Door", RvtObjId = instance } } } } } }
+            };
+            var tree = new SelectedCatalogTreeViewItem();
+            tree.AddToCatalogSelected(Branch("Doors", "Single-Flush", "0915 x 2134", 1));
+            tree.AddToCatalogSelected(Branch("Doors", "Single-Flush", "0915 x 2134", 2));
+            tree.AddToCatalogSelected(Branch("Doors", "Single-Flush", "0813 x 2134", 3));
+            tree.AddToCatalogSelected(Branch("Walls", "Basic Wall", "0915 x 2134", 4));
+
+            var roots = tree.Map();
+            Assert.Equal(new[] { "Doors", "Walls" }, roots.Select(x => x.Title));
+            var types = roots[0].Childs.Single().Childs;
+            Assert.Equal(new[] { "0915 x 2134", "0813 x 2134" }, types.Select(x => x.Title));
+            Assert.Equal(new[] { 1L, 2L }, types[0].Childs.Select(x => x.RvtObjId));
+        }
+
+        [Fact]
         public void ParameterMappingLinksTheCatalogItemByTheCheckedParametersOnly()
         {
             using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-p");

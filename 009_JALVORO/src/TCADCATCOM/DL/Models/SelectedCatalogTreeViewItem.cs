@@ -31,15 +31,18 @@ namespace TCADCATCOM.DL.Models
         public List<SelectedTreeViewItem> SelectedTreeViewItems { get; } = new List<SelectedTreeViewItem>();
 
         /// <summary>
-        /// Adds a category branch; a branch of a category already in the tree joins that category's node.
+        /// Adds a category branch (category, family, type, instance); its category, family and type join the
+        /// nodes of the same name already in the tree, its instance is added under them.
         /// </summary>
-        public void AddToCatalogSelected(SelectedTreeViewItem item)
+        public void AddToCatalogSelected(SelectedTreeViewItem item) => Merge(SelectedTreeViewItems, item, 3);
+
+        private static void Merge(List<SelectedTreeViewItem> nodes, SelectedTreeViewItem item, int mergedLevels)
         {
-            SelectedTreeViewItem existing = SelectedTreeViewItems.Find(x => x.Title == item.Title);
+            SelectedTreeViewItem existing = mergedLevels > 0 ? nodes.Find(x => x.Title == item.Title) : null;
             if (existing == null)
-                SelectedTreeViewItems.Add(item);
+                nodes.Add(item);
             else
-                existing.Childs.AddRange(item.Childs);
+                item.Childs.ForEach(child => Merge(existing.Childs, child, mergedLevels - 1));
         }
     }
 }
