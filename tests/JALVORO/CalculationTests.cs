@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
@@ -20,7 +18,7 @@ namespace Tests.JALVORO
     public class CalculationTests
     {
         [Fact]
-        public void LinkedElementsAreCalculatedAndExportedToXlsx()
+        public void LinkedElementsAreCalculatedFromThePanelOrTheSelectionAndExportedToXlsx()
         {
             using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-c");
             host.AddCatalog(JalvoroHost.SampleCatalog("cat-c", "1.0"));
@@ -32,7 +30,8 @@ namespace Tests.JALVORO
             new Room(doc) { Name = "Office", Number = "101", BoundingBox = new BoundingBoxXYZ { Min = new XYZ(-5, -5, 0), Max = new XYZ(20, 20, 10) } };
             var uiApp = new UIApplication { ActiveUIDocument = new UIDocument(doc) };
             host.Get<HostVM>().RvtDataProvider.RvtUIApp = uiApp;
-            Assert.Equal("cat-c", host.Get<MainVM>().ActiveCatalogInfo.Uid);
+            MainVM mainVM = host.Get<MainVM>();
+            Assert.Equal("cat-c", mainVM.ActiveCatalogInfo.Uid);
 
             // Plaster by the walls' length, linked on their type; a door on wall 1 with nothing to count it by.
             var plaster = new CatalogElement("cat-c", "1.1", "by length");
@@ -42,25 +41,35 @@ namespace Tests.JALVORO
             host.DP.AddValueInCatalogElement(RvtCmdType.Instance, new CatalogElement("cat-c", "2.1", "door"), wall1);
             ExternalEvent.RunPending(uiApp);
 
-            List<object> result = host.DP.Calculte(RvtFilterType.withcat.ToString());
+            mainVM.CalculateCmd.Execute(RvtFilterType.projectall.ToString());
 
-            var items = (ObservableCollection<CalculateItemM>)result[0];
+            var calculation = host.Get<CalculateItemsVM>();
+            Assert.IsType<global::JALVORO.PL.Views.CalculateItemsView>(mainVM.WorkPanelView);
+            var items = calculation.CalculateItems;
             Assert.Equal(new[] { "1.1", "2.1" }, items.Select(x => x.Id));
             Assert.Equal((2, 10.0, 100.0, "m"), (items[0].Quantity, items[0].TotalValue, items[0].Sum, items[0].Units));
             Assert.Equal(new[] { wall1.Id.Value, wall2.Id.Value }, items[0].InstanceList);
-            var rows = (ObservableCollection<DebugM.Result1M>)result[1];
-            Assert.Equal(new[] { "Office", "Office", "" }, rows.Select(x => x.Room_name));
-            Assert.Equal(new[] { "2.1" }, (List<string>)result[3]);
+            Assert.Equal(new[] { "Office", "Office", "" }, calculation.ElementRows.Select(x => x.Room_name));
+            Assert.Equal(new[] { "2.1" }, calculation.NotDeclaredCatIds);
 
-            string xlsx = Path.Combine(host.Dir, "calculation.xlsx");
-            Assert.True(host.DP.ExportCalculateItemToExcel(xlsx, items, "today", "Project"));
-            using (var stream = File.OpenRead(xlsx))
+            host.Dlg.SavePath = Path.Combine(host.Dir, "calculation.xlsx");
+            calculation.ExportToExcelCmd.Execute(null);
+            using (var stream = File.OpenRead(host.Dlg.SavePath))
             {
-                var row = new XSSFWorkbook(stream).GetSheetAt(0).GetRow(4);
+                var sheet = new XSSFWorkbook(stream).GetSheetAt(0);
+                Assert.Equal("Проект: Project", sheet.GetRow(1).GetCell(0).StringCellValue);
+                var row = sheet.GetRow(4);
                 Assert.Equal(("1.1", 2.0, 10.0, 100.0), (row.GetCell(0).StringCellValue, row.GetCell(3).NumericCellValue, row.GetCell(4).NumericCellValue, row.GetCell(5).NumericCellValue));
             }
-            using (File.Open(xlsx, FileMode.Open, FileAccess.Read, FileShare.None))
-                Assert.False(host.DP.ExportCalculateItemToExcel(xlsx, items, "today", "Project"));
+            using (File.Open(host.Dlg.SavePath, FileMode.Open, FileAccess.Read, FileShare.None))
+                calculation.ExportToExcelCmd.Execute(null);
+            Assert.Single(host.Dlg.Warnings);
+
+            // The selected-items dialog calculates the selection.
+            uiApp.ActiveUIDocument.Selection.SetElementIds(new[] { wall2.Id });
+            new SelectedTreeViewVM(uiApp).CalculateItemsCmd.Execute(null);
+            CalculateItemM selected = calculation.CalculateItems.Single();
+            Assert.Equal((1, 60.0), (selected.Quantity, System.Math.Round(selected.Sum, 9)));
         }
 
         private static Element Wall(Document doc, ElementType type, double metres, XYZ min, XYZ max)

@@ -6,6 +6,7 @@ using Autodesk.Revit.UI;
 using JHost = JALVORO.HostApp;
 using JALVORO.DL;
 using JALVORO.PL.ViewModels;
+using JALVORO.PL.Views;
 using JALVORO.RVT;
 using JALVORO.SL;
 using Microsoft.Extensions.DependencyInjection;
@@ -42,8 +43,7 @@ namespace Tests.JALVORO
         }
 
         /// <summary>
-        /// HostApp's registrations less its views (their types do not load without WPF), the user's
-        /// dialogs scripted.
+        /// HostApp's registrations less the views that need WPF to be made, the user's dialogs scripted.
         /// </summary>
         private static ServiceCollection Services(HostVM hostVM, IRvtDlgSrv dlg)
         {
@@ -63,6 +63,10 @@ namespace Tests.JALVORO
             services.AddSingleton<HostVM>(hostVM);
             services.AddSingleton<MainVM>();
             services.AddSingleton<CatalogBrowserTreeVM>();
+            services.AddSingleton<SelectedCatalogItemsVM>();
+            services.AddSingleton<SelectedCatalogItemsView>();
+            services.AddSingleton<CalculateItemsView>();
+            services.AddSingleton<CalculateItemsVM>();
             return services;
         }
 

@@ -105,6 +105,25 @@ namespace Tests.JALVORO
         }
 
         [Fact]
+        public void SelectedElementsShowTheCatalogItemsTheyHaveInCommon()
+        {
+            using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-s");
+            host.AddCatalog(JalvoroHost.SampleCatalog("cat-s", "1.0"));
+            var (uiApp, wall1, wall2, door) = Model(host);
+            Link(host, uiApp, RvtCmdType.Type, wall1, "1.1");
+            Link(host, uiApp, RvtCmdType.Instance, wall1, "2.1");
+            MainVM mainVM = host.Get<MainVM>();
+
+            uiApp.ActiveUIDocument.Selection.SetElementIds(new[] { wall1.Id, wall2.Id });
+            mainVM.ShowSelectedCatalogItemsCmd.Execute(null);
+
+            Assert.IsType<global::JALVORO.PL.Views.SelectedCatalogItemsView>(mainVM.WorkPanelView);
+            SelectedCatalogItemM item = host.Get<SelectedCatalogItemsVM>().SelectedCatalogItems.Single();
+            Assert.Equal(("1.1", "m", 10.0), (item.Catalog_id, item.UnitCatValue, item.Unit_price));
+            Assert.Equal(new[] { wall1.Id.Value, wall2.Id.Value }, item.Instance_Ids);
+        }
+
+        [Fact]
         public void SelectedItemsTreeJoinsCategoriesFamiliesAndTypes()
         {
             SelectedTreeViewItem Branch(string category, string family, string type, long instance) => new SelectedTreeViewItem

@@ -61,5 +61,11 @@ namespace JALVORO.DL
         bool UpdataCatalogByWeb();
 
         bool DeleteCatalog(string catUID);
+
+        List<object> Calculte(string calculate_type);
+
+        bool ExportCalculateItemToExcel(string fileFullPath, ObservableCollection<CalculateItemM> calculateItemMs, string calctTime, string progectName);
+
+        ObservableCollection<SelectedCatalogItemM> GetCatElmsFromSelectedRvtObject();
     }
 }

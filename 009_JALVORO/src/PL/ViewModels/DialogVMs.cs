@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
 using CommunityToolkit.Mvvm.Input;
 using JALVORO.DL;
@@ -12,6 +13,7 @@ using JALVORO.SL;
 using TCADCATCOM.DL.Models;
 using TCADCATCOM.PL.Models;
 using TCADCATCOM.SL;
+using TCADCATCOM.Utils;
 
 namespace JALVORO.PL.ViewModels
 {
@@ -100,11 +102,74 @@ namespace JALVORO.PL.ViewModels
         }
     }
 
+    /// <summary>
+    /// The catalog elements the selected elements have in common.
+    /// </summary>
     public class SelectedCatalogItemsVM : BaseVM
     {
+        private ObservableCollection<SelectedCatalogItemM> _selectedCatalogItems = new ObservableCollection<SelectedCatalogItemM>();
+
+        public ObservableCollection<SelectedCatalogItemM> SelectedCatalogItems
+        {
+            get => _selectedCatalogItems;
+            set => SetProperty(ref _selectedCatalogItems, value);
+        }
     }
 
+    /// <summary>
+    /// An estimate: the calculated catalog elements, the model elements' rows, when it ran and the catalog
+    /// elements that could not be calculated; exported to a workbook.
+    /// </summary>
     public class CalculateItemsVM : BaseVM
     {
+        private ObservableCollection<CalculateItemM> _calculateItems = new ObservableCollection<CalculateItemM>();
+        private ObservableCollection<DebugM.Result1M> _elementRows = new ObservableCollection<DebugM.Result1M>();
+        private CalcReportStartEndTimeM _startEndTime = new CalcReportStartEndTimeM();
+        private List<string> _notDeclaredCatIds = new List<string>();
+
+        public CalculateItemsVM()
+        {
+            ExportToExcelCmd = new RelayCommand(OnExportToExcel);
+        }
+
+        public ObservableCollection<CalculateItemM> CalculateItems
+        {
+            get => _calculateItems;
+            set => SetProperty(ref _calculateItems, value);
+        }
+
+        /// <summary>
+        /// Each catalog element linked to each model element, with the element's room.
+        /// </summary>
+        public ObservableCollection<DebugM.Result1M> ElementRows
+        {
+            get => _elementRows;
+            set => SetProperty(ref _elementRows, value);
+        }
+
+        public CalcReportStartEndTimeM StartEndTime
+        {
+            get => _startEndTime;
+            set => SetProperty(ref _startEndTime, value);
+        }
+
+        public List<string> NotDeclaredCatIds
+        {
+            get => _notDeclaredCatIds;
+            set => SetProperty(ref _notDeclaredCatIds, value);
+        }
+
+        public RelayCommand ExportToExcelCmd { get; }
+
+        private void OnExportToExcel()
+        {
+            IRvtDlgSrv dlgSrv = HostApp.IHstApp.GetService<IRvtDlgSrv>();
+            Autodesk.Revit.DB.Document document = MainVM.CurDocument;
+            string savePath = dlgSrv.SaveFileDialogShow(RvtDlgConsts.DOCX_FILTER, Path.GetDirectoryName(document.PathName), document.GetDocNameWithoutExtension());
+            if (string.IsNullOrEmpty(savePath)) return;
+            if (!HostApp.IHstApp.GetService<IDataProvider>().ExportCalculateItemToExcel(savePath, CalculateItems,
+                StartEndTime.StartTime.ToString("dd.MM.yyyy HH:mm:ss"), document.GetDocNameWithoutExtension()))
+                dlgSrv.Warning(General.TEXT_CAL_EXPORT_ERR + savePath);
+        }
     }
 }

@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using Autodesk.Revit.DB;
 using CommunityToolkit.Mvvm.Input;
 using JALVORO.DL;
+using JALVORO.DL.Models;
 using JALVORO.PL.Models;
 using JALVORO.PL.Views;
 using TCADCATCOM.DL.Models;
@@ -38,6 +40,8 @@ namespace JALVORO.PL.ViewModels
             UpdateCatalogCmd = new RelayCommand(() => dp.CatConvertFromXlsxToJson());
             UpdateCatalogByWebCmd = new RelayCommand(() => dp.UpdataCatalogByWeb());
             DeleteCatalogCmd = new RelayCommand(() => dp.DeleteCatalog(ActiveCatalogInfo.Uid));
+            CalculateCmd = new RelayCommand<string>(OnCalculate);
+            ShowSelectedCatalogItemsCmd = new RelayCommand(OnShowSelectedCatalogItems);
 
             IDataProvider dataProvider = HostApp.IHstApp.GetService<IDataProvider>();
             AppSettings = dataProvider.AppSettingsRead();
@@ -117,6 +121,53 @@ namespace JALVORO.PL.ViewModels
         public RelayCommand UpdateCatalogByWebCmd { get; }
 
         public RelayCommand DeleteCatalogCmd { get; }
+
+        /// <summary>
+        /// The estimate of the model's elements (an RvtFilterType name; without one the report selection is asked:
+        /// all elements of the project or the selection) in the work area.
+        /// </summary>
+        public RelayCommand<string> CalculateCmd { get; }
+
+        /// <summary>
+        /// The catalog elements the selected elements have in common, in the work area.
+        /// </summary>
+        public RelayCommand ShowSelectedCatalogItemsCmd { get; }
+
+        private void OnCalculate(string filter)
+        {
+            filter ??= AskReportSelection();
+            if (filter == null) return;
+            List<object> result = HostApp.IHstApp.GetService<IDataProvider>().Calculte(filter);
+            var calculateVM = HostApp.IHstApp.GetService<CalculateItemsVM>();
+            calculateVM.CalculateItems = (ObservableCollection<CalculateItemM>)result[0];
+            calculateVM.ElementRows = (ObservableCollection<DebugM.Result1M>)result[1];
+            calculateVM.StartEndTime = (CalcReportStartEndTimeM)result[2];
+            calculateVM.NotDeclaredCatIds = (List<string>)result[3];
+            BaseView view = HostApp.IHstApp.GetService<CalculateItemsView>();
+            view.DataContext = calculateVM;
+            WorkPanelView = view;
+        }
+
+        /// <summary>
+        /// The RvtFilterType name of the elements chosen in the report selection, or null. The view is made in
+        /// this method of its own, so that the estimate's code loads where WPF is absent (the tests under Mono).
+        /// </summary>
+        private static string AskReportSelection()
+        {
+            var view = new CalculateReportSelectionView();
+            if (!new BaseDialogVM().ShowDialog(view, General.TEXT_CAL_SELECTION, 360, 180, false, 360, 180, false))
+                return null;
+            return (view.ViewAllElements.IsChecked == true ? RvtFilterType.projectall : RvtFilterType.selection).ToString();
+        }
+
+        private void OnShowSelectedCatalogItems()
+        {
+            var selectedVM = HostApp.IHstApp.GetService<SelectedCatalogItemsVM>();
+            selectedVM.SelectedCatalogItems = HostApp.IHstApp.GetService<IDataProvider>().GetCatElmsFromSelectedRvtObject();
+            BaseView view = HostApp.IHstApp.GetService<SelectedCatalogItemsView>();
+            view.DataContext = selectedVM;
+            WorkPanelView = view;
+        }
 
         private void OnShowCatBrowser()
         {

@@ -157,6 +157,7 @@ namespace JALVORO.PL.ViewModels
         private void OnCalculateItems()
         {
             MainVM _mainVM = HostApp.IHstApp.GetService<MainVM>();
+            _mainVM.CalculateCmd.Execute(RvtFilterType.selection.ToString());
             
             
         }

@@ -46,12 +46,9 @@ namespace JALVORO.PL.Views
             foreach (var (text, command) in new[] { ("Catalog", "ShowCatBrowserCmd"), ("Selected items", "ShowSelectedItemsCmd"),
                 ("With catalog data", "ShowRvtItemsWithDataCmd"), ("Without catalog data", "ShowRvtItemsWithoutDataCmd"),
                 ("Export mapping", "ExportRvtMapCmd"), ("Import mapping", "ImportRvtMapCmd"), ("Clear mapping", "RemoveAllRvtMapSettingsCmd"),
-                ("New catalog", "NewCatalogCmd"), ("Update catalog", "UpdateCatalogCmd"), ("Update from web", "UpdateCatalogByWebCmd"), ("Delete catalog", "DeleteCatalogCmd") })
-            {
-                var button = new Button { Content = text, Margin = new Thickness(2) };
-                button.SetBinding(Button.CommandProperty, command);
-                tools.Children.Add(button);
-            }
+                ("New catalog", "NewCatalogCmd"), ("Update catalog", "UpdateCatalogCmd"), ("Update from web", "UpdateCatalogByWebCmd"), ("Delete catalog", "DeleteCatalogCmd"),
+                ("Calculate", "CalculateCmd"), ("Selected catalog items", "ShowSelectedCatalogItemsCmd") })
+                tools.Children.Add(CommandButton(text, command));
             var panel = new DockPanel();
             DockPanel.SetDock(tools, Dock.Top);
             panel.Children.Add(tools);
@@ -61,6 +58,13 @@ namespace JALVORO.PL.Views
             panel.Children.Add(progress);
             panel.Children.Add(work);
             Content = panel;
+        }
+
+        private static Button CommandButton(string text, string command)
+        {
+            var button = new Button { Content = text, Margin = new Thickness(2) };
+            button.SetBinding(Button.CommandProperty, command);
+            return button;
         }
     }
 
@@ -107,11 +111,60 @@ namespace JALVORO.PL.Views
         }
     }
 
+    /// <summary>
+    /// The catalog elements the selected elements have in common, built when first shown.
+    /// </summary>
     public class SelectedCatalogItemsView : BaseView
     {
+        public SelectedCatalogItemsView()
+        {
+            Initialized += (sender, e) => Build();
+        }
+
+        private void Build()
+        {
+            var list = new DataGrid { AutoGenerateColumns = true, CanUserAddRows = false, IsReadOnly = true };
+            list.SetBinding(ItemsControl.ItemsSourceProperty, "SelectedCatalogItems");
+            Content = list;
+        }
     }
 
+    /// <summary>
+    /// An estimate: when it ran, the calculated catalog elements and the model elements' rows, the catalog
+    /// elements that could not be calculated, and the export to a workbook; built when first shown.
+    /// </summary>
     public class CalculateItemsView : BaseView
     {
+        public CalculateItemsView()
+        {
+            Initialized += (sender, e) => Build();
+        }
+
+        private void Build()
+        {
+            var time = new TextBlock { Margin = new Thickness(4, 2, 4, 2) };
+            time.SetBinding(TextBlock.TextProperty, new MultiBinding { StringFormat = "{0:G} - {1:T}",
+                Bindings = { new Binding("StartEndTime.StartTime"), new Binding("StartEndTime.EndTime") } });
+            var export = new Button { Content = "Export to Excel", HorizontalAlignment = HorizontalAlignment.Right };
+            export.SetBinding(Button.CommandProperty, "ExportToExcelCmd");
+            var tabs = new TabControl();
+            foreach (var (header, source) in new[] { ("Catalog elements", "CalculateItems"), ("Model elements", "ElementRows") })
+            {
+                var grid = new DataGrid { AutoGenerateColumns = true, CanUserAddRows = false, IsReadOnly = true };
+                grid.SetBinding(ItemsControl.ItemsSourceProperty, source);
+                tabs.Items.Add(new TabItem { Header = header, Content = grid });
+            }
+            var notDeclared = new ListBox { MaxHeight = 120, ToolTip = "Not calculated" };
+            notDeclared.SetBinding(ItemsControl.ItemsSourceProperty, "NotDeclaredCatIds");
+            var panel = new DockPanel();
+            DockPanel.SetDock(time, Dock.Top);
+            DockPanel.SetDock(export, Dock.Bottom);
+            DockPanel.SetDock(notDeclared, Dock.Bottom);
+            panel.Children.Add(time);
+            panel.Children.Add(export);
+            panel.Children.Add(notDeclared);
+            panel.Children.Add(tabs);
+            Content = panel;
+        }
     }
 }

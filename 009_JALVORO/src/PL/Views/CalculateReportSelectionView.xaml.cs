@@ -15,6 +15,7 @@ namespace JALVORO.PL.Views
             // InitializeComponent must run first so the ViewAllElements radio button declared in
             // XAML exists before anything reads it.
             InitializeComponent();
+            ViewAllElements.Content = "All elements of the project";
         }
     }
 }
