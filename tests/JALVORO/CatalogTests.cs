@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using JALVORO.PL.Models;
 using JALVORO.PL.ViewModels;
+using JALVORO.SL;
 using TCADCATCOM.DL.Models;
 using TCADCATCOM.PL.Models;
 using TCADCATCOM.SL;
@@ -60,6 +61,46 @@ namespace Tests.JALVORO
             Catalog updated = host.Get<IJsonSrv>().Read<Catalog>(file);
             Assert.Equal(("cat-a", "Sample", 12.0), (updated.CatalogInfo.Uid, updated.CatalogInfo.Name, updated.Data[0].Children[0].Price));
             Assert.Equal("length", updated.CatalogInfo.CatalogConfiguration.CatalogUnitDefinitions[0].CalcTypeUid);
+        }
+
+        [Fact]
+        public void ActiveCatalogIsChosenFromTheLibraryAndKeptInTheSettings()
+        {
+            using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-1");
+            host.AddCatalog(JalvoroHost.SampleCatalog("cat-1", "1.0"));
+            host.AddCatalog(JalvoroHost.SampleCatalog("cat-2", "2.0"));
+            MainVM mainVM = host.Get<MainVM>();
+
+            mainVM.SelectActiveCatalogCmd.Execute(mainVM.Catalogs.Single(c => c.Uid == "cat-2"));
+
+            Assert.Equal(("cat-2", "2.0"), (mainVM.ActiveCatalogInfo.Uid, mainVM.ActiveCatalogInfo.Version));
+            Assert.Equal("cat-2", new MainVM().ActiveCatalogInfo.Uid);
+            using (File.Open(Path.Combine(global::JALVORO.HostApp.AssemblyDirectory, AppSettingsSrv.FileName), FileMode.Open, FileAccess.Read, FileShare.None))
+                mainVM.SelectActiveCatalogCmd.Execute(mainVM.Catalogs.Single(c => c.Uid == "cat-1"));
+            Assert.Single(host.Dlg.Warnings);
+            Assert.Equal(("cat-1", "cat-2"), (mainVM.ActiveCatalogInfo.Uid, host.DP.AppSettingsRead().ActiveCatalog.Uid));
+        }
+
+        [Fact]
+        public void LibraryAndActiveCatalogAreReadAgainAfterTheActiveCatalogIsWritten()
+        {
+            using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-a");
+            string file = host.AddCatalog(JalvoroHost.SampleCatalog("cat-a", "1.0"));
+            MainVM mainVM = host.Get<MainVM>();
+            host.AddCatalog(JalvoroHost.SampleCatalog("cat-n", "1.0"));
+
+            mainVM.ActiveCatalogInfo.Name = "Renamed";
+            mainVM.ActiveCatalogInfo.Version = "1.1";
+            mainVM.UpdateCatalogInfoCmd.Execute(null);
+
+            Assert.Equal(("Renamed", "1.1"), (host.Get<IJsonSrv>().Read<Catalog>(file).CatalogInfo.Name, host.Get<IJsonSrv>().Read<Catalog>(file).CatalogInfo.Version));
+            Assert.Equal(new[] { "cat-a", "cat-n" }, mainVM.Catalogs.Select(c => c.Uid).OrderBy(x => x));
+            Assert.Equal(("cat-a", "Renamed"), (mainVM.ActiveCatalogInfo.Uid, mainVM.ActiveCatalogInfo.Name));
+
+            host.Dlg.SavePath = file;
+            host.Dlg.SelectPath = host.Xlsx("update.xlsx", JalvoroHost.Header, new[] { "1", "Walls" }, new[] { "1.1", "Plaster", "m", "", "12" });
+            mainVM.UpdateCatalogCmd.Execute(null);
+            Assert.Equal(12, host.Get<ICatalogSrv>().GetCatalogItemById("cat-a", "1.1").Price);
         }
 
         [Fact]

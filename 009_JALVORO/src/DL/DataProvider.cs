@@ -340,7 +340,7 @@ public class DataProvider : IDataProvider
             titleName: General.TEXT_CAT_CFG, MinWidth: 700, MinHeight: 450);
     }
 
-    private static bool _showCatalogEditorDialog(CatalogEditorVM editorVM)
+    internal static bool _showCatalogEditorDialog(CatalogEditorVM editorVM)
     {
         CatalogEditorView catalogEditorView = new CatalogEditorView();
         return editorVM.ShowDialog(catalogEditorView: catalogEditorView,

@@ -62,6 +62,12 @@ namespace JALVORO.DL
 
         bool DeleteCatalog(string catUID);
 
+        bool AppSettingsWrite(AppSettingsM model);
+
+        void UpdateCatalogInfo(string name, string description, string version);
+
+        void UpdateCatalogUnitDefinitions(CatalogInfoM catalogInfoM);
+
         List<object> Calculte(string calculate_type);
 
         bool ExportCalculateItemToExcel(string fileFullPath, ObservableCollection<CalculateItemM> calculateItemMs, string calctTime, string progectName);

@@ -15,6 +15,7 @@ namespace JALVORO.DL.Models
         public const string TEXT_CAL_HEADER = "reading the model";
         public const string TEXT_CAL_SELECTION = "Calculation report";
         public const string TEXT_CAL_EXPORT_ERR = "The calculation could not be written to ";
+        public const string TEXT_ACTIVECAT_ERR = "The settings could not be written: the active catalog is chosen for this session only.";
         public const string TEXT_ERROR = "Error: ";
         public const string TEXT_ERROR_3 = "The catalog cannot be loaded: ";
         public const string TEXT_ERROR_4 = "The settings could not be read, defaults are used: ";

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -9,6 +10,7 @@ using JALVORO.PL.Models;
 using JALVORO.PL.Views;
 using TCADCATCOM.DL.Models;
 using TCADCATCOM.PL.Models;
+using TCADCATCOM.SL;
 using TCADCATCOM.Utils;
 
 namespace JALVORO.PL.ViewModels
@@ -23,6 +25,7 @@ namespace JALVORO.PL.ViewModels
 
         private CatalogInfoM _activeCatalogInfo;
         private AppSettingsM _appSettings;
+        private List<CatalogInfoM> _catalogs;
         private object _workPanelView;
 
         public MainVM()
@@ -36,18 +39,20 @@ namespace JALVORO.PL.ViewModels
             ExportRvtMapCmd = new RelayCommand(dp.ExportRvtMap);
             ImportRvtMapCmd = new RelayCommand(dp.ImportRvtMap);
             RemoveAllRvtMapSettingsCmd = new RelayCommand(dp.RemoveAllRvtMapSettings);
-            NewCatalogCmd = new RelayCommand(() => dp.CatConvertFromXlsxToJson(true));
-            UpdateCatalogCmd = new RelayCommand(() => dp.CatConvertFromXlsxToJson());
-            UpdateCatalogByWebCmd = new RelayCommand(() => dp.UpdataCatalogByWeb());
-            DeleteCatalogCmd = new RelayCommand(() => dp.DeleteCatalog(ActiveCatalogInfo.Uid));
+            NewCatalogCmd = LibraryWriteCmd(() => dp.CatConvertFromXlsxToJson(true));
+            UpdateCatalogCmd = LibraryWriteCmd(() => dp.CatConvertFromXlsxToJson());
+            UpdateCatalogByWebCmd = LibraryWriteCmd(() => dp.UpdataCatalogByWeb());
+            DeleteCatalogCmd = LibraryWriteCmd(() => dp.DeleteCatalog(ActiveCatalogInfo.Uid));
+            UpdateCatalogInfoCmd = LibraryWriteCmd(() => dp.UpdateCatalogInfo(ActiveCatalogInfo.Name, ActiveCatalogInfo.Description, ActiveCatalogInfo.Version));
+            UpdateCatalogUnitDefinitionsCmd = new RelayCommand(OnUpdateCatalogUnitDefinitions);
+            SelectActiveCatalogCmd = new RelayCommand<CatalogInfoM>(OnSelectActiveCatalog, c => c != null);
             CalculateCmd = new RelayCommand<string>(OnCalculate);
             ShowSelectedCatalogItemsCmd = new RelayCommand(OnShowSelectedCatalogItems);
 
             IDataProvider dataProvider = HostApp.IHstApp.GetService<IDataProvider>();
             AppSettings = dataProvider.AppSettingsRead();
             UnitsRvtCatalogM = dataProvider.LoadUnitsRvtCatalog(Path.Combine(DllHelper.GetApp_Data_Dir(), UnitsRvtCatalogFile));
-            dataProvider.LoadAllCatalogs(AppSettings.CatalogsRootPath);
-            ActiveCatalogInfo = dataProvider.GetCatalogInfoColl().Find(c => c.Uid == AppSettings.ActiveCatalog.Uid) ?? new CatalogInfoM();
+            LoadLibrary();
         }
 
         /// <summary>
@@ -72,6 +77,15 @@ namespace JALVORO.PL.ViewModels
         {
             get => _activeCatalogInfo;
             set => SetProperty(ref _activeCatalogInfo, value);
+        }
+
+        /// <summary>
+        /// The catalogs of the library.
+        /// </summary>
+        public List<CatalogInfoM> Catalogs
+        {
+            get => _catalogs;
+            private set => SetProperty(ref _catalogs, value);
         }
 
         public AppSettingsM AppSettings
@@ -123,6 +137,19 @@ namespace JALVORO.PL.ViewModels
         public RelayCommand DeleteCatalogCmd { get; }
 
         /// <summary>
+        /// The active catalog's name, description and version, as edited in ActiveCatalogInfo, saved to its file;
+        /// its unit definitions edited and saved.
+        /// </summary>
+        public RelayCommand UpdateCatalogInfoCmd { get; }
+
+        public RelayCommand UpdateCatalogUnitDefinitionsCmd { get; }
+
+        /// <summary>
+        /// Makes a catalog of the library the active one and keeps it in the settings.
+        /// </summary>
+        public RelayCommand<CatalogInfoM> SelectActiveCatalogCmd { get; }
+
+        /// <summary>
         /// The estimate of the model's elements (an RvtFilterType name; without one the report selection is asked:
         /// all elements of the project or the selection) in the work area.
         /// </summary>
@@ -132,6 +159,41 @@ namespace JALVORO.PL.ViewModels
         /// The catalog elements the selected elements have in common, in the work area.
         /// </summary>
         public RelayCommand ShowSelectedCatalogItemsCmd { get; }
+
+        /// <summary>
+        /// A command writing to the library, after which the library and the active catalog are read again.
+        /// </summary>
+        private RelayCommand LibraryWriteCmd(Action write) => new RelayCommand(() =>
+        {
+            write();
+            LoadLibrary();
+        });
+
+        private void LoadLibrary()
+        {
+            IDataProvider dataProvider = HostApp.IHstApp.GetService<IDataProvider>();
+            dataProvider.LoadAllCatalogs(AppSettings.CatalogsRootPath);
+            Catalogs = dataProvider.GetCatalogInfoColl();
+            ActiveCatalogInfo = Catalogs.Find(c => c.Uid == AppSettings.ActiveCatalog.Uid) ?? new CatalogInfoM();
+        }
+
+        private void OnSelectActiveCatalog(CatalogInfoM catalog)
+        {
+            AppSettings.ActiveCatalog.Uid = catalog.Uid;
+            if (!HostApp.IHstApp.GetService<IDataProvider>().AppSettingsWrite(AppSettings))
+                HostApp.IHstApp.GetService<IRvtDlgSrv>().Warning(General.TEXT_ACTIVECAT_ERR);
+            LoadLibrary();
+        }
+
+        private void OnUpdateCatalogUnitDefinitions()
+        {
+            var catalogInfo = (CatalogInfoM)ActiveCatalogInfo.Clone();
+            var editorM = new CatalogEditorM { UnitsCatalogs = catalogInfo.Units.UnitsCatalogs, CatalogUnitDefinitions = catalogInfo.CatalogConfiguration.CatalogUnitDefinitions };
+            if (!DataProvider._showCatalogEditorDialog(new CatalogEditorVM(editorM))) return;
+            catalogInfo.CatalogConfiguration.CatalogUnitDefinitions = editorM.UnitsCatalogs.MapCatUnitDefColl();
+            HostApp.IHstApp.GetService<IDataProvider>().UpdateCatalogUnitDefinitions(catalogInfo);
+            LoadLibrary();
+        }
 
         private void OnCalculate(string filter)
         {

@@ -49,9 +49,27 @@ namespace JALVORO.PL.Views
                 ("New catalog", "NewCatalogCmd"), ("Update catalog", "UpdateCatalogCmd"), ("Update from web", "UpdateCatalogByWebCmd"), ("Delete catalog", "DeleteCatalogCmd"),
                 ("Calculate", "CalculateCmd"), ("Selected catalog items", "ShowSelectedCatalogItemsCmd") })
                 tools.Children.Add(CommandButton(text, command));
+            // The library's catalogs, the one chosen made active; the active catalog's information and units.
+            var catalog = new WrapPanel();
+            var catalogs = new ComboBox { DisplayMemberPath = "Name", MinWidth = 120, Margin = new Thickness(2) };
+            catalogs.SetBinding(ItemsControl.ItemsSourceProperty, "Catalogs");
+            Button select = CommandButton("Make active", "SelectActiveCatalogCmd");
+            select.SetBinding(Button.CommandParameterProperty, new Binding("SelectedItem") { Source = catalogs });
+            catalog.Children.Add(catalogs);
+            catalog.Children.Add(select);
+            foreach (string field in new[] { "Name", "Description", "Version" })
+            {
+                var box = new TextBox { MinWidth = 80, Margin = new Thickness(2), ToolTip = field };
+                box.SetBinding(TextBox.TextProperty, "ActiveCatalogInfo." + field);
+                catalog.Children.Add(box);
+            }
+            foreach (var (text, command) in new[] { ("Save information", "UpdateCatalogInfoCmd"), ("Unit definitions", "UpdateCatalogUnitDefinitionsCmd") })
+                catalog.Children.Add(CommandButton(text, command));
             var panel = new DockPanel();
             DockPanel.SetDock(tools, Dock.Top);
+            DockPanel.SetDock(catalog, Dock.Top);
             panel.Children.Add(tools);
+            panel.Children.Add(catalog);
             DockPanel.SetDock(status, Dock.Bottom);
             DockPanel.SetDock(progress, Dock.Bottom);
             panel.Children.Add(status);
