@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
@@ -20,7 +18,7 @@ namespace Tests.JALVORO
     public class CalculationTests
     {
         [Fact]
-        public void LinkedElementsAreCalculatedByLengthCountAndAreaAndExportedToXlsx()
+        public void LinkedElementsAreCalculatedByLengthCountAndAreaFromThePanelOrTheSelectionAndExportedToXlsx()
         {
             using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-c");
             Catalog catalog = JalvoroHost.SampleCatalog("cat-c", "1.0");
@@ -39,7 +37,8 @@ namespace Tests.JALVORO
             new Room(doc) { Name = "Office", Number = "101", BoundingBox = new BoundingBoxXYZ { Min = new XYZ(-5, -5, 0), Max = new XYZ(20, 20, 10) } };
             var uiApp = new UIApplication { ActiveUIDocument = new UIDocument(doc) };
             host.Get<HostVM>().RvtDataProvider.RvtUIApp = uiApp;
-            Assert.Equal("cat-c", host.Get<MainVM>().ActiveCatalogInfo.Uid);
+            MainVM mainVM = host.Get<MainVM>();
+            Assert.Equal("cat-c", mainVM.ActiveCatalogInfo.Uid);
 
             // Each item linked through its own commands, with the element selected: plaster by the
             // walls' length, the door counted on its type, the screed by the floor's area and on
@@ -57,27 +56,37 @@ namespace Tests.JALVORO
             Link("3.1", wall1, false);
             Assert.Equal("Count", host.DP.GetCatalogElement(RvtCmdType.Type, door2, "2.1").Parameters.Single().Name);
 
-            List<object> result = host.DP.Calculte(RvtFilterType.withcat.ToString());
+            mainVM.CalculateCmd.Execute(RvtFilterType.projectall.ToString());
 
-            var items = (ObservableCollection<CalculateItemM>)result[0];
+            var calculation = host.Get<CalculateItemsVM>();
+            Assert.IsType<global::JALVORO.PL.Views.CalculateItemsView>(mainVM.WorkPanelView);
+            var items = calculation.CalculateItems;
             Assert.Equal(new[] { "1.1", "3.1", "2.1" }, items.Select(x => x.Id));
             Assert.Equal(new[] { (2, 10.0, 100.0, "m"), (2, 20.0, 100.0, "m2"), (2, 2.0, 200.0, "pcs") }, items.Select(x => (x.Quantity, x.TotalValue, x.Sum, x.Units)));
             Assert.Equal(new[] { wall1.Id.Value, wall2.Id.Value }, items[0].InstanceList);
             Assert.Equal(new[] { wall1.Id.Value, floor.Id.Value }, items[1].InstanceList);
-            var rows = (ObservableCollection<DebugM.Result1M>)result[1];
-            Assert.Equal(new[] { "1.1", "3.1" }, rows.Where(x => x.Room_name == "Office").Select(x => x.CatalogId));
-            Assert.Equal(new[] { "3.1" }, (List<string>)result[3]);
+            Assert.Equal(new[] { "1.1", "3.1" }, calculation.ElementRows.Where(x => x.Room_name == "Office").Select(x => x.CatalogId));
+            Assert.Equal(new[] { "3.1" }, calculation.NotDeclaredCatIds);
             Assert.Empty(host.Dlg.Warnings);
 
-            string xlsx = Path.Combine(host.Dir, "calculation.xlsx");
-            Assert.True(host.DP.ExportCalculateItemToExcel(xlsx, items, "today", "Project"));
-            using (var stream = File.OpenRead(xlsx))
+            host.Dlg.SavePath = Path.Combine(host.Dir, "calculation.xlsx");
+            calculation.ExportToExcelCmd.Execute(null);
+            using (var stream = File.OpenRead(host.Dlg.SavePath))
             {
-                var row = new XSSFWorkbook(stream).GetSheetAt(0).GetRow(4);
+                var sheet = new XSSFWorkbook(stream).GetSheetAt(0);
+                Assert.Equal("Проект: Project", sheet.GetRow(1).GetCell(0).StringCellValue);
+                var row = sheet.GetRow(4);
                 Assert.Equal(("1.1", 2.0, 10.0, 100.0), (row.GetCell(0).StringCellValue, row.GetCell(3).NumericCellValue, row.GetCell(4).NumericCellValue, row.GetCell(5).NumericCellValue));
             }
-            using (File.Open(xlsx, FileMode.Open, FileAccess.Read, FileShare.None))
-                Assert.False(host.DP.ExportCalculateItemToExcel(xlsx, items, "today", "Project"));
+            using (File.Open(host.Dlg.SavePath, FileMode.Open, FileAccess.Read, FileShare.None))
+                calculation.ExportToExcelCmd.Execute(null);
+            Assert.Single(host.Dlg.Warnings);
+
+            // The selected-items dialog calculates the selection.
+            uiApp.ActiveUIDocument.Selection.SetElementIds(new[] { wall2.Id });
+            new SelectedTreeViewVM(uiApp).CalculateItemsCmd.Execute(null);
+            CalculateItemM selected = calculation.CalculateItems.Single();
+            Assert.Equal((1, 60.0), (selected.Quantity, System.Math.Round(selected.Sum, 9)));
         }
 
         private static Element Add(Document doc, ElementType type, BuiltInCategory category, Parameter measure, XYZ min = null, XYZ max = null)

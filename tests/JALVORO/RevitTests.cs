@@ -106,6 +106,46 @@ namespace Tests.JALVORO
         }
 
         [Fact]
+        public void SelectedElementsShowTheCatalogItemsTheyHaveInCommon()
+        {
+            using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-s");
+            host.AddCatalog(JalvoroHost.SampleCatalog("cat-s", "1.0"));
+            var (uiApp, wall1, wall2, door) = Model(host);
+            Link(host, uiApp, RvtCmdType.Type, wall1, "1.1");
+            Link(host, uiApp, RvtCmdType.Instance, wall1, "2.1");
+            MainVM mainVM = host.Get<MainVM>();
+
+            uiApp.ActiveUIDocument.Selection.SetElementIds(new[] { wall1.Id, wall2.Id });
+            mainVM.ShowSelectedCatalogItemsCmd.Execute(null);
+
+            Assert.IsType<global::JALVORO.PL.Views.SelectedCatalogItemsView>(mainVM.WorkPanelView);
+            SelectedCatalogItemM item = host.Get<SelectedCatalogItemsVM>().SelectedCatalogItems.Single();
+            Assert.Equal(("1.1", "m", 10.0), (item.Catalog_id, item.UnitCatValue, item.Unit_price));
+            Assert.Equal(new[] { wall1.Id.Value, wall2.Id.Value }, item.Instance_Ids);
+        }
+
+        [Fact]
+        public void SelectedItemsTreeJoinsCategoriesFamiliesAndTypes()
+        {
+            SelectedTreeViewItem Branch(string category, string family, string type, long instance) => new SelectedTreeViewItem
+            {
+                Title = category,
+                Childs = { new SelectedTreeViewItem { Title = family, Childs = { new SelectedTreeViewItem { Title = type, Childs = { new SelectedTreeViewItem { Title = "Door", RvtObjId = instance } } } } } }
+            };
+            var tree = new SelectedCatalogTreeViewItem();
+            tree.AddToCatalogSelected(Branch("Doors", "Single-Flush", "0915 x 2134", 1));
+            tree.AddToCatalogSelected(Branch("Doors", "Single-Flush", "0915 x 2134", 2));
+            tree.AddToCatalogSelected(Branch("Doors", "Single-Flush", "0813 x 2134", 3));
+            tree.AddToCatalogSelected(Branch("Walls", "Basic Wall", "0915 x 2134", 4));
+
+            var roots = tree.Map();
+            Assert.Equal(new[] { "Doors", "Walls" }, roots.Select(x => x.Title));
+            var types = roots[0].Childs.Single().Childs;
+            Assert.Equal(new[] { "0915 x 2134", "0813 x 2134" }, types.Select(x => x.Title));
+            Assert.Equal(new[] { 1L, 2L }, types[0].Childs.Select(x => x.RvtObjId));
+        }
+
+        [Fact]
         public void ParameterMappingLinksTheCatalogItemByTheCheckedParametersOnly()
         {
             using var host = new JalvoroHost(s => s.ActiveCatalog.Uid = "cat-p");
