@@ -17,6 +17,11 @@ namespace LicenseGuard
     internal partial class EvaluationLicenseProvider : LicenseProvider
     {
         /// <summary>
+        /// The bytes of the licence the last check verified; null until one is.
+        /// </summary>
+        internal static byte[] CurrentLicenseBytes;
+
+        /// <summary>
         /// The check behind GetLicense. A licence that an earlier check stored as valid is the
         /// process's licence. Otherwise the licence handed in (z, or y as Base64 text; u set when
         /// one is handed in) is checked alone, or, with none handed in, the key saved in the licence
@@ -30,7 +35,7 @@ namespace LicenseGuard
             {
                 if (EvaluationMonitor.licensechecked && EvaluationMonitor.CurrentLicense.LicenseStatus == LicenseStatus.Licensed)
                 {
-                    return new EvaluationLicense(this, Convert.ToBase64String(EmptyBuffer));
+                    return new EvaluationLicense(this, Convert.ToBase64String(CurrentLicenseBytes ?? EmptyBuffer));
                 }
                 IntelliLock.Licensing.License license = new IntelliLock.Licensing.License();
                 license.LicenseStatus = LicenseStatus.LicenseFileNotFound;
@@ -48,7 +53,7 @@ namespace LicenseGuard
                 {
                     return null;
                 }
-                EmptyBuffer = data;
+                CurrentLicenseBytes = data;
                 return new EvaluationLicense(this, Convert.ToBase64String(data));
             }
         }
@@ -63,8 +68,9 @@ namespace LicenseGuard
                 {
                     return Convert.FromBase64String(key);
                 }
+                // The licence file lies in this assembly's folder, else in the user's application data.
                 string name = GetLicenseName(StringTable.GetString(3620));
-                return RuntimeProvider.LicenseFile(r, FormatLicenseError(name), GetFallbackLicensePath(name));
+                return RuntimeProvider.LicenseFile(r, Path.Combine(DescribeLicenseContext(e), name), GetFallbackLicensePath(name));
             }
             catch
             {
@@ -124,11 +130,6 @@ namespace LicenseGuard
         internal static string GetFallbackLicensePath(string e)
         {
             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), e);
-        }
-
-        internal static byte[] ReadLicenseFile(string e)
-        {
-            return File.ReadAllBytes(e);
         }
 
         internal static void WriteLicenseFile(string e, byte[] r)

@@ -111,7 +111,7 @@ namespace LicenseGuard
         private static bool isInitialized;
 
         /// <summary>
-        /// The bytes of the licence the last check verified; empty until one is.
+        /// A shared zero-length array, so callers can return an empty buffer without allocating.
         /// </summary>
         internal static byte[] EmptyBuffer;
 
@@ -382,16 +382,16 @@ namespace LicenseGuard
             // The current LicenseManager context is read at call time, so the text reflects
             // design-time or runtime use at the moment of failure.
             string text = DescribeLicenseContext(LicenseManager.CurrentContext);
-            // The licence file lies in that folder under the name coll.
-            return System.IO.Path.Combine(text, coll);
+            // Argument 0 is the context description and fills the only placeholder; argument 1 is
+            // not referenced by the format string.
+            return string.Format("RuntimeLRQP232VKP3JFOP3ZHJ3LTTS4L7Q34T55J7D7A23VGL42I6466OOTC57S2ZOT5KJV632R52WTP3H3SWYDRLPURHHCJIIXIXIIKOQBXYLKIF5J36RVER3MIK63M7K3O36USUDI3EMX77GP4A5EYT4NCXPDA6XKBXRMTSRM4U64BH6JZ2KG2KEH53WN4NP4HBYQ6KXAC5LH2OTWOGXR2LM7IBJSUS6MFXPLN7Z7SJUZ54QFR3AF47KJH7NNLLZHHQDPMSX7Z7XPAR5FW3FUGXCMGMKK7Y7OMAGVEV4362Y5M5P4W76TZECL4U{0}", text, typeof(EvaluationLicenseProvider).Assembly.GetName().Name + " (" + coll);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static string FormatLicenseWarning(string coll)
         {
             string text = DescribeLicenseContext(LicenseManager.CurrentContext);
-            // The information file lies beside the licence file.
-            return System.IO.Path.ChangeExtension(System.IO.Path.Combine(text, coll), "txt");
+            return string.Format("EnterpriseLQOZ2IIEUE5X44CBLQIABPH2MCIMXSAAZF3HZLCWFCEORYHU2ARBYAWF3XBFHZ7JA4Y2GFGYVEP77TO4PEDDONV3MTPWDR2NCU45SQ2Y3CRN4GUOKE6ON4LUVUC4F7U7XGOBQEXZ2KL26UBINCJBDUEKCQ6ZF3M3N3Y36EAF7ATVKDXH4TFHMZMZLRFQ4GPXYCGCWI6ASHZBAZ2ULCTP37VNX3FZBUDXAQH6KPNVM7U5WROV56KVG2UBP6P7E24PLBF4DG7PHBPL4IJM6TMYZVW4IIM754KJDMK3EGKL57{0}", text, typeof(EvaluationLicenseProvider).Assembly.GetName().Name + " (" + coll);
         }
     }
 }
