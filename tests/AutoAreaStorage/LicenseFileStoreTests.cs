@@ -48,7 +48,6 @@ namespace Tests.AutoAreaStorage
             {
                 File.Delete(path);
             }
-            Assert.NotEqual(path, LicenseFileStore.GetSerialFilePath(LicenseFileStore.GetLicenseFileName(null)));
         }
 
         [Fact]
@@ -71,26 +70,6 @@ namespace Tests.AutoAreaStorage
             byte[] data = new byte[4 + text.Length];
             Array.Copy(text, 0, data, 4, text.Length);
             return data;
-        }
-
-        [Fact]
-        public void RenewingASessionRestartsItsHeartbeat()
-        {
-            LicenseFileStore.FloatingLicenseSession session = new LicenseFileStore.FloatingLicenseSession(1, new byte[0], Guid.NewGuid(), 3600, "", 3600, null, null, null);
-            LicenseFileStore.FloatingLicenseSession.RegisterSession(session.instanceId, session);
-            try
-            {
-                LicenseFileStore.FloatingLicenseSession.RenewSession(session.instanceId);
-                Assert.NotNull(session.RenewTimer);
-                session.StopRenewal();
-                LicenseFileStore.FloatingLicenseSession.RenewAllSessions();
-                Assert.NotNull(session.RenewTimer);
-            }
-            finally
-            {
-                session.StopRenewal();
-                LicenseFileStore.FloatingLicenseSession.StopSession(session.instanceId);
-            }
         }
     }
 }

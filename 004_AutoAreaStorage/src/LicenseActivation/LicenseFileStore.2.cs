@@ -120,11 +120,6 @@ namespace LicenseUtilities
 			return Path.Combine(Path.GetDirectoryName(typeof(LicenseFileStore).Assembly.Location), e);
 		}
 
-		internal static string GetSerialFilePath(string e)
-		{
-			return Path.ChangeExtension(GetPrimaryLicensePath(e), "txt");
-		}
-
 		/// <summary>
 		/// Used where the program's folder can't be written: the user's application data.
 		/// </summary>
@@ -248,6 +243,19 @@ namespace LicenseUtilities
 				{
 					return false;
 				}
+			}
+		}
+
+		/// <summary>
+		/// A failed licence check, once SharedTimer ticks: e ends the process, through the runtime's
+		/// helper, as the other failure handlers' timers end it.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void HandleLicenseFailure(bool e)
+		{
+			if (e)
+			{
+				RuntimeProvider.EndProcess(SharedTimer.CheckTimer);
 			}
 		}
 

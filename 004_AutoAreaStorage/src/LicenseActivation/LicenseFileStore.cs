@@ -73,8 +73,7 @@ namespace LicenseUtilities
 					if (!isInitialized && LicenseCheckFailed)
 					{
 						isInitialized = true;
-						// The hardware values are read again (HardwareID's Refresh).
-						Refresh(true);
+						HandleLicenseFailure(true);
 						DisposeTimer();
 					}
 				}
@@ -280,7 +279,7 @@ namespace LicenseUtilities
 					Monitor.Enter(obj = sessions, ref flag);
 					foreach (KeyValuePair<string, FloatingLicenseSession> Value in sessions)
 					{
-						Value.Value.StartRenewal();
+						Value.Value.StopRenewal();
 					}
 				}
 				finally
@@ -301,7 +300,7 @@ namespace LicenseUtilities
 					Monitor.Enter(obj = sessions, ref flag);
 					if (sessions.ContainsKey(key))
 					{
-						sessions[key].StartRenewal();
+						sessions[key].StopRenewal();
 					}
 				}
 				finally
@@ -415,16 +414,6 @@ namespace LicenseUtilities
 					{
 					}
 				}
-			}
-
-			/// <summary>
-			/// Restarts the heartbeat timer; the interval is in seconds.
-			/// </summary>
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void StartRenewal()
-			{
-				StopRenewal();
-				RenewTimer = new Timer(SendHeartbeat, null, checkInterval * 1000, checkInterval * 1000);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
