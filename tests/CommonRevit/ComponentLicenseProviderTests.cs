@@ -26,7 +26,7 @@ namespace Tests.CommonRevit
         [Fact]
         public void CheckRefusesWithoutLicence()
         {
-            LicenceState.AssertRefused(typeof(Gated));
+            LicenceState.AssertValidatorRefused(typeof(ComponentLicenseProvider));
         }
 
         [Fact]

@@ -41,6 +41,18 @@ namespace Tests
             Assert.Throws<LicenseException>(() => LicenseManager.Validate(gated));
             Assert.Equal(LicenseStatus.LicenseFileNotFound, EvaluationMonitor.CurrentLicense.LicenseStatus);
         }
+
+        /// <summary>
+        /// The provider's nested LicenseValidator validates the type its lookup names, and refuses.
+        /// </summary>
+        internal static void AssertValidatorRefused(Type provider)
+        {
+            Type validator = provider.GetNestedType("LicenseValidator", BindingFlags.NonPublic);
+            MethodInfo validate = validator.GetMethod("ValidateLicense", BindingFlags.Instance | BindingFlags.NonPublic);
+            Exception thrown = Assert.Throws<TargetInvocationException>(() => validate.Invoke(Activator.CreateInstance(validator, true), null));
+            Assert.IsType<LicenseException>(thrown.InnerException);
+            Assert.Equal(LicenseStatus.LicenseFileNotFound, EvaluationMonitor.CurrentLicense.LicenseStatus);
+        }
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Security.Cryptography;
 using IntelliLock.Licensing;
@@ -30,6 +31,21 @@ LicenceState.Reset();
         {
             LicenceState.MarkValid();
             LicenseManager.Validate(typeof(Gated));
+        }
+
+        [Fact]
+        public void RuntimeFirstReadAndLoadLicenseRefuse()
+        {
+            // No provider has checked yet: the first read runs the runtime's own check.
+            EvaluationMonitor.licensechecked = false;
+            Assert.Equal(LicenseStatus.LicenseFileNotFound, EvaluationMonitor.CurrentLicense.LicenseStatus);
+
+            byte[] unsigned = { 4, 0, 0, 0, 1, 2, 3, 4, 5 };
+            EvaluationMonitor.LoadLicense(Convert.ToBase64String(unsigned));
+            Assert.Equal(LicenseStatus.InvalidSignature, EvaluationMonitor.CurrentLicense.LicenseStatus);
+            LicenceState.Reset();
+            EvaluationMonitor.LoadLicense(unsigned);
+            Assert.Equal(LicenseStatus.InvalidSignature, EvaluationMonitor.CurrentLicense.LicenseStatus);
         }
 
         [Fact]

@@ -45,7 +45,7 @@ namespace Tests.LicenseGuard
         [Fact]
         public void CheckRefusesWithoutLicence()
         {
-            LicenceState.AssertRefused(typeof(EvaluationLicenseProvider).GetNestedType("LicenseValidator", BindingFlags.NonPublic));
+            LicenceState.AssertValidatorRefused(typeof(EvaluationLicenseProvider));
         }
 
         [Fact]

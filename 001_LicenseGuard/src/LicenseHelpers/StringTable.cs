@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 
@@ -38,12 +37,15 @@ namespace LicenseHelpers
         internal static class StringResolver
         {
             /// <summary>
-            /// Resolves a type's metadata token in the module of the calling code.
+            /// The type the nested LicenseValidator validates: the class itself, as every gated
+            /// class validates its own type. The original build's token named it; in this build the
+            /// same token names another type, one without a licence provider, whose check would
+            /// always pass.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static RuntimeTypeHandle GetTypeHandle(int e)
             {
-                return Assembly.GetCallingAssembly().ManifestModule.ResolveType(e).TypeHandle;
+                return new System.Diagnostics.StackFrame(1).GetMethod().DeclaringType.TypeHandle;
             }
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace RevitTypeLookup
@@ -7,12 +6,14 @@ namespace RevitTypeLookup
     internal static class TypeHandles
     {
         /// <summary>
-        /// Resolves a type's metadata token in the module of the calling code.
+        /// The type the nested LicenseValidator validates: the class itself, as every gated class
+        /// validates its own type. The original build's token named it; in this build the same token
+        /// names another type, one without a licence provider, whose check would always pass.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static RuntimeTypeHandle GetTypeHandle(int e)
         {
-            return Assembly.GetCallingAssembly().ManifestModule.ResolveType(e).TypeHandle;
+            return new System.Diagnostics.StackFrame(1).GetMethod().DeclaringType.TypeHandle;
         }
     }
 }
