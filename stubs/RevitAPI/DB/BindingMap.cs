@@ -17,8 +17,6 @@ namespace Autodesk.Revit.DB
 
         public bool Contains(Definition key) => _map.Any(p => p.Key == key);
 
-        public Binding get_Item(Definition key) => _map.FirstOrDefault(p => p.Key == key).Value;
-
         public DefinitionBindingMapIterator ForwardIterator() => new DefinitionBindingMapIterator(_map.ToList());
 
         public bool Insert(Definition key, Binding item)

@@ -54,8 +54,6 @@ namespace Autodesk.Revit.DB
 
         public Units GetUnits() => _units;
 
-        public void SetUnits(Units units) => _units = units;
-
         private BindingMap _parameterBindings;
         private ProjectInfo _projectInformation;
 

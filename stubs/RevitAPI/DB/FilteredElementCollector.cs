@@ -56,8 +56,6 @@ namespace Autodesk.Revit.DB
 
         public IList<Element> ToElements() => _elements.ToList();
 
-        public ICollection<ElementId> ToElementIds() => _elements.Select(e => e.Id).ToList();
-
         public void Dispose() { }
 
         public IEnumerator<Element> GetEnumerator() => _elements.ToList().GetEnumerator();

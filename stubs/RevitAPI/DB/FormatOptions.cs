@@ -14,7 +14,5 @@ namespace Autodesk.Revit.DB
         public double Accuracy { get; set; }
 
         public ForgeTypeId GetUnitTypeId() => _unitTypeId;
-
-        public void SetUnitTypeId(ForgeTypeId unitTypeId) => _unitTypeId = unitTypeId;
     }
 }

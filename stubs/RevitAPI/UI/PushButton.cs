@@ -5,12 +5,9 @@ namespace Autodesk.Revit.UI
     {
         internal PushButton(PushButtonData data) : base(data.Name)
         {
-            ItemText = data.Text;
             AssemblyName = data.AssemblyName;
             ClassName = data.ClassName;
         }
-
-        public string ItemText { get; set; }
 
         public string AssemblyName { get; }
 

@@ -12,7 +12,5 @@ namespace Autodesk.Revit.UI
         public string ToolTip { get; set; }
 
         public void SetContextualHelp(ContextualHelp contextualHelp) => _help = contextualHelp;
-
-        public ContextualHelp GetContextualHelp() => _help;
     }
 }
