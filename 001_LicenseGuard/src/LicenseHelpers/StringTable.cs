@@ -1,13 +1,11 @@
 using System;
 using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
 
 namespace LicenseHelpers
 {
     /// <summary>
-    /// The runtime's string and flag tables and its digest. The tables are resources of the
-    /// original build that this source does not hold: a string lookup gives null and a flag
-    /// lookup false.
+    /// The runtime's string table, a resource of the original build that this source does not
+    /// hold: a string lookup gives null.
     /// </summary>
     internal static class StringTable
     {
@@ -19,19 +17,6 @@ namespace LicenseHelpers
         internal static string Xkqp1CKB3(int e)
         {
             return null;
-        }
-
-        internal static bool GetFlag(int e)
-        {
-            return false;
-        }
-
-        /// <summary>
-        /// MD5 of the licence bytes, the digest the runtime's signature check uses.
-        /// </summary>
-        internal static byte[] EncodeBytes(byte[] e)
-        {
-            return MD5.Create().ComputeHash(e);
         }
 
         internal static class StringResolver

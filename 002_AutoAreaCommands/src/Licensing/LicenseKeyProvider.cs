@@ -56,7 +56,7 @@ namespace Licensing
 			{
 				fingerprint = KeyPrefix + fingerprint;
 			}
-			fingerprint = EncryptToBase64(fingerprint);
+			fingerprint = EncryptText(fingerprint);
 			byte[] bytes = Encoding.Unicode.GetBytes(fingerprint);
 			fingerprint = "";
 			// Only the first 16 bytes of the UTF-16 form are used, so EncryptText must return at

@@ -1,12 +1,11 @@
-using System.IO;
 using System.Security.Cryptography;
 
 namespace AppResources
 {
     /// <summary>
-    /// The string and flag tables and the crypto helpers that the licensing code and the app code
-    /// call. The tables are resources of the original build that this source does not hold: a
-    /// string lookup gives null and a flag lookup false.
+    /// The string table and the crypto helpers that the licensing code and the app code call. The
+    /// table is a resource of the original build that this source does not hold: a string lookup
+    /// gives null.
     /// </summary>
     internal static class CryptoFactory
     {
@@ -18,11 +17,6 @@ namespace AppResources
         internal static string Xkqp1CKB3(int e)
         {
             return null;
-        }
-
-        internal static bool IsFlagSet(int e)
-        {
-            return false;
         }
 
         /// <summary>
@@ -49,21 +43,6 @@ namespace AppResources
         internal static SymmetricAlgorithm nmf2VwxLs()
         {
             return CreateAlgorithm();
-        }
-
-        /// <summary>
-        /// Encrypts with that cipher in CBC mode under the zero key and IV that the provider's own
-        /// EncryptToBase64 uses: the original build's key is not in this source.
-        /// </summary>
-        internal static byte[] Encrypt(byte[] e)
-        {
-            SymmetricAlgorithm algorithm = CreateAlgorithm();
-            algorithm.Mode = CipherMode.CBC;
-            MemoryStream output = new MemoryStream();
-            CryptoStream cryptoStream = new CryptoStream(output, algorithm.CreateEncryptor(new byte[32], new byte[16]), CryptoStreamMode.Write);
-            cryptoStream.Write(e, 0, e.Length);
-            cryptoStream.FlushFinalBlock();
-            return output.ToArray();
         }
     }
 }

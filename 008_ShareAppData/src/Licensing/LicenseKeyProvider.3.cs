@@ -269,6 +269,15 @@ namespace Licensing
         }
 
         /// <summary>
+        /// EncryptToBase64 (008's piece) under the name 002's piece calls it by.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static string EncryptText(string e)
+        {
+            return EncryptToBase64(e);
+        }
+
+        /// <summary>
         /// The key prefix is this machine's id, so a key made with it is this machine's.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
