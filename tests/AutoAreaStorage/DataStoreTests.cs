@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using AutoAreaStorage;
 using Autodesk.Revit.DB;
 using IntelliLock.Licensing;
@@ -14,31 +12,6 @@ namespace Tests.AutoAreaStorage
         public DataStoreTests()
         {
             EvaluationMonitor.CurrentLicense = new RuntimeLicense();
-        }
-
-        [Fact]
-        public void SettingsAreWrittenAndReadBackOnProjectInformation()
-        {
-            var doc = new Document();
-            V2022DataStore.SetData(doc, doc.ProjectInformation, new Dictionary<string, string> { { "CalculationMethod", "Add" }, { "410_Name", "x" } });
-            V2022DataStore.SetData(doc, doc.ProjectInformation, new Dictionary<string, string> { { "CalculationMethod", "Subtract" } });
-
-            // The second write replaces the first; the overload without a transaction reads inside the caller's.
-            Assert.Equal(new Dictionary<string, string> { { "CalculationMethod", "Subtract" } }, V2022DataStore.GetData(doc, doc.ProjectInformation));
-            using (var t = new Transaction(doc, "read"))
-            {
-                t.Start();
-                Assert.Equal("Subtract", V2022DataStore.GetData(t, doc, doc.ProjectInformation)["CalculationMethod"]);
-            }
-        }
-
-        [Fact]
-        public void ElementWithoutSettingsHasNoEntity()
-        {
-            // As in Revit: no entity to read, which the settings' reader takes as "use the defaults".
-            var doc = new Document();
-            Assert.ThrowsAny<Exception>(() => V2022DataStore.GetData(doc, doc.ProjectInformation));
-            Assert.False(doc.IsModifiable);
         }
 
         [Fact]

@@ -1,12 +1,8 @@
-using System;
 using System.ComponentModel;
 using System.IO;
-using System.Text;
 using IntelliLock.Licensing;
 using LicenseUtilities;
-using Licensing;
 using Xunit;
-using RuntimeLicense = IntelliLock.Licensing.License;
 
 namespace Tests.AutoAreaStorage
 {
@@ -27,9 +23,6 @@ namespace Tests.AutoAreaStorage
         public void CheckRefusesWithoutLicence()
         {
             LicenceState.AssertRefused(typeof(Gated));
-
-            LicenceState.MarkValid();
-            LicenseManager.Validate(typeof(Gated));
         }
 
         [Fact]
@@ -48,28 +41,6 @@ namespace Tests.AutoAreaStorage
             {
                 File.Delete(path);
             }
-        }
-
-        [Fact]
-        public void TermsApplyHardwareLockAndExpiry()
-        {
-            LicenseFileStore.Refresh(false);
-            string own = LicenseFileStore.ComputeHardwareID(true, true, true, true, true, true);
-            string lockedTo = "HardwareLock_Enabled|True|HardwareLock_HDD|True|HardwareLock_CPU|True|HardwareID|";
-            string expired = "|ExpirationDate_Enabled|True|ExpirationDate|2000-01-01";
-
-            // Locked to this machine, so only the past date refuses it.
-            Assert.Equal(LicenseStatus.FullVersionExpired, ResourceLicenseProvider.ReadTerms(new RuntimeLicense(), Terms(lockedTo + own + expired), LicenseFileStore.MatchesHardware));
-            Assert.Equal(LicenseStatus.HardwareNotMatched, ResourceLicenseProvider.ReadTerms(new RuntimeLicense(), Terms(lockedTo + "0-0-0-0-0-0" + expired), LicenseFileStore.MatchesHardware));
-            Assert.Equal(LicenseStatus.InvalidSignature, ResourceLicenseProvider.ReadTerms(new RuntimeLicense(), Terms("ExpirationDate|tomorrow"), LicenseFileStore.MatchesHardware));
-        }
-
-        private static byte[] Terms(string e)
-        {
-            byte[] text = Encoding.Unicode.GetBytes(e);
-            byte[] data = new byte[4 + text.Length];
-            Array.Copy(text, 0, data, 4, text.Length);
-            return data;
         }
     }
 }

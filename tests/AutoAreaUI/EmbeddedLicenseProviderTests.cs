@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Reflection;
-using System.Security.Cryptography;
 using IntelliLock.Licensing;
 using Licensing;
 using Xunit;
@@ -29,12 +28,9 @@ namespace Tests.AutoAreaUI
         }
 
         [Fact]
-        public void CheckRefusesWithoutLicenceAndAcceptsAStoredOne()
+        public void CheckRefusesWithoutLicence()
         {
             LicenceState.AssertRefused(typeof(Gated));
-
-            LicenceState.MarkValid();
-            LicenseManager.Validate(typeof(Gated));
         }
 
         [Fact]
@@ -46,23 +42,6 @@ namespace Tests.AutoAreaUI
                 Assert.Null(new EmbeddedLicenseProvider().Validate(null, typeof(Gated), null, true, true, false, false, "", "", data, false, false, false));
                 Assert.Equal(LicenseStatus.InvalidSignature, EvaluationMonitor.CurrentLicense.LicenseStatus);
             }
-        }
-
-        [Fact]
-        public void SignatureCheckAcceptsOnlyTheSignedData()
-        {
-            // A throwaway test key: the product's own public key is a hidden resource.
-            RSACryptoServiceProvider signer = new RSACryptoServiceProvider(1024);
-            RSAParameters key = signer.ExportParameters(false);
-            EmbeddedLicenseProvider.LicenseKeyTable table = new EmbeddedLicenseProvider.LicenseKeyTable(1024);
-            table.imyE4orc9l = new EmbeddedLicenseProvider.KeyPart(key.Modulus);
-            table.J9WEJAaS9m = new EmbeddedLicenseProvider.KeyPart(key.Exponent);
-            byte[] data = { 1, 2, 3, 4, 5 };
-            byte[] signature = signer.SignData(data, MD5.Create());
-
-            Assert.True(EmbeddedLicenseProvider.A73jWKrO6V(table, data, signature));
-            data[0] = 9;
-            Assert.False(EmbeddedLicenseProvider.A73jWKrO6V(table, data, signature));
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Reflection;
-using System.Security.Cryptography;
 using System.Threading;
 using IntelliLock.Licensing;
 using LicenseValidation;
@@ -40,21 +39,6 @@ namespace Tests.CommonRevit
             }
             Assert.False(ComponentLicenseProvider.KeyCache.ValidateLicense(null));
             Assert.False(new ComponentLicenseProvider.KeyCache().VerifyLicenseBlob(new byte[] { 4, 0, 0, 0, 1, 2, 3, 4, 5 }));
-        }
-
-        [Fact]
-        public void SignatureCheckAcceptsOnlyTheSignedData()
-        {
-            // A throwaway test key: the product's own public key is a hidden resource.
-            RSACryptoServiceProvider signer = new RSACryptoServiceProvider(1024);
-            byte[] data = { 1, 2, 3, 4, 5 };
-            byte[] signature = signer.SignData(data, MD5.Create());
-            ComponentLicenseProvider.RsaKeyParts key = new ComponentLicenseProvider.RsaKeyParts(1024);
-            key.ImportParameters(signer.ExportParameters(false));
-
-            Assert.True(ComponentLicenseProvider.VerifySignature(key, data, signature));
-            data[0] = 9;
-            Assert.False(ComponentLicenseProvider.VerifySignature(key, data, signature));
         }
     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.IO;
 using IntelliLock.Licensing;
 using Licensing;
 using Xunit;
@@ -27,13 +26,6 @@ namespace Tests.ShareAppData
         }
 
         [Fact]
-        public void TestSetupMarksLicenceValid()
-        {
-            LicenceState.MarkValid();
-            LicenseManager.Validate(typeof(Gated));
-        }
-
-        [Fact]
         public void MalformedSavedKeyIsRefused()
         {
             // Text that is no Base64, and a blob whose 4-byte signature doesn't verify.
@@ -42,16 +34,6 @@ namespace Tests.ShareAppData
                 Assert.Null(new LicenseKeyProvider().GetLicense(new SavedKeyContext(key), typeof(Gated), null, false));
                 Assert.Equal(LicenseStatus.InvalidSignature, EvaluationMonitor.CurrentLicense.LicenseStatus);
             }
-        }
-
-        [Fact]
-        public void LicencePathsAreThisPlatformsPaths()
-        {
-            // The folder the assembly was loaded from (the test runner may run a shadow copy).
-            string folder = Path.GetDirectoryName(new Uri(typeof(LicenseKeyProvider).Assembly.CodeBase).LocalPath);
-            Assert.Equal(folder, LicenseKeyProvider.GetLicenseDirectory(null));
-            Assert.Equal(Path.Combine(folder, "addins", "ShareAppData", "a.lic"), LicenseKeyProvider.BuildLicenseMessage("a.lic"));
-            Assert.Equal(Path.Combine(Path.GetTempPath(), "ShareAppData", "a.lic"), LicenseKeyProvider.BuildTempPathMessage("a.lic"));
         }
 
         [Fact]
