@@ -167,7 +167,7 @@ namespace AutoAreaUI.Model
             get { return _group; }
             // Group and GroupIndex raise no change notice, so the screen does not refresh when
             // they are set.
-            set { _group = value; }
+            set { _group = value; SetGroupName(value); }
         }
 
         private int _groupIndex;
@@ -245,7 +245,7 @@ namespace AutoAreaUI.Model
         // <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Code.GetHashCode();
         }
     }
 }
