@@ -50,8 +50,12 @@ namespace AutoAreaUI.ViewModel
 
       lp = encl.Location as LocationPoint;
 
-      // This line assumes the element has a point location. Without one, lp is null and the call
-      // throws.
+      // The element must have a point location. Without one the area is not processed.
+      if (lp == null)
+      {
+        return continue_work.not_allwed;
+      }
+
       room_ins_pt = lp.Point;
 
       IList<IList<BoundarySegment>> baa;
@@ -81,6 +85,11 @@ namespace AutoAreaUI.ViewModel
       if (rez != continue_work.normal)
       {
         return rez;
+      }
+
+      if (res_curves.Count == 0)
+      {
+        return continue_work.not_allwed;
       }
 
       // Only an area with a single outline is processed. Any inner loop rules the room out.
@@ -218,6 +227,7 @@ namespace AutoAreaUI.ViewModel
               if (System.Math.Abs(seg_arc.Radius - dArcRad) < 0.00001 && Equal(cnt, ptCenter) && bDist == true)
               {
                 ArcArr.Add(seg_arc);
+                dArcLength = dLength;
               }
               else
               {
