@@ -124,7 +124,7 @@ namespace AutoAreaUI.ViewModel
             BoundingBoxXYZ bbox = encl.get_BoundingBox(acView);
 
             // DivideP is repeated while it returns 1. If a pass leaves the curve count unchanged,
-            // no further split happened; a result of 0 is kept, anything else is forced to 2 so
+            // no further split happened; a result of 0 or -1 is kept, anything else is forced to 2 so
             // the rest is triangulated.
             int iNumOfCyrcles = 0;
             int res = 1;
@@ -134,7 +134,7 @@ namespace AutoAreaUI.ViewModel
 
                 if (iNumOfCyrcles == wcurves.Count)
                 {
-                    if (res == 0)
+                    if (res == 0 || res == -1)
                         break;
                     res = 2;
                     break;
