@@ -214,7 +214,7 @@ namespace AutoAreaUI.ViewModel
                                                                     angle2 = RevitMath.WAngle(pt_end, pt_end_st);
                                                                     if (Math.Abs(angle1 - angle2) < 0.00001)
                                                                     {
-                                                                        line = Line.CreateBound(pt_end, pt_st);
+                                                                        line = Line.CreateBound(pt_end, lines[num_line3].GetEndPoint(1));
                                                                         lines.RemoveRange(lines.Count - 1, 1);
                                                                     }
                                                                 }
@@ -484,10 +484,10 @@ namespace AutoAreaUI.ViewModel
                     // вариант формата самой дуги
                     int arc_form = 1;
                     // Arc length / radius is the sweep angle: π marks a half circle (form 2); a
-                    // chord shorter than π·radius is treated as form 0, anything else as form 1.
+                    // sweep below π is treated as form 0, anything else as form 1.
                     if (Math.Abs(arc.Length / arc.Radius - Math.PI) < 0.00001)
                         arc_form = 2;
-                    else if (dashline.Length / arc.Radius < Math.PI)
+                    else if (arc.Length / arc.Radius < Math.PI)
                         arc_form = 0;
 
                     bool arc_include = form[i].cr_tp == curve_type.arc_include;
