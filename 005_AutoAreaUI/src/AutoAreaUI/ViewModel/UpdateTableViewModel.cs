@@ -208,9 +208,10 @@ namespace AutoAreaUI.ViewModel
                 return;
             }
 
-            // The pseudo-scheme added in GetRevitAreaSchemes means no scheme filter, so every view
-            // is kept.
-            if (CurrentScheme.Name == "מצב")
+            // The pseudo-scheme added in GetRevitAreaSchemes, or rooms status, means no scheme
+            // filter, so every view is kept.
+            if (CurrentScheme.Name == "מצב" ||
+                AutoAreaProperties.GetProperty("סטאטוס מקרא").Equals("חדרים", StringComparison.CurrentCultureIgnoreCase))
             {
                 foreach (var item in a)
                 {
