@@ -34,11 +34,6 @@ namespace CommonRevit.RevitAccess
             isInstance = isInst;
             add_category = Category.GetCategory(m_document, bCat);
         }
-        /// <summary>
-        /// Restores the shared parameter file path that GetSharedParamsFile saved before it pointed
-        /// the application at the scratch file; nothing when no path was saved.
-        /// </summary>
-        ~AddParameter() { if (sharedParamsFileName != null) revitApp.SharedParametersFilename = sharedParamsFileName; }
         public void InsertParameter(string paramName, RVT_PARAMETER_TYPE paramType)
         {
             Definition paramDefinition = null;
@@ -48,8 +43,10 @@ namespace CommonRevit.RevitAccess
             ExternalDefinitionCreationOptions pParameterOption = new ExternalDefinitionCreationOptions(paramName, MapRvtParamType.Map(paramType));
             
             // The definition is made before the binding lookup, but it is used only when no
-            // binding with this name exists yet.
-            paramDefinition = this.GetGroup().Definitions.Create(pParameterOption);
+            // binding with this name exists yet. The shared parameter file path that
+            // GetSharedParamsFile saved is restored once the definition is made in the scratch file.
+            try { paramDefinition = this.GetGroup().Definitions.Create(pParameterOption); }
+            finally { if (sharedParamsFileName != null) revitApp.SharedParametersFilename = sharedParamsFileName; sharedParamsFileName = null; }
 
             DefinitionBindingMapIterator paramMapIter = this.m_document.ParameterBindings.ForwardIterator();
             while (paramMapIter.MoveNext())
@@ -102,9 +99,10 @@ namespace CommonRevit.RevitAccess
 
         public Autodesk.Revit.DB.DefinitionFile GetSharedParamsFile()
         {
-            // Saves the current path so the finalizer can restore it; if reading fails the saved
+            // Saves the current path so InsertParameter can restore it; if reading fails the saved
             // name is cleared and an error is shown.
-            try { sharedParamsFileName = revitApp.SharedParametersFilename; } catch (Exception) { sharedParamsFileName = ""; Message.ShowError(ResourceHelpers.LocalizedTexts.Xkqp1CKB3(26)); }
+            if (sharedParamsFileName == null)
+                try { sharedParamsFileName = revitApp.SharedParametersFilename; } catch (Exception) { sharedParamsFileName = ""; Message.ShowError(ResourceHelpers.LocalizedTexts.Xkqp1CKB3(26)); }
             string sFileName = GetType().Assembly.Location;
             sFileName = sFileName.Replace(ResourceHelpers.LocalizedTexts.Xkqp1CKB3(108), ResourceHelpers.LocalizedTexts.Xkqp1CKB3(120));
             // Creates or empties the scratch file on every call, so the group and definition below
