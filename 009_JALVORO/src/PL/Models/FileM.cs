@@ -283,9 +283,10 @@ namespace JALVORO.PL.Models
                 else
                 {
                     ObservableCollection<ParameterM> evaluatedParams = dp.GetDictinctValueInCatalogElements(selection.Element, selection.Document, catItem.UnitsCatalogM);
+                    parametersCoActiveRule = evaluatedParams;
                     // For "Element" the existing rules are filtered against the evaluated
-                    // parameters. Here parametersCoActiveRule is not replaced, so the dialog gets
-                    // the list read with the extra flag set.
+                    // parameters. The evaluated list replaces parametersCoActiveRule, so the
+                    // dialog and the rule items come from the same parameters.
                     items = TCADCATCOM.DL.Models.Mapper.MapToRuleCalcItems(calcEl.GetCalculationElementColl(), evaluatedParams, true /*фильтровать*/);
                 }
             }
@@ -369,9 +370,9 @@ namespace JALVORO.PL.Models
             }
             RvtSelectedElmntM _rvtItem = Mapper.GetRvtSelectedElmntM(selection);
             _rvtItem.RvtCmdType = RvtCmdType.Type;
-            // On the Type path, "Element" with no existing record always creates the rule from the
-            // first parameter, whatever the number of parameters.
-            if (_mapInType.Equals("Element"))
+            // On the Type path, "Element" with no existing record and a single candidate parameter
+            // creates the rule from that parameter.
+            if (_mapInType.Equals("Element") && parametersCoActiveRule.Count == 1)
             {
                 if (calcEl.IsBlank())
                 {
