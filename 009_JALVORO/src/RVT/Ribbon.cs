@@ -31,9 +31,9 @@ public class Ribbon
     /// </summary>
     public Autodesk.Revit.UI.RibbonPanel InitRibbonPanel(string ribbonName, string ribbonPanelName)
     {
-        // Panel names match without regard to case, but the search covers every panel the add-in
-        // owns, not only those on ribbonName, so a same-named panel on another tab is reused.
-        var panels = _ctrlApp.GetRibbonPanels().Where(x => string.Compare(x.Name, ribbonPanelName, true) == 0);
+        // Panel names match without regard to case, and the search covers only the panels
+        // on ribbonName, so a same-named panel on another tab is not reused.
+        var panels = _ctrlApp.GetRibbonPanels(ribbonName).Where(x => string.Compare(x.Name, ribbonPanelName, true) == 0);
 
         Autodesk.Revit.UI.RibbonPanel ribbonPanel;
         if (panels.Count() == 0)

@@ -11,6 +11,8 @@ namespace Autodesk.Revit.UI
 
         public string Name { get; set; }
 
+        internal string TabName { get; set; }
+
         public RibbonItem AddItem(RibbonItemData itemData)
         {
             RibbonItem item = itemData is PushButtonData data ? new PushButton(data) : new RibbonItem(itemData.Name);

@@ -39,6 +39,8 @@ namespace Autodesk.Revit.UI
 
         public List<RibbonPanel> GetRibbonPanels() => _panels.ToList();
 
+        public List<RibbonPanel> GetRibbonPanels(string tabName) => _panels.Where(p => p.TabName == tabName).ToList();
+
         public void RegisterDockablePane(DockablePaneId id, string title, IDockablePaneProvider provider)
         {
             if (DockablePane.Registered.ContainsKey(id))
@@ -50,7 +52,9 @@ namespace Autodesk.Revit.UI
         {
             if (!Autodesk.Windows.ComponentManager.Ribbon.Tabs.Any(t => t.Id == tabName))
                 throw new ArgumentException("No such tab: " + tabName);
-            var panel = new RibbonPanel(panelName);
+            if (_panels.Any(p => p.TabName == tabName && p.Name == panelName))
+                throw new ArgumentException("The panel already exists on the tab: " + panelName);
+            var panel = new RibbonPanel(panelName) { TabName = tabName };
             _panels.Add(panel);
             return panel;
         }
