@@ -561,8 +561,7 @@ namespace JALVORO.RVT
             {
                 // Links are removed only when the dialog returns true, and only for the entries
                 // the view model marked. An exception from the dialog or from an unlink is caught
-                // and dropped, so links removed before the failure stay removed and no message is
-                // shown.
+                // and shown as a warning; links removed before the failure stay removed.
                 if (vm.ShowDialog(
                        w,
                        CommonConstData.Common.DLG_SELECTED_TREEVIEW_CATTITLE,
@@ -581,7 +580,7 @@ namespace JALVORO.RVT
             }
             catch (Exception ex)
             {
-
+                HostApp.IHstApp.GetService<IRvtDlgSrv>().Warning(ex.Message);
             }
         }
 
