@@ -56,7 +56,7 @@ namespace JALVORO.SL
 
                         if (maxAmountColumns == 0)
                         {
-                            for (int j = 0; j < headerRow.Cells.Count; j++)
+                            for (int j = 0; j < headerRow.LastCellNum; j++)
                             {
                                 dt.Columns.Add();
                             }
@@ -285,7 +285,7 @@ namespace JALVORO.SL
 
                     if (isEmptyLine)
                     {
-                        dtExcel.Rows[rowIndex].Delete();
+                        dtExcel.Rows.RemoveAt(rowIndex);
                     }
                     else
                     {
@@ -584,7 +584,7 @@ namespace JALVORO.SL
             {
                 DataTable outputTabe = new DataTable();
                 DataColumn[] sourceTableColumns = sourceDataTable.Columns.Cast<DataColumn>().Reverse().ToArray();
-                outputTabe.Columns.AddRange(sourceTableColumns.Select(x => new DataColumn(x.ColumnName)).ToArray());
+                outputTabe.Columns.AddRange(sourceTableColumns.Select(x => new DataColumn(x.ColumnName, x.DataType)).ToArray());
                 for (int i = 0; i < sourceDataTable.Rows.Count; i++)
                 {
                     outputTabe.Rows.Add(new object[] { });
@@ -634,9 +634,10 @@ namespace JALVORO.SL
                 {
                     IRow row=new XSSFWorkbook(file).GetSheet(sheetName).GetRow(rowNumber);
                     if (row == null) return ret;
-                    foreach (ICell c in row)
+                    for (int i = 0; i < row.LastCellNum; i++)
                     {
-                        ret.Add(c.StringCellValue);
+                        ICell c = row.GetCell(i, MissingCellPolicy.CREATE_NULL_AS_BLANK);
+                        ret.Add(new NPOI.SS.UserModel.DataFormatter().FormatCellValue(c));
                     }
                     
                 }
@@ -666,8 +667,9 @@ namespace JALVORO.SL
                             continue;
                         }
                         List<string> rowStrings = new List<string>();
-                        foreach (ICell c in row)
+                        for (int i = 0; i < row.LastCellNum; i++)
                         {
+                            ICell c = row.GetCell(i, MissingCellPolicy.CREATE_NULL_AS_BLANK);
                             string cellValue = new NPOI.SS.UserModel.DataFormatter().FormatCellValue(c);
                             rowStrings.Add(cellValue);
                         }
