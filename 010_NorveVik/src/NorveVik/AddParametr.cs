@@ -30,59 +30,64 @@ namespace NorveVik
             add_category = m_document.Settings.Categories[bCat];
         }
 
-        /// <summary>
-        /// Restores the shared-parameter path that was saved before the temporary file replaced it.
-        /// </summary>
-        ~AddParametr()
-        {
-            revitApp.SharedParametersFilename = sharedParamsFileName;
-        }
 
         /// <summary>
         /// A definition is created in the temporary file on every call. If the document already
         /// binds a parameter with this name, the category is added to that binding and ReInsert is
-        /// called, which keeps its instance or type kind.
+        /// called, which keeps its instance or type kind. The shared-parameter path that was saved
+        /// before the temporary file replaced it is restored when the call ends.
         /// </summary>
         public void InsertParametr(string paramName, ParameterType paramType)
         {
-            var defGroup = GetGroup();
-            Definition def = defGroup.Definitions.Create(paramName, paramType);
-
-            ElementBinding elementBinding = null;
-            Definition bindingMapDef = null;
-
-            var iterator = m_document.ParameterBindings.ForwardIterator();
-            while (iterator.MoveNext())
+            try
             {
-                string name_param = iterator.Key.Name;
-                if (name_param == paramName)
+                var defGroup = GetGroup();
+                Definition def = defGroup.Definitions.Create(paramName, paramType);
+
+                ElementBinding elementBinding = null;
+                Definition bindingMapDef = null;
+
+                var iterator = m_document.ParameterBindings.ForwardIterator();
+                while (iterator.MoveNext())
                 {
-                    bindingMapDef = iterator.Key;
-                    elementBinding = iterator.Current as ElementBinding;
-                    break;
+                    string name_param = iterator.Key.Name;
+                    if (name_param == paramName)
+                    {
+                        bindingMapDef = iterator.Key;
+                        elementBinding = iterator.Current as ElementBinding;
+                        break;
+                    }
                 }
-            }
 
-            if (elementBinding != null)
-            {
-                elementBinding.Categories.Insert(add_category);
-                m_document.ParameterBindings.ReInsert(bindingMapDef, elementBinding);
-            }
-            else
-            {
-                var categorySet = revitApp.Create.NewCategorySet();
-                categorySet.Insert(add_category);
-
-                if (isInstance)
+                if (elementBinding != null)
                 {
-                    binding = revitApp.Create.NewInstanceBinding(categorySet);
+                    elementBinding.Categories.Insert(add_category);
+                    m_document.ParameterBindings.ReInsert(bindingMapDef, elementBinding);
                 }
                 else
                 {
-                    binding = revitApp.Create.NewTypeBinding(categorySet);
-                }
+                    var categorySet = revitApp.Create.NewCategorySet();
+                    categorySet.Insert(add_category);
 
-                m_document.ParameterBindings.Insert(def, binding);
+                    if (isInstance)
+                    {
+                        binding = revitApp.Create.NewInstanceBinding(categorySet);
+                    }
+                    else
+                    {
+                        binding = revitApp.Create.NewTypeBinding(categorySet);
+                    }
+
+                    m_document.ParameterBindings.Insert(def, binding);
+                }
+            }
+            finally
+            {
+                if (sharedParamsFileName != null)
+                {
+                    revitApp.SharedParametersFilename = sharedParamsFileName;
+                    sharedParamsFileName = null;
+                }
             }
         }
 
@@ -97,7 +102,8 @@ namespace NorveVik
         {
             try
             {
-                sharedParamsFileName = revitApp.SharedParametersFilename;
+                if (sharedParamsFileName == null)
+                    sharedParamsFileName = revitApp.SharedParametersFilename;
             }
             catch (System.Exception)
             {
