@@ -62,14 +62,14 @@ namespace NorveVik
         }
 
         /// <summary>
-        /// Intersects segment pt1-pt2 with segment pt3-pt4 on plan. Returns false when the absolute
+        /// Intersects segment pt1-pt2 with segment pt3-pt4 on plan. Returns false when the
         /// slopes match within tolerance, or when the point lies outside either segment. Example:
         /// (0,0)-(2,2) with (0,2)-(2,0) gives true and (1,1).
         /// </summary>
         public static bool IntersecLines(XYZ pt1, XYZ pt2, XYZ pt3, XYZ pt4, ref XYZ pt_rez)
         {
-            double k1 = Math.Abs((pt1.Y - pt2.Y) / (pt1.X - pt2.X));
-            double k2 = Math.Abs((pt3.Y - pt4.Y) / (pt3.X - pt4.X));
+            double k1 = (pt1.Y - pt2.Y) / (pt1.X - pt2.X);
+            double k2 = (pt3.Y - pt4.Y) / (pt3.X - pt4.X);
 
             if (Math.Abs(k1 - k2) < tolerance)
             {
