@@ -153,6 +153,11 @@ namespace Tests.AutoAreaUI
             var crescent = Task.Run(() => Divide(Line.CreateBound(M(1, 1), M(0, 1)), Arc.Create(M(0, 1), M(4, 0), M(1.6, -1)), Arc.Create(M(4, 0), M(1, 1), M(2.1, -0.65))));
             Assert.True(crescent.Wait(30000));
             Assert.Single(new FilteredElementCollector(crescent.Result.doc).OfClass(typeof(AnnotationSymbol)));
+
+            // A round room of three arcs of one circle.
+            double s = Math.Sqrt(3);
+            var round = Divide(Arc.Create(M(2, 0), M(-1, s), M(1, s)), Arc.Create(M(-1, s), M(-1, -s), M(-2, 0)), Arc.Create(M(-1, -s), M(2, 0), M(1, -s)));
+            Assert.Single(new FilteredElementCollector(round.doc).OfClass(typeof(AnnotationSymbol)));
         }
 
         [Fact]

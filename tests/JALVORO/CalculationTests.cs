@@ -87,6 +87,12 @@ namespace Tests.JALVORO
             new SelectedTreeViewVM(uiApp).CalculateItemsCmd.Execute(null);
             CalculateItemM selected = calculation.CalculateItems.Single();
             Assert.Equal((1, 60.0), (selected.Quantity, System.Math.Round(selected.Sum, 9)));
+
+            // An element linked to an item the catalog doesn't hold is left out; the elements after it are still calculated.
+            host.DP.AddValueInCatalogElement(RvtCmdType.Instance, new TCADCATCOM.DL.Models.CalcSettings.CatalogElement("cat-c", "9.9", "Removed"), wall1);
+            ExternalEvent.RunPending(uiApp);
+            mainVM.CalculateCmd.Execute(RvtFilterType.projectall.ToString());
+            Assert.Equal(new[] { wall2.Id.Value }, calculation.CalculateItems.Single(x => x.Id == "1.1").InstanceList);
         }
 
         private static Element Add(Document doc, ElementType type, BuiltInCategory category, Parameter measure, XYZ min = null, XYZ max = null)

@@ -235,11 +235,21 @@ namespace Tests.JALVORO
                 Assert.Equal(Result.Succeeded, new ImportProjElementsCmd().Execute(data, ref message, new ElementSet()));
                 Assert.Equal(estimate, Estimate());
 
-                // A sheet whose links are ids only (as before) changes nothing.
+                // A cell left blank, which the sheet then lacks, keeps the cells after it in their columns.
                 XSSFWorkbook workbook;
                 using (var stream = File.OpenRead(xlsx))
                     workbook = new XSSFWorkbook(stream);
-                workbook.GetSheet("Project Elements").GetRow(3).GetCell(7).SetCellValue("1.1;2.1");
+                var doorRow = workbook.GetSheet("Project Elements").GetRow(3);
+                doorRow.RemoveCell(doorRow.GetCell(1));
+                using (var stream = File.Create(xlsx))
+                    workbook.Write(stream);
+                host.Get<MainVM>().RemoveAllRvtMapSettingsCmd.Execute(null);
+                ExternalEvent.RunPending(uiApp);
+                Assert.Equal(Result.Succeeded, new ImportProjElementsCmd().Execute(data, ref message, new ElementSet()));
+                Assert.Equal(estimate, Estimate());
+
+                // A sheet whose links are ids only (as before) changes nothing.
+                doorRow.GetCell(7).SetCellValue("1.1;2.1");
                 using (var stream = File.Create(xlsx))
                     workbook.Write(stream);
                 Assert.Equal(Result.Cancelled, new ImportProjElementsCmd().Execute(data, ref message, new ElementSet()));
