@@ -13,11 +13,11 @@ namespace AutoAreaUI.View
   /// </summary>
   public partial class UpdateTableView
   {
-    private WrapperWinForm bb;
+    private WrapperWinForm _hostView;
     public WrapperWinForm HostView
     {
-      get => bb;
-      set => bb = value;
+      get => _hostView;
+      set => _hostView = value;
     }
     public UpdateTableViewModel ViewModel => DataContext as UpdateTableViewModel;
 
