@@ -22,8 +22,8 @@ namespace AutoAreaUI.ViewModel
     public class UpdateTableViewModel : ViewModelBase
     {
         #region Fields
-        private UpdateTableView bt;
-        private ExternalCommandData bu;
+        private UpdateTableView _view;
+        private ExternalCommandData _externalCommandData;
 
         // פרמטרים של מקרא טבלה + סכמות שטח של הפרויקט
         private AnnotationSymbol _firstPageTable;
@@ -60,14 +60,14 @@ namespace AutoAreaUI.ViewModel
         #region Properties
         public UpdateTableView View
         {
-            get { return bt; }
-            set { bt = value; }
+            get { return _view; }
+            set { _view = value; }
         }
 
         public ExternalCommandData _commandData
         {
-            get { return bu; }
-            set { bu = value; }
+            get { return _externalCommandData; }
+            set { _externalCommandData = value; }
         }
 
         public ObservableCollection<FptFloor> CurrentFPT
