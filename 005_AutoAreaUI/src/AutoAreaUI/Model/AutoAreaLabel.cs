@@ -61,8 +61,8 @@ namespace AutoAreaUI.Model
 
         public static AutoAreaLabel ConvertLanrerexLableToAppModel(AnnotationSymbol symb)
         {
-            AutoAreaLabel taalm = new AutoAreaLabel();
-            taalm.RevitId = symb.Id;
+            AutoAreaLabel label = new AutoAreaLabel();
+            label.RevitId = symb.Id;
             foreach (Parameter par in symb.Parameters)
             {
                 // Any parameter without a definition makes the whole conversion return null, so
@@ -71,17 +71,17 @@ namespace AutoAreaUI.Model
                 // Names are compared upper-cased, so the constants must be upper-case to match.
                 // Area is read as formatted display text. Code is read as an integer and turned
                 // into text.
-                if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Area) { taalm.Area = par.AsValueString(); }
-                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Formula) { taalm.Formula = par.AsString(); }
-                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Type) { taalm.Type = par.AsString(); }
-                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Floor) { taalm.Floor = par.AsString(); }
-                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Code) { taalm.Code = par.AsInteger().ToString(); }
-                else if (par.Definition.Name.ToUpper() == StringConstants.areaTagNumber_ParameterName) { taalm.Number = par.AsString(); }
+                if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Area) { label.Area = par.AsValueString(); }
+                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Formula) { label.Formula = par.AsString(); }
+                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Type) { label.Type = par.AsString(); }
+                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Floor) { label.Floor = par.AsString(); }
+                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Code) { label.Code = par.AsInteger().ToString(); }
+                else if (par.Definition.Name.ToUpper() == StringConstants.areaTagNumber_ParameterName) { label.Number = par.AsString(); }
             }
-            return taalm;
+            return label;
         }
 
-        public static void FillLanrerexLabelAppModelToRevitLabel(ref AnnotationSymbol symb, AutoAreaLabel taalm)
+        public static void FillLanrerexLabelAppModelToRevitLabel(ref AnnotationSymbol symb, AutoAreaLabel label)
         {
             foreach (Parameter par in symb.Parameters)
             {
@@ -90,12 +90,12 @@ namespace AutoAreaUI.Model
                 if (par.Definition == null) { continue; }
                 // Area holds display text, so it is parsed back to a number before writing. Code
                 // must hold an integer string or int.Parse throws.
-                if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Area) { par.Set(GetAreaFromRevitSymb(taalm.Area)); }
-                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Formula) { par.Set(taalm.Formula); }
-                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Type) { par.Set(taalm.Type); }
-                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Floor) { par.Set(taalm.Floor); }
-                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Code) { par.Set(int.Parse(taalm.Code)); }
-                else if (par.Definition.Name.ToUpper() == StringConstants.areaTagNumber_ParameterName) { par.Set(taalm.Number); }
+                if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Area) { par.Set(GetAreaFromRevitSymb(label.Area)); }
+                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Formula) { par.Set(label.Formula); }
+                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Type) { par.Set(label.Type); }
+                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Floor) { par.Set(label.Floor); }
+                else if (par.Definition.Name.ToUpper() == StringConstants.ParameterName_Code) { par.Set(int.Parse(label.Code)); }
+                else if (par.Definition.Name.ToUpper() == StringConstants.areaTagNumber_ParameterName) { par.Set(label.Number); }
             }
         }
         // Converts text to Double
