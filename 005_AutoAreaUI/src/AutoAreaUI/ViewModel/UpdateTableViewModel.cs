@@ -184,7 +184,7 @@ namespace AutoAreaUI.ViewModel
         internal void UpdateViewsCollection(bool isOnInit = true)
         {
             // Get Area Plans by selected named scheme 
-            var a = UpdateTableViewModel.GetRevitProjectAAreaViews(new List<string> { AutoAreaProperties.GetProperty("סטאטוס מקרא"),
+            var areaViews = UpdateTableViewModel.GetRevitProjectAAreaViews(new List<string> { AutoAreaProperties.GetProperty("סטאטוס מקרא"),
                                     AutoAreaProperties.GetProperty("סכימת שטח בתבנית") }, _commandData);
 
             CurrentAreaViews.Clear();
@@ -197,7 +197,7 @@ namespace AutoAreaUI.ViewModel
             // With no scheme, every returned view is kept, and duplicates are skipped by UniqueId.
             if (CurrentScheme == null)
             {
-                foreach (var item in a)
+                foreach (var item in areaViews)
                 {
                     View v = item;
                     if (CurrentAreaViews.Any(x => x.UniqueId == v.UniqueId))
@@ -213,7 +213,7 @@ namespace AutoAreaUI.ViewModel
             if (CurrentScheme.Name == "מצב" ||
                 AutoAreaProperties.GetProperty("סטאטוס מקרא").Equals("חדרים", StringComparison.CurrentCultureIgnoreCase))
             {
-                foreach (var item in a)
+                foreach (var item in areaViews)
                 {
                     View v = item;
                     if (CurrentAreaViews.Any(x => x.UniqueId == v.UniqueId))
@@ -225,7 +225,7 @@ namespace AutoAreaUI.ViewModel
             }
 
             // Otherwise only area plans whose scheme name equals the selected name are kept.
-            foreach (var item in a)
+            foreach (var item in areaViews)
             {
                 View v = item;
                 ViewPlan vp = v as ViewPlan;
@@ -292,9 +292,9 @@ namespace AutoAreaUI.ViewModel
 
             // The saved order has the format written by FloorsNamesByUserSort: "index#name"
             // entries, each ending in "!@,", e.g. "0#A!@,1#B!@,". An empty value keeps plan order.
-            var focal = AutoAreaProperties.GetProperty("שורות להעלאה בחלוקת התוואי");
+            var savedFloorOrder = AutoAreaProperties.GetProperty("שורות להעלאה בחלוקת התוואי");
 
-            if (focal.Length == 0)
+            if (savedFloorOrder.Length == 0)
                 return;
 
             // הפיכת הטקסט (פר קומה) למקבצים 
@@ -303,7 +303,7 @@ namespace AutoAreaUI.ViewModel
                 List<FptFloor> tempList = new List<FptFloor>();
                 string[] first = new string[] { "!@," };
 
-                foreach (var item in focal.Split(first, StringSplitOptions.RemoveEmptyEntries))
+                foreach (var item in savedFloorOrder.Split(first, StringSplitOptions.RemoveEmptyEntries))
                 {
                     string[] second = new string[] { "#" };
                     string[] secondvalues = item.Split(second, StringSplitOptions.RemoveEmptyEntries);
