@@ -49,7 +49,7 @@ namespace AutoAreaCommands
                     var symbol = label.Symbol;
                     var labelText = label.Text;
 
-                    var families = m_doc.FamilyManager.Parameters;
+                    var familyParameters = m_doc.FamilyManager.Parameters;
                     Parameter param = null;
                     // The first parameter whose name equals the label parameter name is used;
                     // labels without it are skipped.
@@ -66,7 +66,7 @@ namespace AutoAreaCommands
                     {
                         // Every family parameter whose name matches the label text exactly, case
                         // included, is associated; no match leaves the label unchanged.
-                        foreach (FamilyParameter fp in families)
+                        foreach (FamilyParameter fp in familyParameters)
                         {
                             if (fp.Definition.Name == labelText)
                             {
