@@ -251,7 +251,7 @@ namespace AutoAreaUI.ViewModel
         {
             // 1 is returned when the list is null, when no label has the main frame's code, or when
             // no such formula splits into exactly three parts.
-            int numberFreeNum = 1;
+            int typicalFloorNum = 1;
 
             if (viewSymbolsList != null)
             {
@@ -271,7 +271,7 @@ namespace AutoAreaUI.ViewModel
                             // loop stops there.
                             if (parametersArr.Length == 3)
                             {
-                                numberFreeNum = Convert.ToInt32(parametersArr[0]);
+                                typicalFloorNum = Convert.ToInt32(parametersArr[0]);
                                 break;
                             }
                         }
@@ -287,7 +287,7 @@ namespace AutoAreaUI.ViewModel
             }
 
 
-            return numberFreeNum;
+            return typicalFloorNum;
         }
 
         /// <summary>
