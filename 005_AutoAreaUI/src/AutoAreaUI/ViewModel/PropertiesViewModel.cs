@@ -400,12 +400,10 @@ public class PropertiesViewModel : ViewModelBaseDialog
 
         foreach (CheckBox checkBox in _view.FirstPageTablesPanel.Children)
         {
-            bool? isChecked = checkBox.IsChecked;
-
             // Checked boxes that are still focusable are the red ones the user ticked. Green boxes
             // are locked and unfocusable, so items already in the project are never imported
             // again.
-            if (isChecked == true && checkBox.Focusable == true)
+            if (checkBox.IsChecked == true && checkBox.Focusable == true)
             {
                 scheduleNames.Add(checkBox.Content.ToString());
             }
@@ -424,9 +422,7 @@ public class PropertiesViewModel : ViewModelBaseDialog
 
         foreach (CheckBox checkBox in _view.SchedulesPanel.Children)
         {
-            bool? isChecked = checkBox.IsChecked;
-
-            if (isChecked == true && checkBox.Focusable == true)
+            if (checkBox.IsChecked == true && checkBox.Focusable == true)
             {
                 scheduleNames.Add(checkBox.Content.ToString());
             }
@@ -442,33 +438,25 @@ public class PropertiesViewModel : ViewModelBaseDialog
     {
         // Save reads the radio buttons on the view rather than the bound properties. If neither
         // button of a pair is checked, that setting is not written.
-        bool? calculateSubstractRadioButtonIsChecked = _view.rbSubtract.IsChecked;
-
-        if (calculateSubstractRadioButtonIsChecked == true)
+        if (_view.rbSubtract.IsChecked == true)
         {
             AutoAreaProperties.SetProperty(StringConstants.CalculationMethod, StringConstants.CalculationMethodSubtract);
         }
         else
         {
-            bool? calculateAddRadioButtonIsChecked = _view.rbAdd.IsChecked;
-
-            if (calculateAddRadioButtonIsChecked == true)
+            if (_view.rbAdd.IsChecked == true)
             {
                 AutoAreaProperties.SetProperty(StringConstants.CalculationMethod, StringConstants.CalculationMethodAdd);
             }
         }
 
-        bool? dividePolygonRadioByPrimitivesIsChecked = _view.rb_Divide2Primitives.IsChecked;
-
-        if (dividePolygonRadioByPrimitivesIsChecked == true)
+        if (_view.rb_Divide2Primitives.IsChecked == true)
         {
             AutoAreaProperties.SetProperty(StringConstants.DividePolygonMethod, StringConstants.DividePolygonByPrimitives);
         }
         else
         {
-            bool? dividePolygonRadioByRevitIsChecked = _view.rb_CalculateByRevit.IsChecked;
-
-            if (dividePolygonRadioByRevitIsChecked == true)
+            if (_view.rb_CalculateByRevit.IsChecked == true)
             {
                 AutoAreaProperties.SetProperty(StringConstants.DividePolygonMethod, StringConstants.DividePolygonByRevit);
             }
@@ -492,9 +480,7 @@ public class PropertiesViewModel : ViewModelBaseDialog
                         default:
                             // Each description is stored under its numeric code as text. For
                             // example, code 12 is stored under the key "12".
-                            int intKey = item.Code;
-
-                            AutoAreaProperties.SetProperty(intKey.ToString(), item.CodeDescription);
+                            AutoAreaProperties.SetProperty(item.Code.ToString(), item.CodeDescription);
                             break;
                     }
 
