@@ -78,8 +78,7 @@ namespace AutoAreaUI.ViewModel
                             {
                                 // Tags whose number does not parse are skipped. A null string
                                 // gives 0, which the scan below ignores.
-                                int currentNum = Convert.ToInt32(param.AsString());
-                                rooms.Add(currentNum);
+                                rooms.Add(Convert.ToInt32(param.AsString()));
                             }
                             catch (Exception)
                             {
