@@ -83,8 +83,7 @@ namespace AutoAreaStorage
         // get the field defined in the schema
         var myField = mySchema.GetField(_sheame_field_name);
         // convert our data to a string
-        var tmp = ObjToStr(dic);
-        myEntity.Set<String>(myField, tmp, UnitTypeId.Custom);
+        myEntity.Set<String>(myField, ObjToStr(dic), UnitTypeId.Custom);
         // An element holds one entity per schema, so this replaces every key stored before and
         // does not merge with it.
         e.SetEntity(myEntity);
@@ -106,8 +105,7 @@ namespace AutoAreaStorage
       // get the field defined in the schema
       var myField = mySchema.GetField(_sheame_field_name);
       // convert our data to a string
-      var tmp = ObjToStr(dic);
-      myEntity.Set<String>(myField, tmp, UnitTypeId.Custom);
+      myEntity.Set<String>(myField, ObjToStr(dic), UnitTypeId.Custom);
       // Any keys stored before are dropped, not merged.
       e.SetEntity(myEntity);
     }
