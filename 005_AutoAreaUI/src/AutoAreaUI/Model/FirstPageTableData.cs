@@ -646,7 +646,7 @@ namespace AutoAreaUI.Model
             {
                 // Rounded to two decimals. Example: area 250 on a lot of 1000 gives 25. A zero or
                 // negative value on either side gives 0.
-                return Math.Round((100 * area / lotArea), 2);
+                return Math.Round((100 * area / lotArea), ShareAppData.ShareData.FIRST_PAGE_TABLE_PERCENT_ROUND);
             }
             return 0;
         }

@@ -308,7 +308,7 @@ namespace AutoAreaUI.Model
         public double CalcPercent(double area, double lotArea)
         {
             if (area > 0 && lotArea > 0)
-                return Math.Round(100 * area / lotArea, 2);
+                return Math.Round(100 * area / lotArea, ShareData.FIRST_PAGE_TABLE_PERCENT_ROUND);
 
             return 0;
         }
