@@ -244,7 +244,7 @@ namespace JALVORO.SL
                     var row = sheet.CreateRow(i);
                     for (var j = 0; j < dtExcel.Columns.Count; j++)
                     {
-                        row.CreateCell(j).SetCellValue((string)dtExcel.Rows[i][j].ToString());
+                        row.CreateCell(j).SetCellValue(dtExcel.Rows[i][j].ToString());
                     }
                 }
 
