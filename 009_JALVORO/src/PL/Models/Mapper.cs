@@ -211,7 +211,7 @@ namespace JALVORO.PL.Models
                     // leaf is treated as a regular file.
                     var calc_type = catalogUnitDefinitions.getCatalogUnitDefinitionByUnitValue(unitCat);
                     //check if note
-                    if (calc_type != null && (int)calc_type.CalcType == (int)TCADCATCOM.Utils.CatalogHelper.CalcType.NotCalculate)
+                    if (calc_type != null && calc_type.CalcType == TCADCATCOM.Utils.CatalogHelper.CalcType.NotCalculate)
                     {
                         temp.Data = new FileM()
                         {
