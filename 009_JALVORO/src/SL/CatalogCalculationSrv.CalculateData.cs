@@ -18,13 +18,13 @@ namespace JALVORO.SL
                 foreach (var group in groupedResult) //按记录ID循环计算
                 {
                     dynamic calculatedData = new System.Dynamic.ExpandoObject();
-                    ((dynamic)calculatedData).Id = group.Key;
+                    calculatedData.Id = group.Key;
                     // Groups are never empty, so First cannot throw.
                     var record = group.First(); //该记录ID下的第一条族信息，即代表该实体构件信息
-                    ((dynamic)calculatedData).Description = ((dynamic)record).Description;
-                    ((dynamic)calculatedData).ItemCategoryName = ((dynamic)record).ItemCategoryName;
-                    ((dynamic)calculatedData).UnitDekelValue = ((dynamic)record).UnitDekelValue;
-                    ((dynamic)calculatedData).Price = ((dynamic)record).Price;
+                    calculatedData.Description = ((dynamic)record).Description;
+                    calculatedData.ItemCategoryName = ((dynamic)record).ItemCategoryName;
+                    calculatedData.UnitDekelValue = ((dynamic)record).UnitDekelValue;
+                    calculatedData.Price = ((dynamic)record).Price;
                     int F_SF_COUNT = 0;
                     double count = 0;
                     List<long> F_SF_IDS = new List<long>();
@@ -35,10 +35,10 @@ namespace JALVORO.SL
                         count += itemFamilyReq.Quantity;
                         F_SF_IDS.Add(itemFamilyReq.InstId);
                     }
-                    ((dynamic)calculatedData).InstanceList = F_SF_IDS;
-                    ((dynamic)calculatedData).Quantity = F_SF_COUNT;
-                    ((dynamic)calculatedData).TotalValue = count;
-                    ((dynamic)calculatedData).Sum = ((dynamic)record).Price * count;
+                    calculatedData.InstanceList = F_SF_IDS;
+                    calculatedData.Quantity = F_SF_COUNT;
+                    calculatedData.TotalValue = count;
+                    calculatedData.Sum = ((dynamic)record).Price * count;
 
                     // Added only after every field is set, so a group that fails midway is never
                     // returned.
