@@ -615,7 +615,7 @@ namespace JALVORO.RVT
                 viewItemRoot.Title = actualElmntInst.Category.Name;
                 // The category root stores the category id, not an element id. Unlinking through
                 // this node would target a category.
-                viewItemRoot.RvtObjId = (long)actualElmntInst.Category.Id.Value;
+                viewItemRoot.RvtObjId = actualElmntInst.Category.Id.Value;
                 viewItemRoot.IsRvtObj = true;
 
                 SelectedTreeViewItem viewItemFamily = new SelectedTreeViewItem();
