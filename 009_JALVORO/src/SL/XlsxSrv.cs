@@ -113,8 +113,7 @@ namespace JALVORO.SL
                         try
                         {
                             var ti = new TreeItem(item, xlsxConf);
-                            var catUnitId = catalog.CatalogInfo.TryToAddUnits(ti.Unit);
-                            ti.CatUnitId = catUnitId;
+                            ti.CatUnitId = catalog.CatalogInfo.TryToAddUnits(ti.Unit);
                             catalog.Data.Add(ti);
                         }
                         catch (Exception e)
@@ -185,8 +184,7 @@ namespace JALVORO.SL
         }
         private void findIsExpanded(Catalog catalog)
         {
-            var hierarchy = catalog.Data;
-            findIsExpanded(catalog, hierarchy);
+            findIsExpanded(catalog, catalog.Data);
         }
         private void findIsExpanded(Catalog catalog, List<TreeItem> hierarchy)
         {
@@ -670,8 +668,7 @@ namespace JALVORO.SL
                         for (int i = 0; i < row.LastCellNum; i++)
                         {
                             ICell c = row.GetCell(i, MissingCellPolicy.CREATE_NULL_AS_BLANK);
-                            string cellValue = new NPOI.SS.UserModel.DataFormatter().FormatCellValue(c);
-                            rowStrings.Add(cellValue);
+                            rowStrings.Add(new NPOI.SS.UserModel.DataFormatter().FormatCellValue(c));
                         }
 
                         ret.Add(rowStrings);
