@@ -24,8 +24,7 @@ namespace JALVORO.SL
                     // appearance.
                     if (elm.MapValue == 0 && !catalog_IDs.Contains(elm.ItemCode))
                     {
-                        var _elm = elm.ItemCode;
-                        catalog_IDs.Add(_elm);
+                        catalog_IDs.Add(elm.ItemCode);
                     }
                 }
             }
