@@ -154,9 +154,7 @@ namespace JALVORO.PL.Models
 
             foreach (var item in obj)
             {
-                TreeItemM sysData = item.Map();
-
-                temp.Add(sysData);
+                temp.Add(item.Map());
             }
 
             return temp;
@@ -563,8 +561,7 @@ namespace JALVORO.PL.Models
             // add CatalogIds
             foreach (var ids in model.CatalogIds)
             {
-                var temp = new CatalogIdM { Id = ids.Id };
-                res.CatalogIds.Add(temp);
+                res.CatalogIds.Add(new CatalogIdM { Id = ids.Id });
             }
 
             return res;
