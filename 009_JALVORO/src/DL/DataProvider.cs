@@ -524,16 +524,16 @@ public class DataProvider : IDataProvider
 
     public void GetActiveRvtDocSelection(string itemId, RvtCmdType rvtCmdType)
     {
-        string _docName = HostApp.IHstApp.GetService<MainVM>().ActiveCatalogInfo.Uid;
+        string catalogUid = HostApp.IHstApp.GetService<MainVM>().ActiveCatalogInfo.Uid;
         var rvtDataProvider = HostApp.IHstApp.GetService<HostVM>().RvtDataProvider;
-        rvtDataProvider.UpdateCatalogData(_docName, itemId, rvtCmdType);       
+        rvtDataProvider.UpdateCatalogData(catalogUid, itemId, rvtCmdType);       
     }
 
     public void UpdateCatalogDataById(string itemId, List<long> instIds, RvtCmdType rvtCmdType)
     {
-        string _docName = HostApp.IHstApp.GetService<MainVM>().ActiveCatalogInfo.Uid;
+        string catalogUid = HostApp.IHstApp.GetService<MainVM>().ActiveCatalogInfo.Uid;
         var rvtDataProvider = HostApp.IHstApp.GetService<HostVM>().RvtDataProvider;
-        rvtDataProvider.UpdateCatalogDataById(_docName, itemId, instIds, rvtCmdType);
+        rvtDataProvider.UpdateCatalogDataById(catalogUid, itemId, instIds, rvtCmdType);
     }
     
     public void GetRvtSelectedItemsProps()
@@ -632,15 +632,15 @@ public class DataProvider : IDataProvider
         string calctTime, string progectName)
     {
 
-        IXlsxSrv dlgSrv = HostApp.IHstApp.GetService<IXlsxSrv>();
-        return dlgSrv.ExportCalculateItemToExcel(fileFullPath, calculateItemMs.ToList(), calctTime, progectName);
+        IXlsxSrv xlsxSrv = HostApp.IHstApp.GetService<IXlsxSrv>();
+        return xlsxSrv.ExportCalculateItemToExcel(fileFullPath, calculateItemMs.ToList(), calctTime, progectName);
     }
 
     public void ExportReutToExcel(string fileFullPath, DataTable dataReut, string calctTime, string progectName)
     {
 
-        IXlsxSrv dlgSrv = HostApp.IHstApp.GetService<IXlsxSrv>();
-        dlgSrv.ExportReutToExcel(fileFullPath, dataReut, calctTime, progectName);
+        IXlsxSrv xlsxSrv = HostApp.IHstApp.GetService<IXlsxSrv>();
+        xlsxSrv.ExportReutToExcel(fileFullPath, dataReut, calctTime, progectName);
     }
 
     public ObservableCollection<SelectedCatalogItemM> GetCatElmsFromSelectedRvtObject()
@@ -877,7 +877,7 @@ public class DataProvider : IDataProvider
         IRvtDlgSrv dlgSrv = HostApp.IHstApp.GetService<IRvtDlgSrv>();
         IJsonSrv jsonSrv = HostApp.IHstApp.GetService<IJsonSrv>();
         MainVM? mainVM = HostApp.IHstApp.GetService<MainVM>();
-        string _docName = mainVM.ActiveCatalogInfo.Uid;
+        string catalogUid = mainVM.ActiveCatalogInfo.Uid;
         RvtDataProvider rvtDataProvider = HostApp.IHstApp.GetService<HostVM>().RvtDataProvider;
 
         string filter = RvtDlgConsts.MAP_FILTER;
@@ -895,8 +895,8 @@ public class DataProvider : IDataProvider
 
             // Import is checked against every project element, not only those that already carry
             // catalog data, so new elements can receive rules as well.
-            List<object> rvtElements = rvtDataProvider.GetRvtElements(RvtFilterType.projectall.ToString(), _docName);
-            rvtDataProvider.ImportCatData(mapping, rvtElements, _docName);
+            List<object> rvtElements = rvtDataProvider.GetRvtElements(RvtFilterType.projectall.ToString(), catalogUid);
+            rvtDataProvider.ImportCatData(mapping, rvtElements, catalogUid);
             mainVM.StatusBar.Message = string.Format(General.TXT_7, mapping.RuleElements.Count);
         }
     }
