@@ -362,7 +362,7 @@ public class DataProvider : IDataProvider
 
         string catToConvertPath = String.Empty;
 
-        string filter = RvtDlgConsts.DOCX_FILTER;
+        string filter = RvtDlgConsts.XLSX_FILTER;
         dlgService.SelectFileDialog(out catToConvertPath, filter, RvtDlgConsts.TITLE_SELECTCATALOGS);
         return catToConvertPath;
     }

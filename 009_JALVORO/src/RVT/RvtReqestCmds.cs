@@ -101,7 +101,7 @@ namespace JALVORO.RVT
         {
             
             RvtProjCatalogData data = RvtDataAccess.GetProjectData(uiDoc, catalogUid);
-            string path = HostApp.IHstApp.GetService<IRvtDlgSrv>().SaveFileDialogShow(DL.Models.RvtDlgConsts.DOCX_FILTER,
+            string path = HostApp.IHstApp.GetService<IRvtDlgSrv>().SaveFileDialogShow(DL.Models.RvtDlgConsts.XLSX_FILTER,
                 Path.GetDirectoryName(uiDoc.Document.PathName), uiDoc.Document.GetDocNameWithoutExtension());
             if (string.IsNullOrEmpty(path)) return false;
 
@@ -123,7 +123,7 @@ namespace JALVORO.RVT
         {
             IRvtDlgSrv dlgSrv = HostApp.IHstApp.GetService<IRvtDlgSrv>();
             IXlsxSrv xlsxSrv = HostApp.IHstApp.GetService<IXlsxSrv>();
-            if (!dlgSrv.SelectFileDialog(out string path, DL.Models.RvtDlgConsts.DOCX_FILTER, DL.Models.RvtDlgConsts.TITLE_SELECTCATALOGS)) return false;
+            if (!dlgSrv.SelectFileDialog(out string path, DL.Models.RvtDlgConsts.XLSX_FILTER, DL.Models.RvtDlgConsts.TITLE_SELECTCATALOGS)) return false;
             List<string> sheets = xlsxSrv.GetSheetsList(path);
             List<List<string>> rows = sheets.Contains(ProjElementsSheet) ? xlsxSrv.GetExcelSheetData(path, ProjElementsSheet) : new List<List<string>>();
             if (rows.Count == 0 || !rows[0].Take(ProjElementsColumns.Length).SequenceEqual(ProjElementsColumns))

@@ -44,7 +44,7 @@ namespace JALVORO.DL.Models
     public static class RvtDlgConsts
     {
         public const string XCAT_FILTER = "Catalog (*.xcat)|*.xcat";
-        public const string DOCX_FILTER = "Excel workbook (*.xlsx)|*.xlsx";
+        public const string XLSX_FILTER = "Excel workbook (*.xlsx)|*.xlsx";
         public const string MAP_FILTER = "Catalog mapping (*.json)|*.json";
         public const string TITLE_SELECTCATALOGS = "Select a file";
     }

@@ -165,7 +165,7 @@ namespace JALVORO.PL.ViewModels
         {
             IRvtDlgSrv dlgSrv = HostApp.IHstApp.GetService<IRvtDlgSrv>();
             Autodesk.Revit.DB.Document document = MainVM.CurDocument;
-            string savePath = dlgSrv.SaveFileDialogShow(RvtDlgConsts.DOCX_FILTER, Path.GetDirectoryName(document.PathName), document.GetDocNameWithoutExtension());
+            string savePath = dlgSrv.SaveFileDialogShow(RvtDlgConsts.XLSX_FILTER, Path.GetDirectoryName(document.PathName), document.GetDocNameWithoutExtension());
             if (string.IsNullOrEmpty(savePath)) return;
             if (!HostApp.IHstApp.GetService<IDataProvider>().ExportCalculateItemToExcel(savePath, CalculateItems,
                 StartEndTime.StartTime.ToString("dd.MM.yyyy HH:mm:ss"), document.GetDocNameWithoutExtension()))
