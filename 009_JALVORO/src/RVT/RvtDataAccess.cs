@@ -267,8 +267,8 @@ namespace JALVORO.RVT
                 Document doc = uiDoc.Document;
                 foreach (var el in model)
                 {
-                    var FamilyId = el.GetTypeId();
-                    ElementType et = doc.GetElement(FamilyId) as ElementType;
+                    var typeId = el.GetTypeId();
+                    ElementType et = doc.GetElement(typeId) as ElementType;
                     if (et != null)
                     {
                         dynamic revitEl = new System.Dynamic.ExpandoObject();
@@ -367,8 +367,8 @@ namespace JALVORO.RVT
                 // Any other item throws and ends the loop through the catch.
                 foreach (Element el in model)
                 {
-                    ElementId FamilyId = el.GetTypeId();
-                    ElementType et = doc.GetElement(FamilyId) as ElementType;
+                    ElementId typeId = el.GetTypeId();
+                    ElementType et = doc.GetElement(typeId) as ElementType;
                     if (et != null)
                     {
                         var familyData = rvtDataStore.GetData(doc, et, true);
