@@ -16,13 +16,13 @@ namespace JALVORO.SL
         {
             // Works on a shallow copy, so the caller's list is never modified while rows are
             // built; an empty input yields an empty result.
-            var ch22 = list.ToList();
+            var elements = list.ToList();
             //最终结果
-            var list2 = new List<object>();
+            var rows = new List<object>();
 
             try
             {
-                foreach (dynamic item in ch22)
+                foreach (dynamic item in elements)
                 {
                     dynamic parameterList = item.TypeCalcElements;
                     foreach (var item2 in parameterList)
@@ -30,26 +30,26 @@ namespace JALVORO.SL
                         // One row per catalog element linked to the element, its quantity being the
                         // value mapped from the element's parameters and its sum that quantity at
                         // the item's price: price 12 with quantity 2.5 gives Sum 30.
-                        dynamic dynamica = new System.Dynamic.ExpandoObject();
-                        dynamica.Uid = item.ModelUid;
-                        dynamica.InstId = item.ElementId;
-                        dynamica.Type_Id = item.TypeId;
-                        dynamica.Inst_Category_Name = item.Category;
-                        dynamica.Type_FamilyName = item.FamilyType;
-                        dynamica.Type_Name = item.TypeName;
+                        dynamic row = new System.Dynamic.ExpandoObject();
+                        row.Uid = item.ModelUid;
+                        row.InstId = item.ElementId;
+                        row.Type_Id = item.TypeId;
+                        row.Inst_Category_Name = item.Category;
+                        row.Type_FamilyName = item.FamilyType;
+                        row.Type_Name = item.TypeName;
 
-                        dynamica.Catalog_id = item2.ItemCode;
-                        dynamica.Description = item2.Description;
-                        dynamica.ItemCategoryName = item2.Category;
-                        dynamica.Definition = item2.MapName;
-                        dynamica.Units = item2.Type;
-                        dynamica.UnitDekelValue = item2.Unit;
-                        dynamica.Room_name = item2.RoomName;
-                        dynamica.Room_number = item2.RoomNumber;
-                        dynamica.Price = item2.Price;
-                        dynamica.Quantity = item2.MapValue;
-                        dynamica.Sum = item2.Price * item2.MapValue;
-                        list2.Add(dynamica);
+                        row.Catalog_id = item2.ItemCode;
+                        row.Description = item2.Description;
+                        row.ItemCategoryName = item2.Category;
+                        row.Definition = item2.MapName;
+                        row.Units = item2.Type;
+                        row.UnitDekelValue = item2.Unit;
+                        row.Room_name = item2.RoomName;
+                        row.Room_number = item2.RoomNumber;
+                        row.Price = item2.Price;
+                        row.Quantity = item2.MapValue;
+                        row.Sum = item2.Price * item2.MapValue;
+                        rows.Add(row);
                     }
                 }
             }
@@ -59,7 +59,7 @@ namespace JALVORO.SL
                 // result may be partial.
                 IHstApp.GetService<ILogSrv>().ERR("CatalogCalculationSrv.Result2" + e.Message, false);
             }
-            return list2;
+            return rows;
         }
     }
 }
