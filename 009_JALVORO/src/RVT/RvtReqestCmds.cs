@@ -352,10 +352,10 @@ namespace JALVORO.RVT
                CommonConstData.Common.RvtElmntDatFieldName,
                AccessLevel.Public,
                AccessLevel.Public);
-            string catalogData01 = catalogData.GetData(doc,rvtElmnt,false);
+            string storedData = catalogData.GetData(doc,rvtElmnt,false);
 
-            string catalogData02= CatalogElement.RemoveCatElement(elvadexCatIdForRemove, catalogData01);
-            catalogData.SaveData(doc, rvtElmnt, catalogData02);
+            string remainingData= CatalogElement.RemoveCatElement(elvadexCatIdForRemove, storedData);
+            catalogData.SaveData(doc, rvtElmnt, remainingData);
 
 
 
@@ -623,10 +623,10 @@ namespace JALVORO.RVT
                 viewItemFamily.IsRvtObj = true;
                 viewItemRoot.Childs.Add(viewItemFamily);
 
-                var cat01 = rvtDataStore.GetData(uiDoc.Document, elementType, false);
+                var typeData = rvtDataStore.GetData(uiDoc.Document, elementType, false);
 
                 // получаем список объектов каталога
-                var selectedCatalogEntries = CatalogElement.GetCatElmntColl(cat01);
+                var selectedCatalogEntries = CatalogElement.GetCatElmntColl(typeData);
 
 
                 SelectedTreeViewItem viewcatelmentSelected = new SelectedTreeViewItem();
