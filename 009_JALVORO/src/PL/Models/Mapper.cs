@@ -442,18 +442,18 @@ namespace JALVORO.PL.Models
                 _.id = uCat.id;
                 _.UnitValue = uCat.UnitValue;
                 _.UnitsRvts = MainVM.UnitsRvtCatalogM.UnitsRvts;
-                var unitRvtUid = getUnitRvtTypeByUnitVal(uCat.UnitValue, _catalogUnitDefinitions);
+                var unitsRvt = getUnitRvtTypeByUnitVal(uCat.UnitValue, _catalogUnitDefinitions);
 
-                if (unitRvtUid != null)
+                if (unitsRvt != null)
                 {
-                    _.UnitsRvt = unitRvtUid;
+                    _.UnitsRvt = unitsRvt;
 
                     // "Icon" and "None" types have no calculation unit, so CalculationUnit stays
                     // unset for them. This comparison is case-sensitive, unlike the one in
                     // MapCatUnitDef.
-                    if (!unitRvtUid.Type.Equals("Icon") && !unitRvtUid.Type.Equals("None"))
+                    if (!unitsRvt.Type.Equals("Icon") && !unitsRvt.Type.Equals("None"))
                     {
-                        _.CalculationUnit = getCalculateRvtUnitById(uCat.UnitValue, unitRvtUid, _catalogUnitDefinitions);
+                        _.CalculationUnit = getCalculateRvtUnitById(uCat.UnitValue, unitsRvt, _catalogUnitDefinitions);
                     }
                 }
 
