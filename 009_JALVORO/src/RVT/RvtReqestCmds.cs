@@ -296,7 +296,7 @@ namespace JALVORO.RVT
 
                     if (rvtCmdType == RvtCmdType.Instance)
                     {
-                        RvtAttachedData rvtAttachedData = Utils.CatalogHelper.SerializeRvtAttachedData(catalogData.GetData(doc, currentElmnt,false));
+                        RvtAttachedData rvtAttachedData = Utils.CatalogHelper.DeserializeRvtAttachedData(catalogData.GetData(doc, currentElmnt,false));
 
                         if (!Utils.CatalogHelper.IsContainId(rvtAttachedData, elmntCatId))
                         {
@@ -306,7 +306,7 @@ namespace JALVORO.RVT
                     }
                     else if (RvtCmdType.InstanceElementType == rvtCmdType)
                     {
-                        RvtAttachedData rvtAttachedData = Utils.CatalogHelper.SerializeRvtAttachedData(catalogData.GetData(doc,  currenttypeElmnt,false));
+                        RvtAttachedData rvtAttachedData = Utils.CatalogHelper.DeserializeRvtAttachedData(catalogData.GetData(doc,  currenttypeElmnt,false));
                         if (!Utils.CatalogHelper.IsContainId(rvtAttachedData, elmntCatId))
                         {
                             rvtAttachedData.RvtDatas.Add(new RvtData(elmntCatId));

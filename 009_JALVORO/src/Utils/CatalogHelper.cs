@@ -15,7 +15,7 @@ namespace JALVORO.Utils
         /// <summary>
         /// The catalog element ids in an element's stored links.
         /// </summary>
-        public static RvtAttachedData SerializeRvtAttachedData(string data) => new RvtAttachedData
+        public static RvtAttachedData DeserializeRvtAttachedData(string data) => new RvtAttachedData
         {
             RvtDatas = string.IsNullOrWhiteSpace(data) ? new List<RvtData>() : JsonConvert.DeserializeObject<List<RvtData>>(data) ?? new List<RvtData>()
         };
