@@ -278,16 +278,16 @@ namespace JALVORO.PL.ViewModels
             BaseView? _wView = HostApp.IHstApp.GetService<MainVM>().WorkPanelView;
             if (_wView is CatalogBrowserTreeView)
             {
-                var _cView = _wView.DataContext as CatalogBrowserTreeVM;
+                var _catalogVM = _wView.DataContext as CatalogBrowserTreeVM;
                 if (MainVM.TmpCatalogMClone != null)
                 {
                       
-                    _cView.CatalogM = MainVM.TmpCatalogMClone;
+                    _catalogVM.CatalogM = MainVM.TmpCatalogMClone;
                     MainVM.TmpCatalogMClone = null;
                 }
-                _cView.SearchCriteria = string.Empty;
-                _cView.IsReadOnly = false;
-                _cView.IsEnabledSearchTxt = true;
+                _catalogVM.SearchCriteria = string.Empty;
+                _catalogVM.IsReadOnly = false;
+                _catalogVM.IsEnabledSearchTxt = true;
             }
             
 
