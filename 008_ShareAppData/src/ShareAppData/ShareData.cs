@@ -15,13 +15,13 @@ namespace ShareAppData
   [LicenseProvider(typeof (Licensing.LicenseKeyProvider))]
   public static class ShareData
   {
-    private static UIControlledApplication j;
-    private static NativeWindow k;
+    private static UIControlledApplication _revitApplication;
+    private static NativeWindow _rvtNativeWindow;
     /// <summary>
     /// Window handle set by the host code; IntPtr.Zero until assigned.
     /// </summary>
     public static IntPtr WinHendler;
-    private static RibbonPanel l;
+    private static RibbonPanel _panelAutoArea;
     /// <summary>
     /// Comparison tolerance for doubles; values closer than this are treated as equal.
     /// </summary>
@@ -48,11 +48,11 @@ namespace ShareAppData
     {
       get
       {
-        return ShareData.j;
+        return ShareData._revitApplication;
       }
       set
       {
-        ShareData.j = value;
+        ShareData._revitApplication = value;
       }
     }
 
@@ -60,11 +60,11 @@ namespace ShareAppData
     {
       get
       {
-        return ShareData.k;
+        return ShareData._rvtNativeWindow;
       }
       set
       {
-        ShareData.k = value;
+        ShareData._rvtNativeWindow = value;
       }
     }
 
@@ -72,11 +72,11 @@ namespace ShareAppData
     {
       get
       {
-        return ShareData.l;
+        return ShareData._panelAutoArea;
       }
       set
       {
-        ShareData.l = value;
+        ShareData._panelAutoArea = value;
       }
     }
 
