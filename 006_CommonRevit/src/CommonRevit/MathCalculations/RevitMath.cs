@@ -9,19 +9,19 @@ namespace CommonRevit.MathCalculations
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static double WAngle(XYZ pt1, XYZ pt2, double tolerance)
         {
-            double num = pt2.X - pt1.X;
-            double num1 = pt2.Y - pt1.Y;
+            double dx = pt2.X - pt1.X;
+            double dy = pt2.Y - pt1.Y;
             // If the points coincide in plan, this is zero and the result is NaN.
-            double num2 = Math.Sqrt((num * num) + (num1 * num1));
+            double num2 = Math.Sqrt((dx * dx) + (dy * dy));
             // Acos alone only gives 0 to π, so a negative Y turns it into π to 2π. For example,
             // direction (0,-1) gives 2π − π/2 = 3π/2.
-            if (num1 < 0)
+            if (dy < 0)
             {
-                num2 = (6.283185307179586 - Math.Acos(num / num2));
+                num2 = (6.283185307179586 - Math.Acos(dx / num2));
             }
             else
             {
-                num2 = Math.Acos(num / num2);
+                num2 = Math.Acos(dx / num2);
             }
             // Directions just below +X come out near 2π and are snapped to 0, so they match
             // directions along +X.
@@ -35,16 +35,16 @@ namespace CommonRevit.MathCalculations
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static double WAngle(XYZ pt1, XYZ pt2)
         {
-            double num = pt2.X - pt1.X;
-            double num1 = pt2.Y - pt1.Y;
-            double num2 = Math.Sqrt((num * num) + (num1 * num1));
-            if (num1 < 0)
+            double dx = pt2.X - pt1.X;
+            double dy = pt2.Y - pt1.Y;
+            double num2 = Math.Sqrt((dx * dx) + (dy * dy));
+            if (dy < 0)
             {
-                num2 = (6.283185307179586 - Math.Acos(num / num2));
+                num2 = (6.283185307179586 - Math.Acos(dx / num2));
             }
             else
             {
-                num2 = Math.Acos(num / num2);
+                num2 = Math.Acos(dx / num2);
             }
             if (Math.Abs(6.283185307179586 - num2) < 0.00001)
             {
