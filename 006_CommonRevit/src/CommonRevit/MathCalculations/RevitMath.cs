@@ -46,7 +46,7 @@ namespace CommonRevit.MathCalculations
             {
                 num2 = Math.Acos(dx / num2);
             }
-            if (Math.Abs(6.283185307179586 - num2) < 0.00001)
+            if (Math.Abs(6.283185307179586 - num2) < ShareAppData.ShareData.TOLERANCE)
             {
                 num2 = 0;
             }
