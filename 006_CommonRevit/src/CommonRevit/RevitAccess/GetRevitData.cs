@@ -74,9 +74,9 @@ namespace CommonRevit.RevitAccess
         public static bool ValidateIsScheduleViewAndLabelIsExist(ExternalCommandData commandData, string viewName)
         {
             var doc = commandData.Application.ActiveUIDocument.Document;
-            var isScheduleExist = true;
             var isLabelFamilyExist = true;
             var isTypeExist = true;
+            var isScheduleExist = true;
             var elementsById = new FilteredElementCollector(doc).OfClass(typeof(Family)).ToElements();
             Family label = null;
             FamilySymbol labelType = null;
@@ -100,11 +100,11 @@ namespace CommonRevit.RevitAccess
 
                     if (labelType == null)
                     {
-                        isLabelFamilyExist = false;
+                        isTypeExist = false;
                     }
                     else
                     {
-                        isLabelFamilyExist = true;
+                        isTypeExist = true;
                         break;
                     }
                 }
@@ -112,13 +112,13 @@ namespace CommonRevit.RevitAccess
 
             if (label == null)
             {
-                isScheduleExist = false;
+                isLabelFamilyExist = false;
             }
 
             // The schedule check always runs, even when the family check has already failed.
-            isTypeExist = ValidateIsScheduleViewIsExist(commandData, viewName);
+            isScheduleExist = ValidateIsScheduleViewIsExist(commandData, viewName);
 
-            return isScheduleExist && isLabelFamilyExist && isTypeExist;
+            return isLabelFamilyExist && isTypeExist && isScheduleExist;
         }
 
         private static bool ValidateIsScheduleViewIsExist(ExternalCommandData commandData, string viewName)
