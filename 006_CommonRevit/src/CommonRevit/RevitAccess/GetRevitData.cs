@@ -77,10 +77,10 @@ namespace CommonRevit.RevitAccess
             var isLabelFamilyExist = true;
             var isTypeExist = true;
             var isScheduleExist = true;
-            var elementsById = new FilteredElementCollector(doc).OfClass(typeof(Family)).ToElements();
+            var families = new FilteredElementCollector(doc).OfClass(typeof(Family)).ToElements();
             Family label = null;
             FamilySymbol labelType = null;
-            foreach (var el in elementsById)
+            foreach (var el in families)
             {
                 var e = el as Family;
                 if (e != null && e.Name == StringConstants.AutoAreaLabelName)
@@ -127,9 +127,9 @@ namespace CommonRevit.RevitAccess
             var filter = new ElementMulticlassFilter(new List<Type> { typeof(ViewSchedule) });
             collector.WherePasses(filter);
             collector.WhereElementIsViewIndependent();
-            var draftingViews = collector.OfType<ViewSchedule>();
+            var schedules = collector.OfType<ViewSchedule>();
             var isExist = false;
-            foreach (var d in draftingViews)
+            foreach (var d in schedules)
             {
                 if (d.Name.ToUpper() == viewName.ToUpper())
                 {
@@ -183,8 +183,8 @@ namespace CommonRevit.RevitAccess
             var filter = new ElementMulticlassFilter(new List<Type> { typeof(ViewSchedule) });
             collector.WherePasses(filter);
             collector.WhereElementIsViewIndependent();
-            var pa = collector.OfType<ViewSchedule>();
-            DuplicateViewUtils.DuplicateSchedules(schedulesFile, pa, projectDoc);
+            var schedules = collector.OfType<ViewSchedule>();
+            DuplicateViewUtils.DuplicateSchedules(schedulesFile, schedules, projectDoc);
             // The prototype document is closed only when duplication succeeds; an exception in
             // DuplicateSchedules leaves it open.
             schedulesFile.Close();
@@ -202,11 +202,11 @@ namespace CommonRevit.RevitAccess
         private static bool IsScheduleFamilyOK(Document doc)
         {
             var returnFlag = false;
-            var elementsById = new FilteredElementCollector(doc).OfClass(typeof(Family)).ToElements();
+            var families = new FilteredElementCollector(doc).OfClass(typeof(Family)).ToElements();
 
             Family label = null;
             FamilySymbol labelType = null;
-            foreach (var el in elementsById)
+            foreach (var el in families)
             {
                 var e = el as Family;
                 if (e != null && e.Name == StringConstants.AutoAreaLabelName)
@@ -345,30 +345,30 @@ namespace CommonRevit.RevitAccess
         {
             var retList = new List<AnnotationSymbol>();
 
-            var isSchedule = false;
+            var isRejectedView = false;
             if (view as View3D != null)
             {
-                isSchedule = true;
+                isRejectedView = true;
             }
 
             if (view as ViewSheet != null)
             {
-                isSchedule = true;
+                isRejectedView = true;
             }
 
             if (view as ViewSchedule != null)
             {
-                isSchedule = true;
+                isRejectedView = true;
             }
 
             if (view as ViewSection != null)
             {
-                isSchedule = true;
+                isRejectedView = true;
             }
 
             // 3D views, sheets, schedules and sections are rejected with a message and null
             // instead of a list; callers must check for null, as SearchFirstFreeNumber does.
-            if (isSchedule)
+            if (isRejectedView)
             {
                 Message.ShowError("תוכנית הלוקח צריכה להיערך בהיטל ריק");
                 return null;
