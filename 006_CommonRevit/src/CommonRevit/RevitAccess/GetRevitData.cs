@@ -606,8 +606,7 @@ namespace CommonRevit.RevitAccess
             var doc = commandData.Application.ActiveUIDocument.Document;
             var units = doc.GetUnits();
             var fo = units.GetFormatOptions(SpecTypeId.Area);
-            var t = fo.GetUnitTypeId();
-            return t;
+            return fo.GetUnitTypeId();
         }
 
         private static void NotSupported(ForgeTypeId dut)
@@ -619,8 +618,7 @@ namespace CommonRevit.RevitAccess
         public static FormatOptions GetRevitUnits(ExternalCommandData _revitCommand)
         {
             var doc = _revitCommand.Application.ActiveUIDocument.Document;
-            var fOptions = doc.GetUnits().GetFormatOptions(SpecTypeId.Area);
-            return fOptions;
+            return doc.GetUnits().GetFormatOptions(SpecTypeId.Area);
         }
 
         #endregion
