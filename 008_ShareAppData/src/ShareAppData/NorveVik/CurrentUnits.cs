@@ -56,10 +56,10 @@ namespace ShareAppData.NorveVik
         private double convArea;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void FormatUnits(Document m_document, ref string sRound, ref double dRound, ref int iRound, ref double conv, ForgeTypeId dup)
+        private void FormatUnits(Document m_document, ref string sRound, ref double dRound, ref int iRound, ref double conv, ForgeTypeId spec)
         {
             // Each factor below converts feet or square feet to the unit the document displays.
-            FormatOptions formatOptions = m_document.GetUnits().GetFormatOptions(dup);
+            FormatOptions formatOptions = m_document.GetUnits().GetFormatOptions(spec);
             if (formatOptions.GetUnitTypeId() == UnitTypeId.Millimeters)
                 conv = 304.8;
             else if (formatOptions.GetUnitTypeId() == UnitTypeId.Centimeters)
