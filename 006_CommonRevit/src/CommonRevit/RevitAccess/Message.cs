@@ -15,48 +15,48 @@ public static class Message
     public static void ShowMessage(string content)
     {
         // Information dialog with main content only; returns after the user closes it.
-        TaskDialog val = new TaskDialog(_title)
+        TaskDialog dialog = new TaskDialog(_title)
         {
             MainContent = content,
             MainIcon = TaskDialogIcon.TaskDialogIconInformation
         };
-        val.Show();
+        dialog.Show();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static void ShowError(string content)
     {
         // Error dialog; same title and layout as the information dialog, only the icon differs.
-        TaskDialog val = new TaskDialog(_title)
+        TaskDialog dialog = new TaskDialog(_title)
         {
             MainContent = content,
             MainIcon = TaskDialogIcon.TaskDialogIconError
         };
-        val.Show();
+        dialog.Show();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static void ShowMessage(string content, string expandedContent)
     {
         // The expanded text stays hidden until the user opens the details section.
-        TaskDialog val = new TaskDialog(_title)
+        TaskDialog dialog = new TaskDialog(_title)
         {
             MainContent = content,
             ExpandedContent = expandedContent,
             MainIcon = TaskDialogIcon.TaskDialogIconInformation
         };
-        val.Show();
+        dialog.Show();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static void ShowError(string content, string expandedContent)
     {
-        TaskDialog val = new TaskDialog(_title)
+        TaskDialog dialog = new TaskDialog(_title)
         {
             MainContent = content,
             ExpandedContent = expandedContent,
             MainIcon = TaskDialogIcon.TaskDialogIconError
         };
-        val.Show();
+        dialog.Show();
     }
 }
