@@ -468,7 +468,7 @@ namespace CommonRevit.RevitAccess
                 return 1;
             }
 
-            var objs = new List<int>();
+            var tagNumbers = new List<int>();
             foreach (var item in areaList)
             {
                 foreach (Parameter parameter in item.Parameters)
@@ -485,7 +485,7 @@ namespace CommonRevit.RevitAccess
                                 // Tags that are empty or not whole numbers throw here and are left
                                 // out, so they never block a number.
                                 tempVal = Convert.ToInt32(parameter.AsString());
-                                objs.Add(tempVal);
+                                tagNumbers.Add(tempVal);
                             }
                             catch (Exception)
                             {
@@ -499,8 +499,8 @@ namespace CommonRevit.RevitAccess
             // Sorting first lets one forward pass find the lowest gap. Example: tags 1, 2, 2, 4
             // give 1→2, 2→3, the duplicate 2 is skipped, and at 4 > 3 the loop stops, returning 3.
             // Numbers below 1 never match and never stop the loop.
-            objs.Sort();
-            foreach (var num in objs)
+            tagNumbers.Sort();
+            foreach (var num in tagNumbers)
             {
                 if (res == num)
                 {
