@@ -101,7 +101,7 @@ namespace JALVORO.RVT
         {
             
             RvtProjCatalogData data = RvtDataAccess.GetProjectData(uiDoc, catalogUid);
-            string path = HostApp.IHstApp.GetService<IRvtDlgSrv>().SaveFileDialogShow(DL.Models.RvtDlgConsts.DOCX_FILTER,
+            string path = HostApp.IHstApp.GetService<IRvtDlgSrv>().SaveFileDialogShow(DL.Models.RvtDlgConsts.XLSX_FILTER,
                 Path.GetDirectoryName(uiDoc.Document.PathName), uiDoc.Document.GetDocNameWithoutExtension());
             if (string.IsNullOrEmpty(path)) return false;
 
@@ -123,7 +123,7 @@ namespace JALVORO.RVT
         {
             IRvtDlgSrv dlgSrv = HostApp.IHstApp.GetService<IRvtDlgSrv>();
             IXlsxSrv xlsxSrv = HostApp.IHstApp.GetService<IXlsxSrv>();
-            if (!dlgSrv.SelectFileDialog(out string path, DL.Models.RvtDlgConsts.DOCX_FILTER, DL.Models.RvtDlgConsts.TITLE_SELECTCATALOGS)) return false;
+            if (!dlgSrv.SelectFileDialog(out string path, DL.Models.RvtDlgConsts.XLSX_FILTER, DL.Models.RvtDlgConsts.TITLE_SELECTCATALOGS)) return false;
             List<string> sheets = xlsxSrv.GetSheetsList(path);
             List<List<string>> rows = sheets.Contains(ProjElementsSheet) ? xlsxSrv.GetExcelSheetData(path, ProjElementsSheet) : new List<List<string>>();
             if (rows.Count == 0 || !rows[0].Take(ProjElementsColumns.Length).SequenceEqual(ProjElementsColumns))
@@ -296,7 +296,7 @@ namespace JALVORO.RVT
 
                     if (rvtCmdType == RvtCmdType.Instance)
                     {
-                        RvtAttachedData rvtAttachedData = Utils.CatalogHelper.SerializeRvtAttachedData(catalogData.GetData(doc, currentElmnt,false));
+                        RvtAttachedData rvtAttachedData = Utils.CatalogHelper.DeserializeRvtAttachedData(catalogData.GetData(doc, currentElmnt,false));
 
                         if (!Utils.CatalogHelper.IsContainId(rvtAttachedData, elmntCatId))
                         {
@@ -306,7 +306,7 @@ namespace JALVORO.RVT
                     }
                     else if (RvtCmdType.InstanceElementType == rvtCmdType)
                     {
-                        RvtAttachedData rvtAttachedData = Utils.CatalogHelper.SerializeRvtAttachedData(catalogData.GetData(doc,  currenttypeElmnt,false));
+                        RvtAttachedData rvtAttachedData = Utils.CatalogHelper.DeserializeRvtAttachedData(catalogData.GetData(doc,  currenttypeElmnt,false));
                         if (!Utils.CatalogHelper.IsContainId(rvtAttachedData, elmntCatId))
                         {
                             rvtAttachedData.RvtDatas.Add(new RvtData(elmntCatId));
@@ -352,10 +352,10 @@ namespace JALVORO.RVT
                CommonConstData.Common.RvtElmntDatFieldName,
                AccessLevel.Public,
                AccessLevel.Public);
-            string catalogData01 = catalogData.GetData(doc,rvtElmnt,false);
+            string storedData = catalogData.GetData(doc,rvtElmnt,false);
 
-            string catalogData02= CatalogElement.RemoveCatElement(elvadexCatIdForRemove, catalogData01);
-            catalogData.SaveData(doc, rvtElmnt, catalogData02);
+            string remainingData= CatalogElement.RemoveCatElement(elvadexCatIdForRemove, storedData);
+            catalogData.SaveData(doc, rvtElmnt, remainingData);
 
 
 
@@ -561,8 +561,7 @@ namespace JALVORO.RVT
             {
                 // Links are removed only when the dialog returns true, and only for the entries
                 // the view model marked. An exception from the dialog or from an unlink is caught
-                // and dropped, so links removed before the failure stay removed and no message is
-                // shown.
+                // and shown as a warning; links removed before the failure stay removed.
                 if (vm.ShowDialog(
                        w,
                        CommonConstData.Common.DLG_SELECTED_TREEVIEW_CATTITLE,
@@ -581,7 +580,7 @@ namespace JALVORO.RVT
             }
             catch (Exception ex)
             {
-
+                HostApp.IHstApp.GetService<IRvtDlgSrv>().Warning(ex.Message);
             }
         }
 
@@ -616,7 +615,7 @@ namespace JALVORO.RVT
                 viewItemRoot.Title = actualElmntInst.Category.Name;
                 // The category root stores the category id, not an element id. Unlinking through
                 // this node would target a category.
-                viewItemRoot.RvtObjId = (long)actualElmntInst.Category.Id.Value;
+                viewItemRoot.RvtObjId = actualElmntInst.Category.Id.Value;
                 viewItemRoot.IsRvtObj = true;
 
                 SelectedTreeViewItem viewItemFamily = new SelectedTreeViewItem();
@@ -624,10 +623,10 @@ namespace JALVORO.RVT
                 viewItemFamily.IsRvtObj = true;
                 viewItemRoot.Childs.Add(viewItemFamily);
 
-                var cat01 = rvtDataStore.GetData(uiDoc.Document, elementType, false);
+                var typeData = rvtDataStore.GetData(uiDoc.Document, elementType, false);
 
                 // получаем список объектов каталога
-                var selectedCatalogEntries = CatalogElement.GetCatElmntColl(cat01);
+                var selectedCatalogEntries = CatalogElement.GetCatElmntColl(typeData);
 
 
                 SelectedTreeViewItem viewcatelmentSelected = new SelectedTreeViewItem();

@@ -56,7 +56,7 @@ namespace JALVORO.SL
 
                         if (maxAmountColumns == 0)
                         {
-                            for (int j = 0; j < headerRow.Cells.Count; j++)
+                            for (int j = 0; j < headerRow.LastCellNum; j++)
                             {
                                 dt.Columns.Add();
                             }
@@ -113,8 +113,7 @@ namespace JALVORO.SL
                         try
                         {
                             var ti = new TreeItem(item, xlsxConf);
-                            var catUnitId = catalog.CatalogInfo.TryToAddUnits(ti.Unit);
-                            ti.CatUnitId = catUnitId;
+                            ti.CatUnitId = catalog.CatalogInfo.TryToAddUnits(ti.Unit);
                             catalog.Data.Add(ti);
                         }
                         catch (Exception e)
@@ -185,8 +184,7 @@ namespace JALVORO.SL
         }
         private void findIsExpanded(Catalog catalog)
         {
-            var hierarchy = catalog.Data;
-            findIsExpanded(catalog, hierarchy);
+            findIsExpanded(catalog, catalog.Data);
         }
         private void findIsExpanded(Catalog catalog, List<TreeItem> hierarchy)
         {
@@ -244,7 +242,7 @@ namespace JALVORO.SL
                     var row = sheet.CreateRow(i);
                     for (var j = 0; j < dtExcel.Columns.Count; j++)
                     {
-                        row.CreateCell(j).SetCellValue((string)dtExcel.Rows[i][j].ToString());
+                        row.CreateCell(j).SetCellValue(dtExcel.Rows[i][j].ToString());
                     }
                 }
 
@@ -285,7 +283,7 @@ namespace JALVORO.SL
 
                     if (isEmptyLine)
                     {
-                        dtExcel.Rows[rowIndex].Delete();
+                        dtExcel.Rows.RemoveAt(rowIndex);
                     }
                     else
                     {
@@ -584,7 +582,7 @@ namespace JALVORO.SL
             {
                 DataTable outputTabe = new DataTable();
                 DataColumn[] sourceTableColumns = sourceDataTable.Columns.Cast<DataColumn>().Reverse().ToArray();
-                outputTabe.Columns.AddRange(sourceTableColumns.Select(x => new DataColumn(x.ColumnName)).ToArray());
+                outputTabe.Columns.AddRange(sourceTableColumns.Select(x => new DataColumn(x.ColumnName, x.DataType)).ToArray());
                 for (int i = 0; i < sourceDataTable.Rows.Count; i++)
                 {
                     outputTabe.Rows.Add(new object[] { });
@@ -634,9 +632,10 @@ namespace JALVORO.SL
                 {
                     IRow row=new XSSFWorkbook(file).GetSheet(sheetName).GetRow(rowNumber);
                     if (row == null) return ret;
-                    foreach (ICell c in row)
+                    for (int i = 0; i < row.LastCellNum; i++)
                     {
-                        ret.Add(c.StringCellValue);
+                        ICell c = row.GetCell(i, MissingCellPolicy.CREATE_NULL_AS_BLANK);
+                        ret.Add(new NPOI.SS.UserModel.DataFormatter().FormatCellValue(c));
                     }
                     
                 }
@@ -666,10 +665,10 @@ namespace JALVORO.SL
                             continue;
                         }
                         List<string> rowStrings = new List<string>();
-                        foreach (ICell c in row)
+                        for (int i = 0; i < row.LastCellNum; i++)
                         {
-                            string cellValue = new NPOI.SS.UserModel.DataFormatter().FormatCellValue(c);
-                            rowStrings.Add(cellValue);
+                            ICell c = row.GetCell(i, MissingCellPolicy.CREATE_NULL_AS_BLANK);
+                            rowStrings.Add(new NPOI.SS.UserModel.DataFormatter().FormatCellValue(c));
                         }
 
                         ret.Add(rowStrings);

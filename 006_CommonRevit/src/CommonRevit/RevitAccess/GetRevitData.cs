@@ -74,13 +74,13 @@ namespace CommonRevit.RevitAccess
         public static bool ValidateIsScheduleViewAndLabelIsExist(ExternalCommandData commandData, string viewName)
         {
             var doc = commandData.Application.ActiveUIDocument.Document;
-            var isScheduleExist = true;
             var isLabelFamilyExist = true;
             var isTypeExist = true;
-            var elementsById = new FilteredElementCollector(doc).OfClass(typeof(Family)).ToElements();
+            var isScheduleExist = true;
+            var families = new FilteredElementCollector(doc).OfClass(typeof(Family)).ToElements();
             Family label = null;
             FamilySymbol labelType = null;
-            foreach (var el in elementsById)
+            foreach (var el in families)
             {
                 var e = el as Family;
                 if (e != null && e.Name == StringConstants.AutoAreaLabelName)
@@ -100,11 +100,11 @@ namespace CommonRevit.RevitAccess
 
                     if (labelType == null)
                     {
-                        isLabelFamilyExist = false;
+                        isTypeExist = false;
                     }
                     else
                     {
-                        isLabelFamilyExist = true;
+                        isTypeExist = true;
                         break;
                     }
                 }
@@ -112,13 +112,13 @@ namespace CommonRevit.RevitAccess
 
             if (label == null)
             {
-                isScheduleExist = false;
+                isLabelFamilyExist = false;
             }
 
             // The schedule check always runs, even when the family check has already failed.
-            isTypeExist = ValidateIsScheduleViewIsExist(commandData, viewName);
+            isScheduleExist = ValidateIsScheduleViewIsExist(commandData, viewName);
 
-            return isScheduleExist && isLabelFamilyExist && isTypeExist;
+            return isLabelFamilyExist && isTypeExist && isScheduleExist;
         }
 
         private static bool ValidateIsScheduleViewIsExist(ExternalCommandData commandData, string viewName)
@@ -127,9 +127,9 @@ namespace CommonRevit.RevitAccess
             var filter = new ElementMulticlassFilter(new List<Type> { typeof(ViewSchedule) });
             collector.WherePasses(filter);
             collector.WhereElementIsViewIndependent();
-            var draftingViews = collector.OfType<ViewSchedule>();
+            var schedules = collector.OfType<ViewSchedule>();
             var isExist = false;
-            foreach (var d in draftingViews)
+            foreach (var d in schedules)
             {
                 if (d.Name.ToUpper() == viewName.ToUpper())
                 {
@@ -183,8 +183,8 @@ namespace CommonRevit.RevitAccess
             var filter = new ElementMulticlassFilter(new List<Type> { typeof(ViewSchedule) });
             collector.WherePasses(filter);
             collector.WhereElementIsViewIndependent();
-            var pa = collector.OfType<ViewSchedule>();
-            DuplicateViewUtils.DuplicateSchedules(schedulesFile, pa, projectDoc);
+            var schedules = collector.OfType<ViewSchedule>();
+            DuplicateViewUtils.DuplicateSchedules(schedulesFile, schedules, projectDoc);
             // The prototype document is closed only when duplication succeeds; an exception in
             // DuplicateSchedules leaves it open.
             schedulesFile.Close();
@@ -202,11 +202,11 @@ namespace CommonRevit.RevitAccess
         private static bool IsScheduleFamilyOK(Document doc)
         {
             var returnFlag = false;
-            var elementsById = new FilteredElementCollector(doc).OfClass(typeof(Family)).ToElements();
+            var families = new FilteredElementCollector(doc).OfClass(typeof(Family)).ToElements();
 
             Family label = null;
             FamilySymbol labelType = null;
-            foreach (var el in elementsById)
+            foreach (var el in families)
             {
                 var e = el as Family;
                 if (e != null && e.Name == StringConstants.AutoAreaLabelName)
@@ -345,30 +345,30 @@ namespace CommonRevit.RevitAccess
         {
             var retList = new List<AnnotationSymbol>();
 
-            var isSchedule = false;
+            var isRejectedView = false;
             if (view as View3D != null)
             {
-                isSchedule = true;
+                isRejectedView = true;
             }
 
             if (view as ViewSheet != null)
             {
-                isSchedule = true;
+                isRejectedView = true;
             }
 
             if (view as ViewSchedule != null)
             {
-                isSchedule = true;
+                isRejectedView = true;
             }
 
             if (view as ViewSection != null)
             {
-                isSchedule = true;
+                isRejectedView = true;
             }
 
             // 3D views, sheets, schedules and sections are rejected with a message and null
             // instead of a list; callers must check for null, as SearchFirstFreeNumber does.
-            if (isSchedule)
+            if (isRejectedView)
             {
                 Message.ShowError("תוכנית הלוקח צריכה להיערך בהיטל ריק");
                 return null;
@@ -468,7 +468,7 @@ namespace CommonRevit.RevitAccess
                 return 1;
             }
 
-            var objs = new List<int>();
+            var tagNumbers = new List<int>();
             foreach (var item in areaList)
             {
                 foreach (Parameter parameter in item.Parameters)
@@ -485,7 +485,7 @@ namespace CommonRevit.RevitAccess
                                 // Tags that are empty or not whole numbers throw here and are left
                                 // out, so they never block a number.
                                 tempVal = Convert.ToInt32(parameter.AsString());
-                                objs.Add(tempVal);
+                                tagNumbers.Add(tempVal);
                             }
                             catch (Exception)
                             {
@@ -499,8 +499,8 @@ namespace CommonRevit.RevitAccess
             // Sorting first lets one forward pass find the lowest gap. Example: tags 1, 2, 2, 4
             // give 1→2, 2→3, the duplicate 2 is skipped, and at 4 > 3 the loop stops, returning 3.
             // Numbers below 1 never match and never stop the loop.
-            objs.Sort();
-            foreach (var num in objs)
+            tagNumbers.Sort();
+            foreach (var num in tagNumbers)
             {
                 if (res == num)
                 {
@@ -606,8 +606,7 @@ namespace CommonRevit.RevitAccess
             var doc = commandData.Application.ActiveUIDocument.Document;
             var units = doc.GetUnits();
             var fo = units.GetFormatOptions(SpecTypeId.Area);
-            var t = fo.GetUnitTypeId();
-            return t;
+            return fo.GetUnitTypeId();
         }
 
         private static void NotSupported(ForgeTypeId dut)
@@ -619,8 +618,7 @@ namespace CommonRevit.RevitAccess
         public static FormatOptions GetRevitUnits(ExternalCommandData _revitCommand)
         {
             var doc = _revitCommand.Application.ActiveUIDocument.Document;
-            var fOptions = doc.GetUnits().GetFormatOptions(SpecTypeId.Area);
-            return fOptions;
+            return doc.GetUnits().GetFormatOptions(SpecTypeId.Area);
         }
 
         #endregion

@@ -154,9 +154,7 @@ namespace JALVORO.PL.Models
 
             foreach (var item in obj)
             {
-                TreeItemM sysData = item.Map();
-
-                temp.Add(sysData);
+                temp.Add(item.Map());
             }
 
             return temp;
@@ -211,7 +209,7 @@ namespace JALVORO.PL.Models
                     // leaf is treated as a regular file.
                     var calc_type = catalogUnitDefinitions.getCatalogUnitDefinitionByUnitValue(unitCat);
                     //check if note
-                    if (calc_type != null && (int)calc_type.CalcType == (int)TCADCATCOM.Utils.CatalogHelper.CalcType.NotCalculate)
+                    if (calc_type != null && calc_type.CalcType == TCADCATCOM.Utils.CatalogHelper.CalcType.NotCalculate)
                     {
                         temp.Data = new FileM()
                         {
@@ -444,18 +442,18 @@ namespace JALVORO.PL.Models
                 _.id = uCat.id;
                 _.UnitValue = uCat.UnitValue;
                 _.UnitsRvts = MainVM.UnitsRvtCatalogM.UnitsRvts;
-                var unitRvtUid = getUnitRvtTypeByUnitVal(uCat.UnitValue, _catalogUnitDefinitions);
+                var unitsRvt = getUnitRvtTypeByUnitVal(uCat.UnitValue, _catalogUnitDefinitions);
 
-                if (unitRvtUid != null)
+                if (unitsRvt != null)
                 {
-                    _.UnitsRvt = unitRvtUid;
+                    _.UnitsRvt = unitsRvt;
 
                     // "Icon" and "None" types have no calculation unit, so CalculationUnit stays
                     // unset for them. This comparison is case-sensitive, unlike the one in
                     // MapCatUnitDef.
-                    if (!unitRvtUid.Type.Equals("Icon") && !unitRvtUid.Type.Equals("None"))
+                    if (!unitsRvt.Type.Equals("Icon") && !unitsRvt.Type.Equals("None"))
                     {
-                        _.CalculationUnit = getCalculateRvtUnitById(uCat.UnitValue, unitRvtUid, _catalogUnitDefinitions);
+                        _.CalculationUnit = getCalculateRvtUnitById(uCat.UnitValue, unitsRvt, _catalogUnitDefinitions);
                     }
                 }
 
@@ -563,8 +561,7 @@ namespace JALVORO.PL.Models
             // add CatalogIds
             foreach (var ids in model.CatalogIds)
             {
-                var temp = new CatalogIdM { Id = ids.Id };
-                res.CatalogIds.Add(temp);
+                res.CatalogIds.Add(new CatalogIdM { Id = ids.Id });
             }
 
             return res;
