@@ -93,6 +93,11 @@ namespace Tests.JALVORO
             ExternalEvent.RunPending(uiApp);
             mainVM.CalculateCmd.Execute(RvtFilterType.projectall.ToString());
             Assert.Equal(new[] { wall2.Id.Value }, calculation.CalculateItems.Single(x => x.Id == "1.1").InstanceList);
+
+            // An item linked on an element whose type carries no item is found on that element.
+            Element slab = Add(doc, new ElementType(doc) { Name = "Slab", FamilyName = "Floor" }, BuiltInCategory.OST_Floors, null);
+            Link("3.1", slab, false);
+            Assert.Contains(host.DP.GetNotDeclaredCatItemColl("3.1"), x => (x.RvtId, x.RvtCmdType) == (slab.Id.Value, RvtCmdType.Instance));
         }
 
         private static Element Add(Document doc, ElementType type, BuiltInCategory category, Parameter measure, XYZ min = null, XYZ max = null)

@@ -377,8 +377,6 @@ namespace JALVORO.RVT
                         var familyCatElements = CalcSettings.CatalogElement.GetCatElmntColl(familyData);
                         var instanceCatElements = CalcSettings.CatalogElement.GetCatElmntColl(instanceData);
 
-                        // Instance data is only checked when the type also carries catalog data,
-                        // so an id found only on the instance is not reported.
                         if (familyCatElements.Count != 0)
                         {
                             var resultCat = familyCatElements.Find(x => x.CatalogElementId.Equals(notDeclaredCatId));
@@ -387,15 +385,15 @@ namespace JALVORO.RVT
                                 result.Add(new NotDeclaredCatItem(el.Category.Name, et.FamilyName, et.Name, el.Id.Value, el.UniqueId, et.UniqueId, RvtCmdType.Type, resultCat));
 
                             }
-                            if (instanceCatElements.Count != 0)
+                        }
+                        if (instanceCatElements.Count != 0)
+                        {
+                            var resultInstCat = instanceCatElements.Find(x => x.CatalogElementId.Equals(notDeclaredCatId));
+
+                            if (resultInstCat != null)
                             {
-                                var resultInstCat = instanceCatElements.Find(x => x.CatalogElementId.Equals(notDeclaredCatId));
+                                result.Add(new NotDeclaredCatItem(el.Category.Name, et.FamilyName, et.Name, el.Id.Value, el.UniqueId, et.UniqueId, RvtCmdType.Instance, resultInstCat));
 
-                                if (resultInstCat != null)
-                                {
-                                    result.Add(new NotDeclaredCatItem(el.Category.Name, et.FamilyName, et.Name, el.Id.Value, el.UniqueId, et.UniqueId, RvtCmdType.Instance, resultInstCat));
-
-                                }
                             }
                         }
                     }
