@@ -428,11 +428,11 @@ namespace AutoAreaUI.ViewModel
             {
                 return;
             }
-            // The view's elements are gathered into a list once, before any deletion, and reused
-            // for every selected element.
-            IList<Autodesk.Revit.DB.Element> elementsInView = new FilteredElementCollector(m_document, acView.Id).OfClass(typeof(Autodesk.Revit.DB.Element)).ToElements();
             foreach (SpatialElement rm in enclosures)
             {
+                // The view's elements are gathered again for each selected element, as a group
+                // deleted for an earlier one is gone and can no longer be read.
+                IList<Autodesk.Revit.DB.Element> elementsInView = new FilteredElementCollector(m_document, acView.Id).OfClass(typeof(Autodesk.Revit.DB.Element)).ToElements();
                 foreach (Autodesk.Revit.DB.Element grpEl in elementsInView)
                 {
                     Group grp = grpEl as Autodesk.Revit.DB.Group;
