@@ -368,9 +368,9 @@ namespace AutoAreaUI.Model
                         cellSum += GetAreaFromRevitSymb(polygon.Area);
                     }
 
-                    // Takes the first cell in data order whose name starts with "N:w" and contains
-                    // ":w" plus the label code. The sum is added to what the cell already holds,
-                    // so the cells must be cleared beforehand.
+                    // Takes the first cell in data order whose name starts with "N:w" and holds
+                    // the label code as a whole part ":w" + code. The sum is added to what the
+                    // cell already holds, so the cells must be cleared beforehand.
                     var cell = GetCellDataByCodeInNameAndFloorNum(floorNumber + ":" + "w", ":" + "w" + item.Key);
 
                     if (cell != null)
@@ -682,7 +682,7 @@ namespace AutoAreaUI.Model
         public CellData GetCellDataByCodeInNameAndFloorNum(string str1, string str2)
         {
             // Returns null when nothing matches. Callers must check for it.
-            return data.Find(x => x.LabelName.StartsWith(str1) && x.LabelName.Contains(str2));
+            return data.Find(x => x.LabelName.StartsWith(str1) && (x.LabelName + Common.Strings.CodeSeparator).Contains(str2 + Common.Strings.CodeSeparator));
         }
         /// <summary>
         /// Summ list of cells content
