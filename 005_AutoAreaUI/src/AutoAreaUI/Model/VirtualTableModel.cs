@@ -72,13 +72,11 @@ namespace AutoAreaUI.Model
             // Labels from all floors are passed, so a kind is titled if any floor has it.
             FillTableTitle(allSymbols);
 
-            // When this check returns, automatic cells are already cleared and titles already
-            // filled in _data.
+            // Without a lot area the areas are still calculated; CalcPercent gives 0 for the percents.
             double lotArea = GetCellDataByName(ShareAppData.StringConstants.PAGE1_Lot_Area)?.GetContentAsDouble() ?? 0;
             if (lotArea <= 0)
             {
                 Message.ShowError("Внимание! Площадь участка не задана или равна нулю! Расчет процентов не доступен.");
-                return;
             }
 
             // The 1-based position in the list is the cell name prefix, as in "1_Sqr_...".
