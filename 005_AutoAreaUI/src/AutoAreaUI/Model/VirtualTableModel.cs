@@ -367,8 +367,9 @@ namespace AutoAreaUI.Model
                     area += GetAreaFromRevitSymb(polysymbol.Area);
                 }
 
-                // The first cell in _data order that starts with "<n>_Sqr_" and contains
-                // "_Sqr_<code>" is used. If no cell matches, that group's area is dropped.
+                // The first cell in _data order that starts with "<n>_Sqr_" and holds the code
+                // as a whole part "_Sqr_<code>" is used. If no cell matches, that group's area is
+                // dropped.
                 var cellData = GetCellDataByCodeInNameAndFloorNum(floorNumber.ToString() + "_Sqr_", "_Sqr_" + group.Key);
                 if (cellData != null)
                 {
@@ -406,7 +407,7 @@ namespace AutoAreaUI.Model
 
         public VirtualTableCellModel GetCellDataByCodeInNameAndFloorNum(string str1, string str2)
         {
-            return _data.Find(x => x.LabelName.StartsWith(str1) && x.LabelName.Contains(str2));
+            return _data.Find(x => x.LabelName.StartsWith(str1) && (x.LabelName + "_Sqr_").Contains(str2 + "_Sqr_"));
         }
 
         public double SumListOfCellData(List<VirtualTableCellModel> list)
